@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class CrateOpenSequence : MonoBehaviour
+{
+
+    void Awake()
+    {
+    }
+
+    private void OnEnable()
+    {
+    }
+}

@@ -1,0 +1,226 @@
+using UnityEngine;
+using System.Text;
+using Playground;
+
+namespace Playground.App.Account
+{
+    /// <summary>
+    /// Account identified by a player-chosen name and password. The credentials are kept encrypted
+    /// in PlayerPrefs.
+    /// </summary>
+    public class Playground : Account
+    {
+        public string Name {get;set;}
+        public string Pass {get;set;}
+
+        /// <summary>
+        /// Restores any saved credentials. Name and Pass come from decrypting whatever PlayerPrefs
+        /// holds.
+        /// </summary>
+        public Playground()
+        {
+            LoadLocalData ();
+        }
+
+        /// <summary>
+        /// Takes credentials directly. Nothing is read from storage until Start finds Name null.
+        /// </summary>
+        public Playground(string name, string pass)
+        {
+            Name = name;
+            Pass = pass;
+        }
+
+        /// <summary>
+        /// Accepts only the form "0::::name;;;;pass" with both fields non-empty. For example,
+        /// "0::::a;;;;b" is true, while "1::::a;;;;b" and "0::::a" are false.
+        /// </summary>
+        public static bool ValidateKeyChainData(string data)
+        {
+            bool ret = false;
+            if (data != null)
+            {
+                // RemoveEmptyEntries drops empty pieces, so "0::::::::x" still yields exactly two
+                // sections.
+                string[] sections = data.Split (new string[] {"::::"}, System.StringSplitOptions.RemoveEmptyEntries);
+                if(sections.Length == 2 && sections[0] == "0")
+                {
+                    string[] fields = sections [1].Split (new string[] {";;;;"}, System.StringSplitOptions.RemoveEmptyEntries);
+                    ret = fields.Length == 2 && fields [0] != string.Empty && fields [1] != string.Empty;
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Posts the name and password to the create or validate endpoint. If either is still null
+        /// after loading, it reports INVALID_STATE and sends nothing.
+        /// </summary>
+        public override void Start (ReqDel d = null)
+        {
+            var self = this;
+
+            // Only Name is checked before loading. A Pass set without a Name is replaced by the
+            // stored values.
+            if (Name == null)
+                LoadLocalData();
+
+            if (Name == null || Pass == null) {
+                if (d != null)
+                    d (Error.INVALID_STATE);
+                return;
+            }
+
+            string action = string.Empty;
+
+            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+
+            if (Create)
+            {
+                action = CreateEndpoint;
+            }
+            else
+            {
+                action = ValidateEndpoint;
+            }
+
+            string server = "https://";
+            int port = 443;
+
+            Transport.Http.Post(server + Manager.ServerIP, port, action, Encoding.UTF8.GetBytes(input), (data, err) => {
+                if (err == Error.NONE)
+                {
+                    // Credentials are saved after any transport success, even if
+                    // HandleLoginResponse reports a login failure.
+                    err = self.HandleLoginResponse(data);
+                    self.SaveLocalData();
+                }
+
+                if (d != null)
+                    d (err);
+            });
+        }
+
+        public override AccountType GetAccountType () {
+            return AccountType.PLAYGROUND;
+        }
+
+        public override string GetAccountKey () {
+            return Name;
+        }
+
+        public override string GetLinkInfo () {
+            string output = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+            return output;
+        }
+
+        /// <summary>
+        /// Sends the credentials and a one-time code to the link endpoint. A reply whose first
+        /// comma-separated field is "failed" becomes PLAYER_LOGIN_FAILED. Any other successful
+        /// reply passes as NONE.
+        /// </summary>
+        public void linkToken(string code, ReqDel d = null) {
+            string action = LinkTokenEndpoint;
+
+            string input = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass  + "\", \"code\":\"" + code + "\"}";
+
+            string server = "https://";
+            int port = 443;
+
+            Transport.Http.Post(server + Manager.ServerIP, port, action, Encoding.UTF8.GetBytes(input), (data, err) => {
+
+                if (err == Error.NONE)
+                {
+                    string text = System.Text.Encoding.Default.GetString (data);
+                    string[] split = text.Split(new char[]{ ',' });
+                    
+                    if (string.Equals("failed", split[0]))
+                    {
+                        err = Error.PLAYER_LOGIN_FAILED;
+                    }
+                }
+                
+                if(d != null)
+                    d (err);
+
+            });
+        }
+
+        /// <summary>
+        /// Posts the credentials to the token generation endpoint and passes a code and the error
+        /// to the delegate.
+        /// </summary>
+        public void genCode(ReqStringDel d = null) {
+            string action = GenTokenEndpoint;
+            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+            string server = "https://";
+            int port = 443;
+
+            Transport.Http.Post(server + Manager.ServerIP, port, action, Encoding.UTF8.GetBytes(input), (data, err) => {
+                string code = null;
+
+                if (err == Error.NONE)
+                {
+                    string text = System.Text.Encoding.Default.GetString (data);
+                    string[] split = text.Split(new char[]{ ',' });
+                    
+                    if (string.Equals("failed", split[0]))
+                    {
+                        Debug.Log("AccountMNet.getCode() Failed to auth on the server.");
+                    }
+                }
+
+                if(d != null)
+                    d (code, err);
+            });
+
+        }
+
+        /// <summary>
+        /// Removes all four keys written by SaveLocalData before the base class clears its own
+        /// data.
+        /// </summary>
+        public override void DeleteLocalData () {
+            PlayerPrefs.DeleteKey ("playground_M1");
+            PlayerPrefs.DeleteKey ("playground_M2");
+            PlayerPrefs.DeleteKey ("playground_M3");
+            PlayerPrefs.DeleteKey ("playground_M4");
+            base.DeleteLocalData ();
+        }
+
+        /// <summary>
+        /// Fresh salts are generated on every save, so the stored ciphertext changes even when the
+        /// credentials do not.
+        /// </summary>
+        public override void SaveLocalData () {
+            string salt1 = Crypto.SaltGen (64);
+            string salt2 = Crypto.SaltGen (64);
+
+            string nameHash = Crypto.Encrypt (Name, salt2, salt1);
+            string passHash = Crypto.Encrypt (Pass, salt2, salt1);
+
+            // Both salts are stored next to the ciphertext, because LoadLocalData needs the same
+            // pair to decrypt.
+            PlayerPrefs.SetString ("playground_M1", salt1);
+            PlayerPrefs.SetString ("playground_M2", salt2);
+            PlayerPrefs.SetString ("playground_M3", nameHash);
+            PlayerPrefs.SetString ("playground_M4", passHash);
+
+            base.SaveLocalData ();
+        }
+
+        public override void LoadLocalData () {
+            string salt1 = PlayerPrefs.GetString ("playground_M1");
+            string salt2 = PlayerPrefs.GetString ("playground_M2");
+            string nameHash = PlayerPrefs.GetString ("playground_M3");
+            string passHash  = PlayerPrefs.GetString ("playground_M4");
+
+            // The argument order, salt2 then salt1, must match the order used in SaveLocalData.
+            string name = Crypto.Decrypt (nameHash, salt2, salt1);
+            string pass = Crypto.Decrypt (passHash, salt2, salt1);
+
+            this.Name = name;
+            this.Pass = pass;
+        }
+    }
+}
