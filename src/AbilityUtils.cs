@@ -52,7 +52,7 @@ public class AbilityUtils
             List<ManagedProperty<T>> properties = ManagedProperties.PropertiesManager<T>.Instance.GetGroupProperties(a_groups, a_statName);
             foreach (ManagedProperty<T> property in properties)
             {
-                property.OnGet -= a_delegate;
+                ((MutableProperties<T>)property).OnGet -= a_delegate;
             }
         }
     }
@@ -100,7 +100,7 @@ public class AbilityUtils
             List<ManagedProperty<T>> properties = ManagedProperties.PropertiesManager<T>.Instance.GetGroupProperties(a_groups, a_statName);
             foreach (ManagedProperty<T> property in properties)
             {
-                property.OnGet += a_delegate;
+                ((MutableProperties<T>)property).OnGet += a_delegate;
             }
         }
     }

@@ -177,7 +177,7 @@ public class ActiveAbilityButton : MonoBehaviour {
     }
 
     public void OnClick() {
-        GameAppStateManager.Instance.m_gameEvent.ButtonPressed(Playground.Stores.GameEvent.Button.UseActive);
+        GameAppStateManager.Instance.m_gameEvent.ButtonPressed(GameEvent.Button.UseActive);
         // The button press is reported before the pause check, so it is counted even when paused.
         if (GameplayStateManager.Instance.Paused) {
             return;

@@ -53,7 +53,7 @@ public class AirStrikeBomb : MonoBehaviour {
 			List<ZombieControl> hitZombies = new List<ZombieControl>();
 
 			// Tagged boomer explosions are skipped so they are not hit.
-			RaycastHit2D[] hitTargets = Physics2D.CircleCastAll(transform.position, m_radius, Vector2.zero, Mathf.Infinity, ~LayerMask.NameToLayer("boomer_zombie_explosion"));
+			RaycastHit2D[] hitTargets = Physics2D.CircleCastAll(transform.position, m_radius, Vector2.zero, Mathf.Infinity, ~(1 << LayerMask.NameToLayer("boomer_zombie_explosion")));
 			foreach (RaycastHit2D target in hitTargets) {
 				if (target.collider.CompareTag("boomer_explosion")) {
 					continue;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Playground.App;
-using Playground.App.Manager;
 
 /// <summary>
 /// Lobby dummy where the current leader fires a practice shot every 3 seconds and damage numbers
@@ -45,7 +44,7 @@ public class BaseScreen : MonoBehaviour {
 		if (a_revealSurvivor) {
 
 			// Reveal(0f) shows the puppet straight away.
-			a_revealSurvivor.Reveal(0f);
+			a_revealSurvivor.Reveal(0f, null);
 			m_leader = a_revealSurvivor.GetComponent<Animator>();
 			m_gunType = LocalPlayer.Instance.survivors[LocalPlayer.Instance.lastLeaderID].gunType;
 			StartCoroutine (Practice ());

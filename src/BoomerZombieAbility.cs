@@ -78,7 +78,7 @@ public class BoomerZombieAbility : MonoBehaviour
 
         // With a zero direction, the cast only finds colliders overlapping the circle at the
         // source position.
-        RaycastHit2D[] hits = Physics2D.CircleCastAll( m_explosionSource.transform.position, m_radius, Vector2.zero, zombieLayer );
+        RaycastHit2D[] hits = Physics2D.CircleCastAll( m_explosionSource.transform.position, m_radius, Vector2.zero, Mathf.Infinity, 1 << zombieLayer );
 
         foreach ( RaycastHit2D rh in hits )
         {

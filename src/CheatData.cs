@@ -1,14 +1,9 @@
-using IAP;
 using Playground;
-using Stores.Catalog;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using App = Playground.App;
-using DiffInfo = Playground.DiffInfo;
-using Manager = Playground.Game.Manager;
 
-using VerificationThreadDebug = Playground.VerificationThreadDebug;
 
 /// <summary>
 /// Pairs a display name with a debug action so commands can be listed and run. Serializable so the

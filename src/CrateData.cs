@@ -135,10 +135,10 @@ public class CrateData : MonoBehaviour
             if (subItemList.IsDictionary)
             {
                 MessagePackObjectDictionary itemDictionary = subItemList.AsDictionary();
-                CrateItemData data = ParseItem(itemDictionary, ref tokens);
-                if (data != null)
+                CrateItemData itemData = ParseItem(itemDictionary, ref tokens);
+                if (itemData != null)
                 {
-                    list.Add(data);
+                    list.Add(itemData);
                     if (list.Count > k_max)
                         UnityEngine.Debug.LogError("Crate contains too many items!");
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Playground.App.Debug;
 using System;
 
 /// <summary>

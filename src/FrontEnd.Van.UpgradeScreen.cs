@@ -238,7 +238,7 @@ public class VanUpgradeScreen : MonoBehaviour
                     SoundManager.Instance.PlaySfxUI(SfxUIEvent.Van_Module_Purchased);
                     MessengerManager.OnVanModulePurchased();
                 }
-            }, null);
+            }, (error) => this.m_waitingForResponse = false);
         }
     }
 

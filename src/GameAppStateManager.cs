@@ -588,8 +588,7 @@ public class GameAppStateManager : MonoBehaviour
 
             if (StageManager.Instance)
             {
-                // Subscribes to OnExitStage, while RequestBase unsubscribes from OnShowUpgrades.
-                StageManager.Instance.m_data.OnExitStage += OnShowUpgrades;
+                StageManager.Instance.m_data.OnShowUpgrades += OnShowUpgrades;
             }
         });
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Playground;
 using MsgPack;
 
-using Data = Playground.GameDataStorage;
 using UnityEngine;
 
 /// <summary>

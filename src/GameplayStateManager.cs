@@ -1,6 +1,5 @@
 using UnityEngine;
 using Playground.App;
-using Playground.App.Packets;
 
 public class GameplayStateManager : MonoBehaviour
 {

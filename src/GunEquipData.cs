@@ -12,4 +12,5 @@ public class GunEquipData
 	public Sprite			m_clip;
     public string           m_bone;
 	public string			m_handBone;
+    public bool             m_changeEditor;
 }

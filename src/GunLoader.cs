@@ -3,37 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-#region Serialized Classes
-
-[Serializable]
-public class SpecialGunData
-{
-	#region Inspector Variables
-
-	public GunUIData m_data;
-
-	public string m_survivorId;
-
-	#endregion
-}
-
-[Serializable]
-public class GunEquipData
-{
-	#region Inspector Variables
-
-	public GunType m_gunType;
-	public GameObject m_prefab;
-	public Sprite m_clip;
-	public string m_bone;
-	public string m_handBone;
-	public bool m_changeEditor;
-
-	#endregion
-}
-
-#endregion
-
 /// <summary>
 /// Maps gun types to UI data and equip data, and attaches gun models and clip sprites to a
 /// character rig.

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using MsgPack;
 using Playground;
-using Common;
 
 public class LeaderboardsScreen : MonoBehaviour 
 {

@@ -181,8 +181,11 @@ public class LootManager : MonoBehaviour {
         
         m_fadeCanvas.worldCamera = Camera.main;
 
-        // CrateList[0] is read here before the empty-list check further down, so an empty list
-        // throws first. m_crateIcons must also be loaded by now.
+        if(GameAppStateManager.Instance.m_crate.CrateList.Count == 0) {
+            Debug.LogError("No crate data found!");
+            return;
+        }
+        // m_crateIcons must be loaded by now.
         Crate crate = GameAppStateManager.Instance.m_crate.CrateList[0];
         CrateIcons crateIcons = m_crateIcons.GetCrateArtById(crate.anim);
         // Tournament reward crates keep their default art and are never activated. They reset the
@@ -200,10 +203,6 @@ public class LootManager : MonoBehaviour {
         
         
 
-        if(GameAppStateManager.Instance.m_crate.CrateList.Count == 0) {
-            Debug.LogError("No crate data found!");
-            return;
-        }
 
         // Each item is written to the card with the same index, so the item count must not exceed
         // the number of cards.
@@ -571,7 +570,7 @@ public class LootManager : MonoBehaviour {
         if (ScreenUtils.IsScreen("base_screen") ||
             ScreenUtils.IsScreen("tournaments_screen")
             ) {
-            CameraManager.Instance.BlurOn();
+            CameraManager.Instance.BlurOn(0);
             OpenFrontEndScreen.Instance.m_mainScreen.Hide();
         }
     }
@@ -597,7 +596,7 @@ public class LootManager : MonoBehaviour {
         if (ScreenUtils.IsScreen("base_screen") ||
             ScreenUtils.IsScreen("tournaments_screen")
             ) {
-            CameraManager.Instance.BlurOff();
+            CameraManager.Instance.BlurOff(0);
             OpenFrontEndScreen.Instance.m_mainScreen.Show();
         }
     }

@@ -82,7 +82,7 @@ public class PassiveAbility
             List<ManagedProperty<T>> properties = PropertiesManager<T>.Instance.GetGroupProperties(m_group, m_statName);
             foreach (ManagedProperty<T> property in properties)
             {
-                property.OnGet -= OnModify<T>;
+                ((MutableProperties<T>)property).OnGet -= OnModify<T>;
             }
         }
     }
@@ -107,7 +107,7 @@ public class PassiveAbility
             List<ManagedProperty<T>> properties = PropertiesManager<T>.Instance.GetGroupProperties(m_group, m_statName);
             foreach (ManagedProperty<T> property in properties)
             {
-                property.OnGet += OnModify<T>;
+                ((MutableProperties<T>)property).OnGet += OnModify<T>;
             }
         }
     }

@@ -106,10 +106,10 @@ public class PrestigeScreen : MonoBehaviour
 
 
 		// Setup transition to animate the prestige panel in
-		m_prestigeInfoPanelTransisition.keyframes = new Vector3Transition.Keyframe[ 2 ];
+		m_prestigeInfoPanelTransisition.keyframes = new Vector3Transition.Keyframe<Vector3>[ 2 ];
 		// The panel grows from half size to full size over the prestige animation time.
-		m_prestigeInfoPanelTransisition.keyframes[ 0 ] = new Vector3Transition.Keyframe( 0.5f * Vector3.one, 0 );
-		m_prestigeInfoPanelTransisition.keyframes[ 1 ] = new Vector3Transition.Keyframe( Vector3.one, TransistionEditor.Instance.m_prestigeAnimTime );
+		m_prestigeInfoPanelTransisition.keyframes[ 0 ] = new Vector3Transition.Keyframe<Vector3>( 0.5f * Vector3.one, 0 );
+		m_prestigeInfoPanelTransisition.keyframes[ 1 ] = new Vector3Transition.Keyframe<Vector3>( Vector3.one, TransistionEditor.Instance.m_prestigeAnimTime );
 		m_prestigeInfoPanelTransisition.DoStartTransition( delegate( Vector3 value ) {
 			m_prestigeInfoPanel.GetComponent<RectTransform>().localScale = value;
 		} );

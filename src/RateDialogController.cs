@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Specialized;
-using Playground.App.Manager;
-using MobileNativePopups;
 using MsgPack;
 
 /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Specialized;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Playground.App.Manager;
-using Stores;
 
 public class RatePrompt : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Playground.App.Manager;
 using System.Collections.Specialized;
 
 public class RatePromptController : MonoBehaviour 

@@ -291,7 +291,7 @@ public class StageView : MonoBehaviour
         bounce.Show();
       }
       // The animation is created only to read its final key time.
-      Transition< Vector2 >.Keyframe[] footerEnterAnim = TransistionEditor.Instance.CreateFooterEnterAnim( Vector2.one, 0f );
+      Transition< Vector2 >.Keyframe< Vector2 >[] footerEnterAnim = TransistionEditor.Instance.CreateFooterEnterAnim( Vector2.one, 0f );
       // The footer waits 0.2 s per team member plus the enter animation. With 3 members and a last
       // key at 0.5 s, that is 0.6 + 0.5 = 1.1 s.
       float footerWaitTime = ( LocalPlayer.Instance.team.Count * 0.2f ) + footerEnterAnim[ footerEnterAnim.Length - 1 ].m_time;
@@ -345,7 +345,7 @@ public class StageView : MonoBehaviour
       m_preStageHUD.SetActive( true );
     }
 
-    Transition< Vector2 >.Keyframe[] footerEnterAnim = TransistionEditor.Instance.CreateFooterEnterAnim( Vector2.one, 0f );
+    Transition< Vector2 >.Keyframe< Vector2 >[] footerEnterAnim = TransistionEditor.Instance.CreateFooterEnterAnim( Vector2.one, 0f );
     float footerWaitTime = ( LocalPlayer.Instance.team.Count * 0.2f ) + footerEnterAnim[ footerEnterAnim.Length - 1 ].m_time;
 
     if( !m_controlHUD.activeInHierarchy )

@@ -226,7 +226,7 @@ public class StoreScreen : MonoBehaviour
 		// Gem packs load lazily the first time the premium tab opens.
 		if (this.m_premiumScrollViewContent.childCount == 0)
 		{
-			this.SetStoreOnline(Extension.Bank.IsInitialized());
+			this.SetStoreOnline(Playground.Extension.Bank.IsInitialized());
 		}
 		TutorialManager.Instance.GemsStoreOpened();
 	}
@@ -547,6 +547,7 @@ public class StoreScreen : MonoBehaviour
 		}
 		GameAppStateManager.Instance.m_gameEvent.CratePurchased(string.Empty);
 		GameAppStateManager.Instance.m_data.UserCrateUpsellPending = false;
+		bool adWatched = GameAppStateManager.Instance.m_data.UserWatchedCrateAd;
 		GameAppStateManager.Instance.m_data.UserWatchedCrateAd = false;
 		GameAppStateManager.Instance.m_data.CrateID = string.Empty;
 		SoundManager.Instance.PlaySfxUI(SfxUIEvent.Item_Purchase);
@@ -574,8 +575,7 @@ public class StoreScreen : MonoBehaviour
 				}
 			}
 			Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-			// UserWatchedCrateAd was reset above, so this always reports false.
-			dictionary2.Add("adWatched", GameAppStateManager.Instance.m_data.UserWatchedCrateAd);
+			dictionary2.Add("adWatched", adWatched);
 			AnalyticsManager.Instance.CustomEvent("crate_redeem", dictionary2);
 		}
 	}
@@ -602,7 +602,7 @@ public class StoreScreen : MonoBehaviour
 		}
 		else
 		{
-			num = Extension.Bank.GetAmount(product.definition.id);
+			num = Playground.Extension.Bank.GetAmount(product.definition.id);
 			UnityEngine.Debug.Log("Playground IAP not sale: " + num + "gems");
 		}
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();

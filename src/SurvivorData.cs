@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Delta.Game;
 
 /// <summary>
 /// Per-slot team member. Stage properties are read live from LocalPlayer's team by slot on every

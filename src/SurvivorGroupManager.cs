@@ -1,5 +1,3 @@
-using Delta;
-using Delta.Game;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -91,7 +91,7 @@ public class SurvivorTeamSelect : MonoBehaviour
             else
                 m_rankStars[i].sprite = m_iconFinder.GetSpriteForItem("star_empty");
         }
-        int damageNumber = survivor.totalDamage.RoundAwayFromZeroToInt();
+        int damageNumber = MathExtensions.RoundAwayFromZeroToInt(survivor.totalDamage);
         m_damageTextLabel.text = damageNumber.ToString();
         // Multi-bullet guns show the per-bullet damage beside an "X" count, so the number is
         // pushed right to make room.

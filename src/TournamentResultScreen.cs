@@ -23,7 +23,7 @@ public class TournamentResultScreen : MonoBehaviour
         // set while this screen is enabled.
         ForceShowTournyLeaderBorads = true;
     }
-    private void OnDisbale()
+    private void OnDisable()
     {
         ForceShowTournyLeaderBorads = false;
     }

@@ -102,7 +102,7 @@ public class TutorialDay2Ability : MonoBehaviour
 	
 	public void OnPressedButton(GameEvent.Button button)
 	{
-		if( m_state == State.Wait && button == GameEvent.Button.B_ACTIVE )
+		if( m_state == State.Wait && button == GameEvent.Button.UseActive )
 		{
 			m_arrow.gameObject.SetActive(false);
 			StageManager.Instance.GetStageView().m_abilitiesBottomOverlay.SetActive(false);

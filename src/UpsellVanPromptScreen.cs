@@ -202,9 +202,7 @@ public class UpsellVanPromptScreen : MonoBehaviour
             OpenFrontEndScreen.Instance.DismissScreen();
         }
 
-        GameObject adTimeoutScreen = OpenFrontEndScreen.Instance.OpenPopup("Screen_Ad_Timeout",
-                                                                            destroyOnClose: true,
-                                                                            ignoreOpenCooldown: true);
+        GameObject adTimeoutScreen = OpenFrontEndScreen.Instance.OpenPopup("Screen_Ad_Timeout", true, true);
 
         Transform backPanel = adTimeoutScreen.transform.Find("background_panel");
         Transform navPanel = backPanel.transform.Find("navigation_panel");

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Tallarex;
 using ZombieFSM;
 
 public class ZombieControl : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.Networking;
-using Common;
 
 
 namespace Playground

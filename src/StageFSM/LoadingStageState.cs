@@ -1,5 +1,4 @@
 using UnityEngine;
-using FSM;
 using MsgPack;
 using UnityEngine.EventSystems;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using FSM;
-using Common;
 using MsgPack;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;

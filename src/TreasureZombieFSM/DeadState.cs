@@ -1,4 +1,3 @@
-using MobileNativePopups;
 using UnityEngine;
 
 namespace TreasureZombieFSM

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Playground.Utils;
 using Playground.Protocol;
-using Playground.Net;
 
 namespace Playground.App
 {
@@ -621,17 +620,17 @@ namespace Playground.App
             foreach (string channel in channels)
             {
                 if (!mCacheChannel.ContainsKey(channel))
-                    mCacheChannel.Add(channel, Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCacheChannel-" + channel, "0")));
+                    mCacheChannel.Add(channel, System.Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCacheChannel-" + channel, "0")));
             }
 
             foreach (string room in rooms)
             {
                 if (!mCacheRoom.ContainsKey(room))
-                    mCacheRoom.Add(room, Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCacheRoom-" + room, "0")));
+                    mCacheRoom.Add(room, System.Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCacheRoom-" + room, "0")));
             }
             // The private mark, unlike the room and channel ones, is always overwritten from
             // storage.
-            mCachePM = Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCachePrivate", "0"));
+            mCachePM = System.Convert.ToUInt64(PlayerPrefs.GetString("PlaygroundChatCachePrivate", "0"));
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace Playground.App
 
 		~Manager ()
 		{
-			UnityUtils.UnsubscribeOnPause (OnApplicationPause);
+			UnityUtils.UnsubscribeOnPauseDelayed (OnApplicationPause);
 			UnityUtils.UnsubscribeOnQuit (OnApplicationClose);
 		}
 		
@@ -319,7 +319,7 @@ namespace Playground.App
 
 		public static bool HasCachedAccount ()
 		{
-			return Playground.App.Account.Account.HasCachedAccount ();
+			return global::Playground.App.Account.Account.HasCachedAccount ();
 		}
 
 		public static void ClearCachedAccount ()
@@ -340,7 +340,7 @@ namespace Playground.App
 		public static AccountType CachedAccountType ()
 		{
 			// this assumes that if there's no account type, the account type is Playground
-			if (Playground.App.Account.Account.HasCachedAccount ())
+			if (global::Playground.App.Account.Account.HasCachedAccount ())
 				return (AccountType)(PlayerPrefs.GetInt (PlaygroundAccountTypeLocation));
 			
 			return AccountType.PLAYGROUND;

@@ -42,7 +42,7 @@ namespace Playground.Protocol
         /// <summary>
         /// Requests the system info using the specified delegate.
         /// </summary>
-        public void RequestSysInfo(ReqStringsDel del)
+        public void RequestSysInfo(ReqStringDel del)
         {
             var req = new ReqSysInfo();
             // Type 1 is the system info request; replies come back through OnReceive and failures
@@ -142,9 +142,6 @@ namespace Playground.Protocol
                 case CommType.REQ_SYS_INFO:
                     if (cb != null)
                     {
-                        // RequestSysInfo takes a ReqStringsDel, but the callback here is cast to
-                        // ReqStringDel. A callback of another delegate type throws
-                        // InvalidCastException.
                         var del = (ReqStringDel)cb;
                         del(null, err);
                     }

@@ -9,7 +9,7 @@ namespace Playground.Transport {
 	/// Frames requests as: protocol byte, i16 type, flags byte, an optional i16 request id, then
 	/// the payload. Flag 0x80 means a request id follows and 0x40 marks a compressed payload.
 	/// </summary>
-	public class ServiceManager : Utils.Notifier<IManagerDelegate>, IConnectionDelegate {
+	public class Manager : Utils.Notifier<IManagerDelegate>, IConnectionDelegate {
 
 		const sbyte _protoV = 4;
 		private static byte[] _nullSession = new byte[16];
@@ -25,7 +25,7 @@ namespace Playground.Transport {
 		public static float TimeoutInterval = 60;
 		private readonly Dictionary<short, PendingCallback> mCallbackArgs;
 
-		public ServiceManager () : base () {
+		public Manager () : base () {
 			mReqCount = 0;
 			mCallbackArgs = new Dictionary<short, PendingCallback>();
 			this.Session = _nullSession;
@@ -34,16 +34,16 @@ namespace Playground.Transport {
 			UnityUtils.SubscribeUpdate (this.OnUnityUpdate);
 		}
 
-        public ServiceManager (Connection conn) : this () {
+        public Manager (Connection conn) : this () {
 			this.Connection = conn;
 		}
 
-		~ServiceManager () {
+		~Manager () {
 			UnityUtils.UnsubscribeUpdate (this.OnUnityUpdate);
 		}
 
 		public static bool ValidProtocol(sbyte protoV) {
-			return protoV == ServiceManager._protoV;
+			return protoV == Manager._protoV;
 		}
 
 		public void Launch(ReqDel d = null) {
@@ -56,7 +56,7 @@ namespace Playground.Transport {
 		public void Shutdown() {
 			if (this.Connection != null) {
 				this.Connection.Close ();
-				this.Session = ServiceManager._nullSession;
+				this.Session = Manager._nullSession;
 			}
 
 			// Listeners are removed before pending callbacks are dropped, so those requests never
@@ -73,7 +73,7 @@ namespace Playground.Transport {
 			}
 			var bufM = new TMemoryBuffer ();
 			var bufP = new TBinaryProtocol (bufM);
-			bufP.WriteByte (ServiceManager._protoV);
+			bufP.WriteByte (Manager._protoV);
 			bufP.WriteI16 ((short)type);
 			byte flags = 0x00;
 
@@ -106,7 +106,7 @@ namespace Playground.Transport {
 			var bufM = new TMemoryBuffer ();
 			var bufP = new TBinaryProtocol (bufM);
 
-			bufP.WriteByte (ServiceManager._protoV);
+			bufP.WriteByte (Manager._protoV);
 			bufP.WriteI16 ((short)type);
 			byte flags = 0x00;
 			if (isCompressed) {
@@ -195,7 +195,7 @@ namespace Playground.Transport {
 				var hasCallbackHandle = (flags & 0x80) > 0;
 				var compressed = (flags & 0x40) > 0;
 
-				if (protoV == ServiceManager._protoV) {
+				if (protoV == Manager._protoV) {
 					
 					PendingCallback callbackArgs = new PendingCallback (0, 0, null);
 					if (hasCallbackHandle) {
@@ -222,7 +222,7 @@ namespace Playground.Transport {
 					});
 
 				} else {
-					UnityEngine.Debug.Log("[Playground] OnData protocol version mismatch.  client = " + ServiceManager._protoV + ", server = " + protoV);
+					UnityEngine.Debug.Log("[Playground] OnData protocol version mismatch.  client = " + Manager._protoV + ", server = " + protoV);
 				}
 			} else {
 				UnityEngine.Debug.Log("[Playground] OnData Error: " + err);

@@ -1,0 +1,9 @@
+/// <summary>
+/// State of an active ability; Ready is the state a fresh ability starts in.
+/// </summary>
+public enum ActiveStatus
+{
+    Ready,
+    Active,
+    Cooldown
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Runs one cheat.
+/// </summary>
+public delegate void ExecuteCheat();

@@ -1,0 +1,8 @@
+/// <summary>
+/// Who controls the leader; Player is the state a fresh object starts in.
+/// </summary>
+public enum LeaderControlState
+{
+    Player,
+    AI
+}

@@ -1,0 +1,9 @@
+namespace Playground.App
+{
+    public enum ChatCacheType
+    {
+        Channel,
+        Private,
+        Room
+    }
+}

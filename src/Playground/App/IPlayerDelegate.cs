@@ -1,0 +1,9 @@
+namespace Playground.App
+{
+    public interface IPlayerDelegate
+    {
+        void OnPlayerUpdated();
+
+        void OnGroupUpdated(string name);
+    }
+}

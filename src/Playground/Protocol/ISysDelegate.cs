@@ -1,0 +1,7 @@
+namespace Playground.Protocol
+{
+    public interface ISysDelegate
+    {
+        void OnSysError(string reason, Error err);
+    }
+}

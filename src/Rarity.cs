@@ -1,0 +1,11 @@
+/// <summary>
+/// Survivor and item rarity, from lowest to highest.
+/// </summary>
+public enum Rarity
+{
+    Common,
+    Uncommon,
+    Rare,
+    SuperRare,
+    Epic
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Survivor sort orders, stepped through in turn.
+/// </summary>
+public enum SurvivorRankType
+{
+    Rarity,
+    Rank,
+    Star
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Phase of the van transition.
+/// </summary>
+public enum VanState
+{
+    Init,
+    Move,
+    Crash,
+    Stop
+}
