@@ -1,7 +1,10 @@
 /// <summary>
-/// Achievement ids; Unknown marks an achievement key with no id here.
+/// Achievement ids, named as the achievement keys of the tuning; Unknown marks an achievement key
+/// with no id here.
 /// </summary>
 public enum AchievementIds
 {
-    Unknown
+    Unknown,
+    zombies_killed,
+    days_survived
 }

@@ -1,7 +1,13 @@
-// The content of the first scene, server_connect, as the game's boot path finds it: the persistent
-// singletons that the code looks up with FindObjectOfType instead of creating them.
+// The content of the startup scenes that the game's boot path finds, as Unity scenes would hold it, in its
+// plainest form: server_connect (the first scene) with the persistent singletons that the code looks up with
+// FindObjectOfType instead of creating them, front_end with the front-end screen and modal, and the
+// Spinner prefab of the Resources folder. Objects are made inactive and switched on at the end, so that every
+// Awake finds the scene's other objects, as Unity calls Awake once the whole scene is loaded.
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class FirstScene
 {
@@ -9,22 +15,135 @@ public static class FirstScene
 
     public static void Register()
     {
-        SceneManager.SceneBuilders[Name] = scene => Build();
+        SceneManager.SceneBuilders[Name] = scene => BuildServerConnect();
+        SceneManager.SceneBuilders["front_end"] = scene => BuildFrontEnd();
+        Resources.PrefabBuilders["Spinner"] = BuildSpinner;
     }
 
-    static void Build()
+    /// <summary>
+    /// The player's one answer: when the first-launch "sign in or play as guest" prompt shows, presses its
+    /// second button (Guest). True when it pressed.
+    /// </summary>
+    public static bool AnswerSignInPromptAsGuest()
     {
-        // Once the boot objects are made they outlive every scene load, as in Unity.
+        FrontEndPopup3 prompt = Object.FindObjectOfType<FrontEndPopup3>();
+        Transform guest = prompt != null ? prompt.transform.Find("main_panel/button_2") : null;
+        if (guest == null || guest.GetComponentInChildren<Text>().text != "Guest")
+        {
+            return false;
+        }
+        Debug.Log("[Start] the sign-in prompt shows: pressing its second button (Guest)");
+        guest.GetComponent<Button>().onClick.Invoke();
+        return true;
+    }
+
+    static void BuildServerConnect()
+    {
+        // The boot objects outlive every scene load once made; a later server_connect finds them.
         if (Object.FindObjectOfType<GameAppStateManager>() != null)
         {
             return;
         }
-        new GameObject("TextTableManager").AddComponent<TextTableManager>();
-        new GameObject("SoundManager").AddComponent<SoundManager>();
-        new GameObject("NotificationManager").AddComponent<NotificationManager>();
-        new GameObject("AssetManager").AddComponent<AssetManager>();
-        new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
-        new GameObject("ConnectionManager").AddComponent<ConnectionManager>();
-        new GameObject("GameAppStateManager").AddComponent<GameAppStateManager>();
+        List<GameObject> roots = new List<GameObject>();
+        roots.Add(Root("TextTableManager"));
+        roots[0].AddComponent<TextTableManager>();
+
+        GameObject sound = Root("SoundManager");
+        sound.AddComponent<BGMManager>();
+        sound.AddComponent<SoundManager>().m_masterMixer = new AudioMixer();
+        roots.Add(sound);
+
+        roots.Add(Root("NotificationManager"));
+        roots[2].AddComponent<NotificationManager>();
+
+        GameObject blocker = Root("UIBlocker");
+        blocker.AddComponent<Canvas>();
+        blocker.AddComponent<UIBlocker>();
+        roots.Add(blocker);
+
+        roots.Add(Root("GameAppStateManager"));
+        roots[4].AddComponent<GameAppStateManager>();
+        roots.Add(Root("ConnectionManager"));
+        roots[5].AddComponent<ConnectionManager>();
+        Activate(roots);
+    }
+
+    /// <summary>
+    /// The front-end screen with the error screen that a failed request opens, and the front-end modal with
+    /// the three popups that the boot path shows, each with its panel.
+    /// </summary>
+    static void BuildFrontEnd()
+    {
+        GameObject screen = Root("OpenFrontEndScreen");
+        screen.AddComponent<Canvas>();
+        screen.AddComponent<OpenFrontEndScreen>();
+        GameObject error = Child(screen, "Screen_Error");
+        error.SetActive(false);
+        error.AddComponent<ErrorPopup>();
+        GameObject info = Child(Child(error, "background_panel"), "info_panel");
+        Child(info, "text_heading").AddComponent<Text>();
+        Child(info, "text_message").AddComponent<Text>();
+
+        GameObject modal = Root("FrontEndModal");
+        modal.AddComponent<Canvas>();
+        modal.AddComponent<FrontEndModal>();
+        Popup(modal, "Screen_Popup", false).AddComponent<FrontEndPopup>();
+        Popup(modal, "Screen_Popup2", false).AddComponent<FrontEndPopup2>();
+        Popup(modal, "Screen_Popup_2_button", true).AddComponent<FrontEndPopup3>();
+        Activate(new List<GameObject> { screen, modal });
+    }
+
+    /// <summary>A popup (active, as the popups find their texts only when active): main_panel with heading_text, message_text and its buttons, and bg_overlay.</summary>
+    static GameObject Popup(GameObject modal, string name, bool twoButtons)
+    {
+        GameObject popup = Child(modal, name);
+        GameObject panel = Child(popup, "main_panel");
+        Child(panel, "heading_text").AddComponent<Text>();
+        Child(panel, "message_text").AddComponent<Text>();
+        Button(panel, "button");
+        if (twoButtons)
+        {
+            Button(panel, "button_2");
+        }
+        Child(popup, "bg_overlay").AddComponent<Image>();
+        return popup;
+    }
+
+    static void Button(GameObject panel, string name)
+    {
+        GameObject button = Child(panel, name);
+        button.AddComponent<Button>();
+        Child(button, "text").AddComponent<Text>();
+    }
+
+    /// <summary>The Spinner prefab: a spinner with its widget, kept inactive as an asset is.</summary>
+    static Object BuildSpinner()
+    {
+        GameObject spinner = new GameObject("Spinner");
+        spinner.SetActive(false);
+        spinner.AddComponent<Spinner>().spinnerWidget = Child(spinner, "widget").AddComponent<RectTransform>();
+        return spinner;
+    }
+
+    static GameObject Root(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static void Activate(List<GameObject> roots)
+    {
+        foreach (GameObject go in roots)
+        {
+            go.SetActive(true);
+        }
     }
 }

@@ -1,6 +1,7 @@
 // The start: does Unity's part and no more. It loads the first scene, server_connect, with the
 // persistent boot objects the game expects to find there, then runs frames at about the engine's
 // frame rate until the game quits or the frame count given on the command line is reached.
+// Having no player, it answers the first launch's sign-in prompt once, as a player choosing Guest.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -11,11 +12,13 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+        bool answered = false;
         FirstScene.Register();
         SceneManager.LoadScene(FirstScene.Name);
         for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
         {
             EngineLoop.Step();
+            answered = answered || FirstScene.AnswerSignInPromptAsGuest();
             Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
         }
         PlayerPrefs.Save();

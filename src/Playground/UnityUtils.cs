@@ -29,8 +29,8 @@ namespace Playground
 		static UnityCallbacks	callbacks;
 
 		/// <summary>
-		/// Destroy is deferred to the end of the frame. The callbacks field is not cleared here, so
-		/// later subscriptions go to a destroyed component until it compares equal to null.
+		/// Destroy is deferred to the end of the frame; the callbacks are dropped at once, so later
+		/// subscriptions go to a new component.
 		/// </summary>
 		public static void	Release()
 		{
@@ -38,6 +38,7 @@ namespace Playground
 			{
 				UnityEngine.Object.Destroy( mPlaygroundObject );
 				mPlaygroundObject	= null;
+				callbacks	= null;
 			}
 		}
 

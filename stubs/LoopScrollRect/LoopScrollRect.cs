@@ -2,7 +2,6 @@
 // No dragging or inertia: it keeps totalCount cells, keeps the view filled with rows taken from the pool named
 // prefabPoolName, and sends each row ScrollCellIndex(index). The subclass gives the scroll axis.
 using System;
-using System.Reflection;
 
 namespace UnityEngine.UI
 {
@@ -234,26 +233,11 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// A row from the game's ObjectPoolManager (ObjectPoolManager.Instance.GetObject(poolName)). In Unity this
-        /// plugin compiled with the game and called it directly; this assembly can't name a game class, so the
-        /// call goes by reflection.
+        /// A row from the game's ObjectPoolManager: the plugin compiles with the game, as in Unity.
         /// </summary>
         private static GameObject GetPooledObject(string poolName)
         {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type manager = assembly.GetType("ObjectPoolManager");
-                if (manager == null)
-                {
-                    continue;
-                }
-                const BindingFlags k_Static = BindingFlags.Public | BindingFlags.Static;
-                PropertyInfo property = manager.GetProperty("Instance", k_Static);
-                object instance = property != null ? property.GetValue(null) : manager.GetField("Instance", k_Static).GetValue(null);
-                return (GameObject)manager.GetMethod("GetObject", new[] { typeof(string) }).Invoke(instance, new object[] { poolName });
-            }
-            Debug.LogError("LoopScrollRect: no ObjectPoolManager for pool " + poolName);
-            return null;
+            return ObjectPoolManager.Instance.GetObject(poolName);
         }
     }
 }

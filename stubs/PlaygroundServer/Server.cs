@@ -5,9 +5,12 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace PlaygroundServer
@@ -19,6 +22,7 @@ namespace PlaygroundServer
     public class Server : IDisposable
     {
         private readonly WebApplication m_app;
+        private bool m_stopped;
 
         public Store Store { get; }
 
@@ -37,11 +41,21 @@ namespace PlaygroundServer
         /// </summary>
         public static Server Start(int port = 443, string dataDir = null)
         {
+            return Start(port, dataDir, false);
+        }
+
+        /// <summary>With console, Ctrl+C and SIGTERM stop the server (Main); otherwise only Stop does.</summary>
+        private static Server Start(int port, string dataDir, bool console)
+        {
             Store store = new Store(dataDir ?? Path.Combine(AppContext.BaseDirectory, "Data"));
             X509Certificate2 certificate = MakeCertificate();
 
             WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            if (!console)
+            {
+                builder.Services.AddSingleton<IHostLifetime, QuietLifetime>();
+            }
             builder.WebHost.ConfigureKestrel(options =>
                 options.Listen(IPAddress.Loopback, port, listen => listen.UseHttps(certificate)));
 
@@ -55,8 +69,14 @@ namespace PlaygroundServer
             return new Server(app, store, port);
         }
 
+        /// <summary>Closes the port and every connection; a second call does nothing.</summary>
         public void Stop()
         {
+            if (m_stopped)
+            {
+                return;
+            }
+            m_stopped = true;
             m_app.StopAsync().GetAwaiter().GetResult();
             m_app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
@@ -87,21 +107,25 @@ namespace PlaygroundServer
         }
 
         /// <summary>
-        /// `dotnet run --project stubs/PlaygroundServer [-- port]`: runs until Ctrl+C.
+        /// `dotnet run --project stubs/PlaygroundServer [-- port]`: runs until Ctrl+C or SIGTERM.
         /// </summary>
         public static void Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : 443;
-            using (Server server = Start(port))
+            Server server = Start(args.Length > 0 ? int.Parse(args[0]) : 443, null, true);
+            server.m_app.WaitForShutdownAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>A host lifetime that leaves the process's signals alone (in-process use).</summary>
+        private class QuietLifetime : IHostLifetime
+        {
+            public Task WaitForStartAsync(CancellationToken cancellationToken)
             {
-                ManualResetEventSlim stop = new ManualResetEventSlim();
-                Console.CancelKeyPress += (sender, e) =>
-                {
-                    e.Cancel = true;
-                    stop.Set();
-                };
-                AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
-                stop.Wait();
+                return Task.CompletedTask;
+            }
+
+            public Task StopAsync(CancellationToken cancellationToken)
+            {
+                return Task.CompletedTask;
             }
         }
     }

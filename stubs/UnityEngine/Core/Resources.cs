@@ -12,6 +12,10 @@ namespace UnityEngine
     {
         private static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { IncludeFields = true };
 
+        /// <summary>Called for a path with no file, by path: makes the prefab a Unity Resources folder would hold
+        /// (the start, a test). A prefab made inactive stays out of the scene's lookups; its clones take its state.</summary>
+        public static readonly Dictionary<string, Func<Object>> PrefabBuilders = new Dictionary<string, Func<Object>>();
+
         private static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -47,9 +51,10 @@ namespace UnityEngine
         private static Object Load(string path, Type type)
         {
             string folder = Path.GetDirectoryName(Path.Combine(Root, path));
+            Func<Object> builder;
             if (!Directory.Exists(folder))
             {
-                return null;
+                return PrefabBuilders.TryGetValue(path, out builder) ? builder() : null;
             }
             string name = Path.GetFileName(path);
             foreach (string file in Directory.GetFiles(folder))
@@ -63,7 +68,7 @@ namespace UnityEngine
                     }
                 }
             }
-            return null;
+            return PrefabBuilders.TryGetValue(path, out builder) ? builder() : null;
         }
 
         private static Object LoadFile(string file, Type type)
