@@ -12,6 +12,7 @@ public class TotemSummonerBossControl : ZombieControl
 		// The first warp point is the spawn, so m_warpList must hold at least one entry.
 		m_data = new TotemSummonerBossData();
 		((TotemSummonerBossData)m_data).AttackStrength = a_zombieData.m_attackStrength;
+		((TotemSummonerBossData)m_data).m_shotDamageMod = ((BossToSpawn)a_zombieData).m_shotDamageMod;
 		((TotemSummonerBossData)m_data).m_minionList = ((BossToSpawn)a_zombieData).m_minionList;
 		((TotemSummonerBossData)m_data).m_warpList = ((BossToSpawn)a_zombieData).m_warpPoints;
         ((TotemSummonerBossData)m_data).SetSpawnPoint((Vector3)((TotemSummonerBossData)m_data).m_warpList[0]);

@@ -3,7 +3,6 @@
 // FindObjectOfType instead of creating them, front_end with the front-end screen and modal, and the
 // Spinner prefab of the Resources folder. Objects are made inactive and switched on at the end, so that every
 // Awake finds the scene's other objects, as Unity calls Awake once the whole scene is loaded.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -44,39 +43,24 @@ public static class FirstScene
         {
             return;
         }
-        List<GameObject> roots = new List<GameObject>();
-        roots.Add(Root("TextTableManager"));
-        roots[0].AddComponent<TextTableManager>();
-
-        GameObject sound = Root("SoundManager");
-        sound.AddComponent<BGMManager>();
-        sound.AddComponent<SoundManager>().m_masterMixer = new AudioMixer();
-        roots.Add(sound);
-
-        roots.Add(Root("NotificationManager"));
-        roots[2].AddComponent<NotificationManager>();
-
-        GameObject blocker = Root("UIBlocker");
-        blocker.AddComponent<Canvas>();
-        blocker.AddComponent<UIBlocker>();
-        roots.Add(blocker);
-
-        roots.Add(Root("GameAppStateManager"));
-        roots[4].AddComponent<GameAppStateManager>();
-        roots.Add(Root("ConnectionManager"));
-        roots[5].AddComponent<ConnectionManager>();
-        Activate(roots);
+        GameObject sound = Root("SoundManager", typeof(BGMManager), typeof(SoundManager));
+        sound.GetComponent<SoundManager>().m_masterMixer = new AudioMixer();
+        Activate(
+            Root("TextTableManager", typeof(TextTableManager)),
+            sound,
+            Root("NotificationManager", typeof(NotificationManager)),
+            Root("UIBlocker", typeof(Canvas), typeof(UIBlocker)),
+            Root("GameAppStateManager", typeof(GameAppStateManager)),
+            Root("ConnectionManager", typeof(ConnectionManager)));
     }
 
     /// <summary>
     /// The front-end screen with the error screen that a failed request opens, and the front-end modal with
-    /// the three popups that the boot path shows, each with its panel.
+    /// the three popups that the boot path shows, each with its panel, and the tutorial panels it closes.
     /// </summary>
     static void BuildFrontEnd()
     {
-        GameObject screen = Root("OpenFrontEndScreen");
-        screen.AddComponent<Canvas>();
-        screen.AddComponent<OpenFrontEndScreen>();
+        GameObject screen = Root("OpenFrontEndScreen", typeof(Canvas), typeof(OpenFrontEndScreen));
         GameObject error = Child(screen, "Screen_Error");
         error.SetActive(false);
         error.AddComponent<ErrorPopup>();
@@ -84,19 +68,21 @@ public static class FirstScene
         Child(info, "text_heading").AddComponent<Text>();
         Child(info, "text_message").AddComponent<Text>();
 
-        GameObject modal = Root("FrontEndModal");
-        modal.AddComponent<Canvas>();
-        modal.AddComponent<FrontEndModal>();
+        GameObject modal = Root("FrontEndModal", typeof(Canvas), typeof(FrontEndModal));
         Popup(modal, "Screen_Popup", false).AddComponent<FrontEndPopup>();
         Popup(modal, "Screen_Popup2", false).AddComponent<FrontEndPopup2>();
         Popup(modal, "Screen_Popup_2_button", true).AddComponent<FrontEndPopup3>();
-        Activate(new List<GameObject> { screen, modal });
+        // The tutorial panels that a relaunch closes.
+        Child(modal, "Screen_TutorialModal").SetActive(false);
+        Child(modal, "Screen_Day_2_Arrow").SetActive(false);
+        Activate(screen, modal);
     }
 
-    /// <summary>A popup (active, as the popups find their texts only when active): main_panel with heading_text, message_text and its buttons, and bg_overlay.</summary>
+    /// <summary>A hidden popup: main_panel with heading_text, message_text and its buttons, and bg_overlay.</summary>
     static GameObject Popup(GameObject modal, string name, bool twoButtons)
     {
         GameObject popup = Child(modal, name);
+        popup.SetActive(false);
         GameObject panel = Child(popup, "main_panel");
         Child(panel, "heading_text").AddComponent<Text>();
         Child(panel, "message_text").AddComponent<Text>();
@@ -125,10 +111,15 @@ public static class FirstScene
         return spinner;
     }
 
-    static GameObject Root(string name)
+    /// <summary>An inactive root object with its components, switched on by Activate.</summary>
+    static GameObject Root(string name, params System.Type[] components)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
+        foreach (System.Type component in components)
+        {
+            go.AddComponent(component);
+        }
         return go;
     }
 
@@ -139,7 +130,7 @@ public static class FirstScene
         return go;
     }
 
-    static void Activate(List<GameObject> roots)
+    static void Activate(params GameObject[] roots)
     {
         foreach (GameObject go in roots)
         {

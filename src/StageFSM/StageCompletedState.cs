@@ -90,7 +90,6 @@ namespace StageFSM
 					m_data.IsStagePlaying 		= false;
 
 					SurvivorGroupManager.Instance.IsTimeToAdvance = true;
-					ZombieManager.Instance.Reset();
 
 					foreach ( GameObject barrier in m_data.m_barriers ) {
 						barrier.SetActive( false );
@@ -107,6 +106,7 @@ namespace StageFSM
 					m_requestSent = true;
 
 					ConnectionManager.Instance.Request( "completedStage", ServerRequestUtils.BuildLevelComplete( m_data, true ), LevelCompleteServerSuccess, LevelCompleteServerFailure );
+					ZombieManager.Instance.Reset();
 				}
 			}
 		}

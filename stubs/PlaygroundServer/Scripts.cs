@@ -17,7 +17,8 @@ namespace PlaygroundServer
     /// </summary>
     public class Scripts
     {
-        private const int k_version = 1;
+        /// <summary>The script version each reply carries; a test raises it to stand for a newer server.</summary>
+        public static int Version = 1;
 
         private readonly Store m_store;
 
@@ -46,7 +47,7 @@ namespace PlaygroundServer
 
         public static Map Envelope(bool success, MessagePackObject data, string response)
         {
-            return new Map { { "success", success }, { "data", data }, { "response", response }, { "version", k_version } };
+            return new Map { { "success", success }, { "data", data }, { "response", response }, { "version", Version } };
         }
 
         private static Map Ok(MessagePackObject data = default(MessagePackObject))

@@ -7,13 +7,16 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Base of the tests: each starts on an empty engine (no objects, no scenes, time at 0).
+    /// Base of the tests: each starts on an empty engine (no objects, no scenes, no scene or prefab
+    /// content, time at 0).
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
         protected EngineTest()
         {
             EngineLoop.Reset();
+            UnityEngine.SceneManagement.SceneManager.SceneBuilders.Clear();
+            Resources.PrefabBuilders.Clear();
         }
 
         public virtual void Dispose()
