@@ -48,9 +48,9 @@ public static class FirstScene
         Activate(
             Root("TextTableManager", typeof(TextTableManager)),
             sound,
-            Root("NotificationManager", typeof(NotificationManager)),
             Root("UIBlocker", typeof(Canvas), typeof(UIBlocker)),
-            Root("GameAppStateManager", typeof(GameAppStateManager)),
+            // NotificationManager keeps no object of its own alive: it shares the persistent one.
+            Root("GameAppStateManager", typeof(NotificationManager), typeof(GameAppStateManager)),
             Root("ConnectionManager", typeof(ConnectionManager)));
     }
 

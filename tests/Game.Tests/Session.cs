@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -126,7 +127,17 @@ namespace Game.Tests
                 }, 5);
                 Manager.Stop();
             }
+            FreshSingletons();
             EngineLoop.Reset();
+        }
+
+        /// <summary>The game's plain singletons start anew, as in a new process.</summary>
+        internal static void FreshSingletons()
+        {
+            foreach (Type type in new[] { typeof(LocalPlayer), typeof(TuningManager), typeof(AchievementsManager) })
+            {
+                type.GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
         }
 
         private static void Launch()

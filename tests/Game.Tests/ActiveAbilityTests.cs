@@ -1,0 +1,121 @@
+using System.Linq;
+using MsgPack;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ActiveAbilityTests : RunTest
+    {
+        /// <summary>The run's team with a short cooldown (set by the server on the team), playing its first day.</summary>
+        static StagePlayScene Playing(float cooldown, params string[] team)
+        {
+            StagePlayScene run = RunScene.StartRun(team);
+            RunScene.Change(p =>
+            {
+                foreach (MessagePackObject member in p.Props["team"].AsList())
+                {
+                    member.AsDictionary()["active"].AsDictionary()["cooldown"] = cooldown;
+                }
+            });
+            run.Continue();
+            Assert.Equal("K_STAGE_IN_PROGRESS", run.State);
+            EngineLoop.Step();
+            return run;
+        }
+
+        static Button Press(int slot)
+        {
+            Button button = RunScene.AbilityButton(slot).GetComponent<Button>();
+            button.onClick.Invoke();
+            return button;
+        }
+
+        static Text Countdown(int slot)
+        {
+            return RunScene.AbilityButton(slot).transform.Find("Ability_Text").GetComponent<Text>();
+        }
+
+        [Fact]
+        public void AbilityRunsForItsDurationThenCoolsDownUntilReadyAgain()
+        {
+            RunScene.Returning(p => RunScene.Survivor(p, "bob")["level_cl"] = 4);
+            Playing(2f, "bob");
+            Button button = RunScene.AbilityButton(0).GetComponent<Button>();
+            Assert.True(button.interactable);
+
+            Press(0);
+            Assert.True(GameplayStateManager.Instance.Paused);
+            RunScene.AbilityPopupEnds();
+            EngineLoop.Step();
+            Assert.Single(LocalPlayer.Instance.team[0].active.stageUses);
+            Assert.False(button.interactable);
+            Assert.False(Countdown(0).gameObject.activeSelf);
+
+            Assert.True(EngineLoop.RunUntil(() => Countdown(0).gameObject.activeSelf, (int)(5.5f / EngineLoop.FrameTime)));
+            Assert.Matches("^00:0[2-7]$", Countdown(0).text);
+            Assert.False(button.interactable);
+
+            Assert.True(EngineLoop.RunUntil(() => button.interactable, (int)(8f / EngineLoop.FrameTime)));
+            Assert.False(Countdown(0).gameObject.activeSelf);
+        }
+    
+        static void Touch(StagePlayScene run, float x, float y)
+        {
+            PointerEventData touch = new PointerEventData(EventSystem.current);
+            touch.pointerPressRaycast = new RaycastResult { worldPosition = new Vector3(x, y, 0f) };
+            run.Touch.OnPointerDown(touch);
+        }
+
+        [Fact]
+        public void TargetedAbilityTakesItsTouchesOnlyInsideTheTargetArea()
+        {
+            RunScene.Returning();
+            StagePlayScene run = Playing(2f, "ann", "bob");
+            Button bob = RunScene.AbilityButton(1).GetComponent<Button>();
+            Assert.False(bob.interactable);
+            Assert.True(RunScene.AbilityButton(1).transform.Find("Ability_UnlockText").gameObject.activeSelf);
+
+            Press(0);
+            RunScene.AbilityPopupEnds();
+            Assert.True(ActiveAbilitiesManager.Instance.HasTargetableActive());
+
+            Touch(run, 10f, 0f);
+            Touch(run, 0f, 0f);
+            Touch(run, 2f, 1f);
+            Assert.True(ActiveAbilitiesManager.Instance.HasTargetableActive());
+            Touch(run, -2f, -1f);
+            Assert.False(ActiveAbilitiesManager.Instance.HasTargetableActive());
+            EngineLoop.Step();
+            Assert.True(Countdown(0).gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TwoTargetedAbilitiesNeverRunTogether()
+        {
+            RunScene.Returning(p =>
+            {
+                RunScene.Survivor(p, "dex")["unlocked"] = true;
+                RunScene.Survivor(p, "dex")["level_cl"] = 4;
+            });
+            StagePlayScene run = Playing(2f, "ann", "dex");
+            Button frag = RunScene.AbilityButton(1).GetComponent<Button>();
+            Assert.True(frag.interactable);
+
+            Press(0);
+            RunScene.AbilityPopupEnds();
+            EngineLoop.Step();
+            Assert.False(frag.interactable);
+            Assert.Equal(Color.black, RunScene.AbilityButton(1).transform.Find("Ability_Timer").GetComponent<Image>().color);
+
+            for (int i = 0; i < 3; i++)
+            {
+                Touch(run, 0f, 0f);
+            }
+            EngineLoop.Step();
+            Assert.True(frag.interactable);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PrestigeTests : RunTest
+    {
+        static RunScene.BaseScreen s_base;
+
+        static PrestigeScreen Fleeing(int levelReward, int bossReward)
+        {
+            RunScene.Returning(p => p.Props["prestige_tokens"] = 7);
+            PrestigeScreen screen = RunScene.PrestigePopups();
+            s_base = null;
+            RunScene.Register("base_screen", s => s_base = RunScene.BuildBaseScreen());
+            StagePlayScene run = RunScene.StartRun("ann");
+            RunScene.Change(p =>
+            {
+                p.Props["prestige_level_reward"] = levelReward;
+                p.Props["prestige_boss_reward"] = bossReward;
+            });
+            run.Stage.GetStageView().m_fleeButton.onClick.Invoke();
+            Assert.True(RunScene.IsOpen("Screen_Prestige"));
+            return screen;
+        }
+
+        [Fact]
+        public void FleeingEndsTheRunAndItsTokensFlyToTheCounter()
+        {
+            PrestigeScreen screen = Fleeing(20, 5);
+            StagePlayScene run = StagePlayScene.Current;
+            Assert.Equal("K_PRESTIGE_SCREEN", run.State);
+            Assert.Equal("20", screen.m_survivalValueText.text);
+            Assert.Equal("5", screen.m_bossValueText.text);
+            Assert.Equal("25", screen.m_totalText.text);
+
+            screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
+            Object.FindObjectOfType<UpsellPrestigePromptScreen>().CancelUpsell();
+            RunScene.WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
+
+            Assert.Equal(32, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));
+            Assert.Equal(3, RunScene.Read(p => p.Props["runs"].AsInt32()));
+            Assert.False(LocalPlayer.Instance.isOnRun);
+            Assert.Equal("7", s_base.Counter.m_presitageTokenCount.text);
+
+            Assert.True(EngineLoop.RunUntil(() => s_base.Tokens.Cast<Transform>().Any(t => t.gameObject.activeSelf), 90));
+            Assert.True(EngineLoop.RunUntil(() => !GameAppStateManager.Instance.m_data.ShowingPrestigeTransition, 300));
+            Assert.Equal("32", s_base.Counter.m_presitageTokenCount.text);
+            Assert.Equal(40, s_base.Tokens.childCount);
+            Assert.DoesNotContain(s_base.Tokens.Cast<Transform>(), t => t.gameObject.activeSelf);
+        }
+    
+        [Fact]
+        public void CancellingTheFleeGoesBackToTheDayAndKeepsTheRun()
+        {
+            PrestigeScreen screen = Fleeing(20, 5);
+
+            screen.m_cancelButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(StagePlayScene.Current.Until(() => StagePlayScene.Current.State == "K_PRE_STAGE", 30));
+            Session.RunUntil(() => false, 0.5);
+
+            Assert.False(RunScene.IsOpen("Screen_Prestige"));
+            Assert.True(RunScene.Read(p => p.Props["on_run"].AsBoolean()));
+            Assert.Equal(2, RunScene.Read(p => p.Props["runs"].AsInt32()));
+            Assert.Equal("game_master", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void FleeingWithNothingEarnedAsksFirstThenEndsTheRun()
+        {
+            PrestigeScreen screen = Fleeing(0, 0);
+
+            screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
+            Assert.False(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
+            Assert.True(RunScene.IsOpen("Screen_Prompt"));
+            RunScene.Screens.transform.Find("Screen_Prompt/background_panel/navigation_panel/left_button").GetComponent<Button>().onClick.Invoke();
+            RunScene.WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
+
+            Assert.Equal(3, RunScene.Read(p => p.Props["runs"].AsInt32()));
+            Assert.Equal(7, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));
+            EngineLoop.Run(60);
+            Assert.False(GameAppStateManager.Instance.m_data.ShowingPrestigeTransition);
+            Assert.DoesNotContain(s_base.Tokens.Cast<Transform>(), t => t.gameObject.activeSelf);
+        }
+    }
+}
