@@ -48,7 +48,7 @@ public class FrontEndPopup : MonoBehaviour
 		
 		m_headingPanel.GetComponent<Text>().text = heading;
 		m_messagePanel.GetComponent<Text>().text = message;
-		m_button.GetComponentInChildren<Text>(true).text = button;
+		m_button.GetComponentInChildren<Text>().text = button;
 		m_handler = a_handler;
 
 		gameObject.SetActive(true);

@@ -57,11 +57,11 @@ public class FrontEndPopup3 : MonoBehaviour
 		m_headingPanel.GetComponent<Text>().text = heading;
 		m_messagePanel.GetComponent<Text>().text = message;
 		
-		m_button.GetComponentInChildren<Text>(true).text = button;
+		m_button.GetComponentInChildren<Text>().text = button;
 		// Either handler may be null; that button then only closes the popup.
 		m_handler = a_handler;
 		
-		m_button2.GetComponentInChildren<Text>(true).text = button2;
+		m_button2.GetComponentInChildren<Text>().text = button2;
 		m_handler2 = a_handler2;
 
 		gameObject.SetActive(true);

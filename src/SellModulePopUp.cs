@@ -19,8 +19,8 @@ public class SellModulePopup : MonoBehaviour
 
 		int price = TuningManager.Instance.playerTuning.moduleStats.sellCost;
 		// When the player cannot afford the sell cost, the confirm button leads to the gem store.
-		m_yesButton.gameObject.GetComponentInChildren<Text>(true).text = (LocalPlayer.Instance.premiumCurrency >= price) ? TextTableManager.Instance.GetText("$YES") : TextTableManager.Instance.GetText("$get_more_gems");
-		m_noButton.gameObject.GetComponentInChildren<Text>(true).text = TextTableManager.Instance.GetText("$NO");
+		m_yesButton.gameObject.GetComponentInChildren<Text>().text = (LocalPlayer.Instance.premiumCurrency >= price) ? TextTableManager.Instance.GetText("$YES") : TextTableManager.Instance.GetText("$get_more_gems");
+		m_noButton.gameObject.GetComponentInChildren<Text>().text = TextTableManager.Instance.GetText("$NO");
 
 		Color color = m_module.m_name.color;
 		// The module name keeps its displayed colour through a hex string passed into the

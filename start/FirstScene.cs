@@ -68,7 +68,7 @@ public static class FirstScene
         Child(info, "text_heading").AddComponent<Text>();
         Child(info, "text_message").AddComponent<Text>();
 
-        GameObject modal = Root("FrontEndModal", typeof(Canvas), typeof(FrontEndModal));
+        GameObject modal = Root("UI_FrontEndModal", typeof(Canvas), typeof(FrontEndModal));
         Popup(modal, "Screen_Popup", false).AddComponent<FrontEndPopup>();
         Popup(modal, "Screen_Popup2", false).AddComponent<FrontEndPopup2>();
         Popup(modal, "Screen_Popup_2_button", true).AddComponent<FrontEndPopup3>();

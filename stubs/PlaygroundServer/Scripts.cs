@@ -151,8 +151,8 @@ namespace PlaygroundServer
                 case "sellVanModule":
                 {
                     Map module = OwnedModule(p, Text(args, "id"));
+                    Spend(p, "premium_currency", Long(Sub(m_store.Tuning("player"), "modules"), "sell_cost"));
                     List(Sub(p.Props, "modules"), "owned").Remove(V(module));
-                    Give(p, "prestige_tokens", Long(Sub(m_store.Tuning("player"), "modules"), "sell_cost"));
                     return Ok();
                 }
                 case "purchaseVanUpgrade":

@@ -740,6 +740,7 @@ namespace Game.Tests
             ObjectPoolManager.Instance.CreatePool(prefab, container.transform, size, 100, true);
         }
 
+        /// <summary>The zombies bundle's prefabs for the server's zombie types (runners have their own control).</summary>
         public void ZombiePools(params string[] types)
         {
             foreach (string type in types)

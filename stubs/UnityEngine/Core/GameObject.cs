@@ -195,22 +195,26 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// Depth first from this object; without includeInactive it skips the objects switched off
+        /// below it, so a search started on an inactive object (a hidden popup) still finds its parts.
+        /// </summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (includeInactive || activeInHierarchy)
+            T found = GetComponent<T>();
+            if (found != null)
             {
-                T found = GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
+                return found;
             }
             foreach (Transform child in m_Transform.ChildrenSnapshot())
             {
-                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null)
+                if (includeInactive || child.gameObject.activeSelf)
                 {
-                    return found;
+                    found = child.gameObject.GetComponentInChildren<T>(includeInactive);
+                    if (found != null)
+                    {
+                        return found;
+                    }
                 }
             }
             return default(T);

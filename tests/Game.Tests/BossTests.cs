@@ -1,0 +1,174 @@
+using System;
+using System.Linq;
+using MsgPack;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.StagePlayScene;
+
+namespace Game.Tests
+{
+    public class BossTests : StagePlayTest
+    {
+        /// <summary>Plays the day's wave off (every zombie shot once it is on the road).</summary>
+        static bool ClearWave(StagePlayScene s, string until, int frames = 900)
+        {
+            return s.Until(() =>
+            {
+                if (s.State == until)
+                {
+                    return true;
+                }
+                foreach (ZombieControl z in s.Walking.Where(z => z.GetComponentInChildren<ShooterTargetScript>() != null && z.transform.position.x < 9.5f && !z.m_data.m_health.IsZero()))
+                {
+                    Shoot(z, 1000);
+                }
+                return false;
+            }, frames);
+        }
+
+        [Fact]
+        public void ABossWaveFollowsTheDaysWaveAndBeatingItWinsTheDay()
+        {
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            s.Continue();
+            s.PendBoss(Map("boss_type", "boss_wave", "boss_wave_data", Map(
+                "boss_wave_zombies", new MessagePackObject[] { Map("id", 2, "t", 0.5f, "s", 1f, "c", 2), Map("id", 2, "t", 1f, "s", 1f, "c", 2) },
+                "bt", "two tanks")).AsDictionary());
+            Assert.True(s.Zombies.m_bossIndicator.activeSelf);
+
+            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            Assert.True(s.Zombies.isZombieBossWave);
+            Assert.NotNull(s.Zombies.m_boss.GetComponent<BossWaveControl>());
+            Assert.True(UIManager.Instance.IsPopupActive());
+            Assert.True(s.Until(() => s.Walking.Count(z => z.name == "tank") == 2, 120));
+            Assert.Equal(40f, s.Walking.First(z => z.name == "tank").m_data.m_health.MaxHealth);
+
+            Assert.True(ClearWave(s, "K_COMPLETED", 300));
+            Assert.True(s.Stage.m_data.m_beatBoss);
+            Assert.Equal("two tanks", s.Stage.m_data.BossTemplateName);
+            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
+            Assert.Equal(1, LocalPlayer.Instance.currentStage);
+        }
+
+        [Fact]
+        public void TheTotemSummonerIsShieldedByItsTotemThrowsAtTheBarricadesAndFallsOnceItIsDown()
+        {
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            Pool(s.Zombies.transform, TotemSummoner(), 1);
+            Pool(s.Zombies.transform, Zombie<HandControl>("totem_hand"), 5);
+            s.Continue();
+            s.PendBoss(Map("boss_type", "totem_summoner", "totem_summoner_data", Map(
+                "boss_health", 100, "attack_damage", 7, "shot_damage_mod", 0.5f, "spawn_pos_x", 6, "spawn_pos_y", 0, "target_pos_x", -2, "target_pos_y", 0,
+                "warp_points", new MessagePackObject[] { Map("x", 6, "y", 0), Map("x", 5, "y", 2), Map("x", 5, "y", -2) },
+                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 1, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
+
+            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            TotemSummonerBossControl boss = s.Zombies.m_boss.GetComponent<TotemSummonerBossControl>();
+            Assert.Equal(new Vector2(6f, 0f), (Vector2)boss.transform.position);
+            HandControl totem = s.Walking.OfType<HandControl>().Single();
+            GameObject puppet = boss.transform.Find("puppet").gameObject;
+            GameObject body = boss.transform.Find("body").gameObject;
+
+            Assert.True(s.Until(() => puppet.activeSelf, 90));
+            puppet.GetComponent<Animator>().Play("power_idle");
+            EngineLoop.Run(2);
+            Assert.False(body.activeSelf);
+            Assert.True(s.Until(() => s.Walking.Any(z => z.name == "walker"), 150));
+
+            Assert.True(s.Until(() => puppet.GetComponent<Animator>().speed == 0f, 300));
+            puppet.GetComponent<Animator>().Play("power_attack_anticipation");
+            Assert.True(s.Until(() => s.Barriers.Sum(b => b.MaxHealth - b.CurrentHealth) > 0f, 300));
+            Assert.Equal(7f, s.Barriers.Sum(b => b.MaxHealth - b.CurrentHealth), 3);
+            puppet.GetComponent<Animator>().Play("power_idle");
+
+            Shoot(totem, 100);
+            Assert.True(s.Until(() => body.activeSelf, 10));
+            Shoot(boss, 25);
+            Assert.Equal(88f, boss.m_data.m_health.CurrentHealth);
+
+            Shoot(boss, 1000);
+            Assert.True(ClearWave(s, "K_COMPLETED", 300));
+            Assert.True(s.Stage.m_data.m_beatBoss);
+        }
+
+        [Fact]
+        public void TheBoomerKingTakesShotsAtItsDamageRateAndSendsItsMinions()
+        {
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            s.Continue();
+            s.PendBoss(Map("boss_type", "boomer_king", "boomer_king_data", Map(
+                "duration", 20f, "boss_health", 200, "attack_damage", 10, "shot_damage_mod", 0.5f,
+                "spawn_pos_x", 9, "spawn_pos_y", 0, "target_pos_x", -3, "target_pos_y", 0,
+                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 2, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
+
+            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            BoomerKingBossControl king = s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
+            Assert.Equal(0.6f, king.m_data.Speed, 3);
+            Assert.Equal(9f, king.transform.position.x);
+            Shoot(king, 25);
+            Assert.Equal(188f, king.m_data.m_health.CurrentHealth);
+            Assert.True(s.Until(() => s.Walking.Count(z => z.name == "walker") == 2, 240));
+        }
+
+        [Fact]
+        public void TheTreasureZombieShowsUpDropsItsCoinsAsItIsShotAndLeavesWhenKilled()
+        {
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            s.Continue();
+            s.Zombies.InitTreasureZombie(true, Map("h", 100, "coins_pre_drop", 2, "drops_from_shots", 4, "coins_death", 5, "coin_value", 3f,
+                "min_hidden_time", 1f, "max_hidden_time", 1f, "min_visible_time", 5f, "max_visible_time", 5f, "max_num_appearances", 2).AsDictionary());
+            GameObject treasure = s.Zombies.m_treasureZombie;
+            Assert.True(s.Until(() => treasure.transform.Find("puppet").gameObject.activeSelf, 120));
+            Assert.InRange(treasure.transform.position.x, 2f, 6f);
+
+            Func<int> coins = () => CoinManager.Instance.GetComponentsInChildren<CoinScript>().Length;
+            ShooterTargetScript target = treasure.GetComponentInChildren<ShooterTargetScript>();
+            target.OnShot(new Gun.SpecialBullet { Damage = 25 });
+            EngineLoop.Step();
+            Assert.Equal(2, coins());
+            target.OnShot(new Gun.SpecialBullet { Damage = 30 });
+            EngineLoop.Step();
+            Assert.Equal(4, coins());
+            target.OnShot(new Gun.SpecialBullet { Damage = 45 });
+            Assert.Equal(13, coins());
+            Assert.All(CoinManager.Instance.GetComponentsInChildren<CoinScript>(), c => Assert.Equal(3f, c.m_value));
+            Assert.True(s.Until(() => !treasure.activeSelf, 90));
+        }
+
+        [Fact]
+        public void ParatroopersDropInAndLeapersLeapAndEitherFallsDeadWhenShotInTheAir()
+        {
+            Session.LogIn();
+            using (Serve("zombie_types", new MessagePackObject[] { Map("id", "para", "h", 10, "a", 1, "v_f", 3f), Map("id", "leaper", "h", 10, "a", 1) },
+                "waves", new MessagePackObject[] { Map("id", 0, "t", 0.5f, "s", 1f, "c", 1), Map("id", 0, "t", 0.6f, "s", 1f, "c", 1), Map("id", 1, "t", 0.5f, "s", 1f, "c", 1, "v_i", 10f) }))
+            {
+                StagePlayScene s = StartRun(null, "bob");
+                Pool(s.Zombies.transform, Zombie<ParaZombieControl, ParaZombieView>("para"), 2);
+                Pool(s.Zombies.transform, Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 1);
+                s.Continue();
+                Assert.True(s.Until(() => s.Walking.Count == 3, 60));
+                ParaZombieControl[] paras = s.Walking.OfType<ParaZombieControl>().ToArray();
+                LeaperZombieControl leaper = s.Walking.OfType<LeaperZombieControl>().Single();
+                EngineLoop.Run(3);
+                Assert.True(paras[0].transform.position.y > 7f);
+                Assert.InRange(paras[0].transform.position.x, 1f, 5f);
+                float start = leaper.transform.position.y;
+                EngineLoop.Run(9);
+                Assert.True(leaper.transform.position.y > start);
+
+                Shoot(paras[1], 100);
+                Shoot(leaper, 100);
+                Assert.True(s.Until(() => s.Zombies.NumZombiesKilled() == 2, 120));
+                Assert.True(paras[1].transform.position.y < 7f);
+
+                Assert.True(s.Until(() => paras[0].transform.position.x < 1f, 300));
+                Shoot(paras[0], 100);
+                Assert.True(s.Until(() => s.State == "K_COMPLETED", 120));
+            }
+        }
+    }
+}
