@@ -89,7 +89,7 @@ namespace PlaygroundServer
                     StartRun(p, (List(args, "team") ?? new List<MessagePackObject>()).Where(id => id.IsRaw).Select(id => id.AsString()), Bool(args, "adsWatched"));
                     return Ok();
                 case "continueRun":
-                    return Ok(V(StageData(Long(p.Props, "stage"))));
+                    return Ok(V(StageData(Long(p.Props, "stage"), Long(p.Props, "stage") == Long(p.Props, "next_boss"))));
                 case "completedStage":
                     return CompletedStage(p, args);
                 case "completedRun":
@@ -301,8 +301,8 @@ namespace PlaygroundServer
             };
         }
 
-        /// <summary>continueRun's data: Data/rules.json "stage", zombie health grown by the day.</summary>
-        private Map StageData(long day)
+        /// <summary>continueRun's data: Data/rules.json "stage", zombie health grown by the day, its boss on a boss day.</summary>
+        private Map StageData(long day, bool bossDay)
         {
             Map stage = Sub(Rules, "stage");
             double scale = 1 + Double(stage, "health_growth") * day;
@@ -319,7 +319,7 @@ namespace PlaygroundServer
                 // The waves name their zombie type by this index.
                 types[i] = V(type);
             }
-            return new Map
+            Map data = new Map
             {
                 { "coinVal", stage["coinVal"] },
                 { "bonus", stage["bonus"] },
@@ -328,6 +328,11 @@ namespace PlaygroundServer
                 { "z", stage["waves"] },
                 { "tn", stage["template"] },
             };
+            if (bossDay)
+            {
+                data["boss"] = stage["boss"];
+            }
+            return data;
         }
 
         private Map CompletedStage(PlayerRecord p, Map args)
