@@ -1,7 +1,7 @@
 // The content of the startup scenes that the game's boot path finds, as Unity scenes would hold it, in its
 // plainest form: server_connect (the first scene) with the persistent singletons that the code looks up with
 // FindObjectOfType instead of creating them, front_end with the front-end screen and modal, and the
-// Spinner prefab of the Resources folder. Objects are made inactive and switched on at the end, so that every
+// Spinner prefab of the Resources folder (and blank placeholders for the hat prefabs). Objects are made inactive and switched on at the end, so that every
 // Awake finds the scene's other objects, as Unity calls Awake once the whole scene is loaded.
 using UnityEngine;
 using UnityEngine.Audio;
@@ -17,6 +17,11 @@ public static class FirstScene
         SceneManager.SceneBuilders[Name] = scene => BuildServerConnect();
         SceneManager.SceneBuilders["front_end"] = scene => BuildFrontEnd();
         Resources.PrefabBuilders["Spinner"] = BuildSpinner;
+        // The zombie hat prefabs, whose art is missing, as blank placeholders.
+        foreach (string zombie in new[] { "walker", "runner", "tank", "prince" })
+        {
+            Resources.PrefabBuilders["hats_" + zombie] = () => new GameObject("hats_" + zombie);
+        }
     }
 
     /// <summary>
