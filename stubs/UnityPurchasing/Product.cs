@@ -28,13 +28,5 @@ namespace UnityEngine.Purchasing
         }
 
         public ProductDefinition definition { get; private set; }
-
-        /// <summary>Set once a purchase of this product went through; null before.</summary>
-        public string transactionID { get; internal set; }
-
-        /// <summary>Set with transactionID: the store's proof of the purchase.</summary>
-        public string receipt { get; internal set; }
-
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 }

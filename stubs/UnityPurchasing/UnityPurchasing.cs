@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): the store. It answers unpaid: it sets up the products
-// it is given, and refuses every purchase with PurchasingUnavailable unless a test has called
-// ApproveNextPurchaseForTest(). Like a real store it answers a frame later, not inside the call.
+// it is given, and refuses every purchase with PurchasingUnavailable. Like a real store it answers a frame
+// later, not inside the call.
 using System;
 using System.Collections.Generic;
 
@@ -49,20 +49,10 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        private static int s_ApprovedPurchases;
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StandInStoreController controller = new StandInStoreController(listener, new ProductCollection(builder.products));
             StoreCallbacks.Post(() => listener.OnInitialized(controller, controller));
-        }
-
-        /// <summary>
-        /// Test hook, not Unity's: lets the next purchase go through as paid. Nothing in the game calls it.
-        /// </summary>
-        public static void ApproveNextPurchaseForTest()
-        {
-            s_ApprovedPurchases++;
         }
 
         private class StandInStoreController : IStoreController, IExtensionProvider
@@ -90,15 +80,7 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
-                if (s_ApprovedPurchases == 0)
-                {
-                    StoreCallbacks.Post(() => m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable));
-                    return;
-                }
-                s_ApprovedPurchases--;
-                product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
-                StoreCallbacks.Post(() => m_Listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                StoreCallbacks.Post(() => m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable));
             }
 
             /// <summary>Nothing is kept pending here, so a confirmation has nothing to finish.</summary>
