@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): 2D colliders and rigidbodies as plain state holders, layers by a
-// fixed table. No physics runs: casts find no hits and the OnTrigger/OnCollision messages are never sent.
+// Stand-in for the Unity engine (UnityEngine): 2D colliders as plain state holders, rigidbodies that move by
+// their velocity each physics step, layers by a fixed table. Nothing collides: casts find no hits and the
+// OnTrigger/OnCollision messages are never sent.
 
 namespace UnityEngine
 {
@@ -70,7 +71,13 @@ namespace UnityEngine
             m_Velocity += force / m_Mass * Time.fixedDeltaTime;
         }
 
-        /// <summary>Moves the body (its transform) there; with no physics step it moves at once.</summary>
+        /// <summary>The physics step: the body moves by its velocity (nothing collides).</summary>
+        internal void Step(float deltaTime)
+        {
+            transform.position += (Vector3)(m_Velocity * deltaTime);
+        }
+
+        /// <summary>Moves the body (its transform) there at once.</summary>
         public void MovePosition(Vector2 position)
         {
             transform.position = new Vector3(position.x, position.y, transform.position.z);

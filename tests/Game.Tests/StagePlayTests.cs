@@ -64,6 +64,8 @@ namespace Game.Tests
 
             Assert.True(s.Until(() => ann.m_data.CurrentTarget != null, 600));
             Assert.Same(s.Walking.OrderBy(z => z.transform.position.x).First().gameObject, ann.m_data.CurrentTarget);
+            // A kill drops coins, which the lost day waits for until they reach the wallet.
+            StagePlayScene.Shoot(s.Walking.Last(), 1000);
 
             s.Until(() =>
             {

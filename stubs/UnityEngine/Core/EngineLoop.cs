@@ -170,6 +170,16 @@ namespace UnityEngine
                 try
                 {
                     Send("FixedUpdate");
+                    foreach (GameObject go in s_GameObjects.ToArray())
+                    {
+                        if (go.activeInHierarchy)
+                        {
+                            foreach (Component c in go.m_Components.ToArray())
+                            {
+                                (c as Rigidbody2D)?.Step(Time.fixedDeltaTime);
+                            }
+                        }
+                    }
                 }
                 finally
                 {
