@@ -279,7 +279,8 @@ namespace PlaygroundServer
                 { "ammo", tuning["gunInitAmmoCount"] },
                 { "critical_chance", tuning["gunBaseCritChance"] },
                 { "critical_multiplier", tuning["gunCritDamMult"] },
-                { "fire_rate", tuning["attacksPerSecond"] },
+                // The stage's fire rate is the time between rounds.
+                { "fire_rate", (float)(1.0 / Double(tuning, "attacksPerSecond")) },
             };
             foreach (string key in new[] { "gunRoundsInBurst", "gunBulletsPerShot" }.Where(k => tuning.ContainsKey(k)))
             {
