@@ -80,82 +80,40 @@ public class TuningManager
         rarityTuning = new RarityTuning(Asset("rarity"));
         unlocks = new Unlocks(Asset("unlocks"));
 
-        survivorTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("survivors"))
-        {
-            survivorTuning.Add(kvp.Key.AsString(), new SurvivorTuning(kvp.Key.AsString(), kvp.Value.AsDictionary()));
-        }
-
-        passiveAbilityTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("passives"))
-        {
-            passiveAbilityTuning.Add(kvp.Key.AsString(), new PassiveAbilitytuning(kvp.Key.AsString(), kvp.Value.AsDictionary()));
-        }
-
-        activeAbilityTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("actives"))
-        {
-            activeAbilityTuning.Add(kvp.Key.AsString(), new ActiveAbilityTuning(kvp.Key.AsString(), kvp.Value.AsDictionary()));
-        }
-
-        inventoryTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("items"))
-        {
-            inventoryTuning.Add(kvp.Key.AsString(), new InventoryTuning(kvp.Value.AsDictionary()));
-        }
-
-        skuTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("skus"))
-        {
-            skuTuning.Add(kvp.Key.AsString(), new SkuTuning(kvp.Value.AsDictionary()));
-        }
-
-        moduleTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("modules"))
-        {
-            moduleTuning.Add(kvp.Key.AsString(), new ModuleTuning(kvp.Value.AsDictionary()));
-        }
-
-        challengeTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("challenges"))
-        {
-            challengeTuning.Add(kvp.Key.AsString(), new ChallengeTuning(kvp.Value.AsDictionary()));
-        }
-
-        dailyRewardTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("daily_rewards"))
-        {
-            dailyRewardTuning.Add(kvp.Key.AsString(), new DailyRewardTuning(kvp.Value.AsDictionary()));
-        }
-
-        calendarTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("calendars"))
-        {
-            calendarTuning.Add(kvp.Key.AsString(), new CalendarTuning(kvp.Value.AsList()));
-        }
-
-        storeFrontTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("storefronts"))
-        {
-            storeFrontTuning.Add(kvp.Key.AsString(), new StoreFrontTuning(kvp.Value.AsList()));
-        }
-
-        assetTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("assets"))
-        {
-            assetTuning.Add(kvp.Key.AsString(), new AssetTuning(kvp.Value.AsDictionary()));
-        }
+        Fill(survivorTuning, "survivors", (id, raw) => new SurvivorTuning(id, raw.AsDictionary()));
+        Fill(passiveAbilityTuning, "passives", (id, raw) => new PassiveAbilitytuning(id, raw.AsDictionary()));
+        Fill(activeAbilityTuning, "actives", (id, raw) => new ActiveAbilityTuning(id, raw.AsDictionary()));
+        Fill(inventoryTuning, "items", (id, raw) => new InventoryTuning(raw.AsDictionary()));
+        Fill(skuTuning, "skus", (id, raw) => new SkuTuning(raw.AsDictionary()));
+        Fill(moduleTuning, "modules", (id, raw) => new ModuleTuning(raw.AsDictionary()));
+        Fill(challengeTuning, "challenges", (id, raw) => new ChallengeTuning(raw.AsDictionary()));
+        Fill(dailyRewardTuning, "daily_rewards", (id, raw) => new DailyRewardTuning(raw.AsDictionary()));
+        Fill(calendarTuning, "calendars", (id, raw) => new CalendarTuning(raw.AsList()));
+        Fill(storeFrontTuning, "storefronts", (id, raw) => new StoreFrontTuning(raw.AsList()));
+        Fill(assetTuning, "assets", (id, raw) => new AssetTuning(raw.AsDictionary()));
 
         // Hats are keyed by sprite name: {day_min, day_max, spawn_rate, level (All or a Level name)}.
-        hatTuning.Clear();
-        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset("hats"))
+        Fill(hatTuning, "hats", (id, raw) =>
         {
-            MessagePackObjectDictionary hat = kvp.Value.AsDictionary();
-            hatTuning.Add(kvp.Key.AsString(), new HatTuning(
+            MessagePackObjectDictionary hat = raw.AsDictionary();
+            return new HatTuning(
                 hat["day_min"].AsInt32(),
                 hat["day_max"].AsInt32(),
                 hat["spawn_rate"].AsSingle(),
-                (HatLevelOption)Enum.Parse(typeof(HatLevelOption), hat["level"].AsString(), true)));
+                (HatLevelOption)Enum.Parse(typeof(HatLevelOption), hat["level"].AsString(), true));
+        });
+    }
+
+    /// <summary>
+    /// Refills a tuning table from the asset of that name: one entry per key, made by a_make from
+    /// the key and its value.
+    /// </summary>
+    private static void Fill<T>(Dictionary<string, T> a_table, string a_asset, Func<string, MessagePackObject, T> a_make)
+    {
+        a_table.Clear();
+        foreach (KeyValuePair<MessagePackObject, MessagePackObject> kvp in Asset(a_asset))
+        {
+            a_table.Add(kvp.Key.AsString(), a_make(kvp.Key.AsString(), kvp.Value));
         }
     }
 
