@@ -13,7 +13,7 @@ namespace Game.Tests
         static StagePlayScene Playing(float cooldown, params string[] team)
         {
             StagePlayScene run = RunScene.StartRun(team);
-            RunScene.Change(p =>
+            Change(p =>
             {
                 foreach (MessagePackObject member in p.Props["team"].AsList())
                 {

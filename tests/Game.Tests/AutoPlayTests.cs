@@ -77,7 +77,7 @@ namespace Game.Tests
             AutoButton(run).onClick.Invoke();
             Assert.Equal(AIMode.Play, AIManager.Instance.CurrentMode);
 
-            RunScene.Change(p => p.Props["auto_unlocked"] = false);
+            Change(p => p.Props["auto_unlocked"] = false);
             AutoButton(run).onClick.Invoke();
             Assert.Equal(AIMode.Play, AIManager.Instance.CurrentMode);
             Assert.Equal("PLAY", Label(run));
@@ -91,14 +91,14 @@ namespace Game.Tests
             StagePlayScene run = RunScene.StartRun(100, "ann", "bob");
             Assert.Equal(AIMode.AutoPlus, AIManager.Instance.CurrentMode);
 
-            RunScene.WaitFor(() => LocalPlayer.Instance.team.Values.All(m => m.gunLevel.currentLvl > 0));
+            WaitFor(() => LocalPlayer.Instance.team.Values.All(m => m.gunLevel.currentLvl > 0));
             Assert.True(LocalPlayer.Instance.coins < 100);
             Assert.True(RunScene.UpgradePanel("ann").m_purchaseSFX.activeSelf);
             Assert.True(RunScene.UpgradePanel("bob").m_purchaseSFX.activeSelf);
             Assert.True(LeaderUnderAI(run));
 
             EngineLoop.Run((int)(5.5f / EngineLoop.FrameTime));
-            RunScene.WaitFor(() => !run.Stage.m_data.IsPreStage);
+            WaitFor(() => !run.Stage.m_data.IsPreStage);
         }
 
         [Fact]
@@ -120,7 +120,7 @@ namespace Game.Tests
             Assert.True(buy.interactable);
 
             popup.OnBuyClick();
-            RunScene.WaitFor(() => RunScene.IsOpen("Screen_AutoPlayPlusUnlocked"));
+            WaitFor(() => RunScene.IsOpen("Screen_AutoPlayPlusUnlocked"));
 
             Assert.False(GameplayStateManager.Instance.Paused);
             Assert.True(LocalPlayer.Instance.autoPlusUnlocked);

@@ -1,3 +1,5 @@
+// The session helpers (Player, Change, Request, WaitFor) serve every test file.
+global using static Game.Tests.Session;
 using System;
 using UnityEngine;
 using Xunit;

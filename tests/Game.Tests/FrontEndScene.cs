@@ -56,22 +56,7 @@ namespace Game.Tests
         }
 
         /// <summary>The logged-in player as the server keeps it.</summary>
-        public static PlayerRecord Player
-        {
-            get { return Session.Server.Store.Players[Playground.App.Manager.LocalPlayer.Key]; }
-        }
 
-        /// <summary>Changes the player on the server, then lets the game see it (every reply carries the player).</summary>
-        public static void Change(Action<PlayerRecord> change)
-        {
-            lock (Session.Server.Store)
-            {
-                change(Player);
-            }
-            bool answered = false;
-            ConnectionManager.Instance.Request("timeTillTomorrow", null, r => answered = true, e => answered = true);
-            WaitFor(() => answered);
-        }
 
         public static MessagePackObject Map(params (string key, MessagePackObject value)[] entries)
         {
@@ -89,11 +74,6 @@ namespace Game.Tests
                 ("Passive", Map(("cl", 0), ("uc", 1))), ("Active", Map(("cl", 0), ("uc", 1))));
         }
 
-        /// <summary>Runs frames until the condition holds, failing the test after the time given.</summary>
-        public static void WaitFor(Func<bool> condition, double seconds = 5)
-        {
-            Assert.True(Session.RunUntil(condition, seconds), "Not reached in time. Last log lines:\n" + Session.LastLog);
-        }
 
         /// <summary>A button press as the player makes it: only an interactable, shown button reacts.</summary>
         public static void Press(Button button, Action wiredHandler = null)

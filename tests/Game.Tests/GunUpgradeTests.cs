@@ -22,7 +22,7 @@ namespace Game.Tests
             int step = int.Parse(ann.m_nextUpgradeText.text.TrimStart('+'));
 
             ann.m_buttonPurchase.onClick.Invoke();
-            RunScene.WaitFor(() => ann.m_levelText.text == "2");
+            WaitFor(() => ann.m_levelText.text == "2");
 
             Assert.Equal(90, LocalPlayer.Instance.coins);
             Assert.Equal(1, RunScene.Read(p => Member(p, 0)["cl"].AsInt32()));
@@ -46,10 +46,10 @@ namespace Game.Tests
             Assert.Equal("1", ann.m_levelText.text);
             Assert.False(ann.m_purchaseSFX.activeSelf);
 
-            RunScene.Change(p => p.Props["coins"] = 50);
+            Change(p => p.Props["coins"] = 50);
             Assert.True(ann.m_buttonPurchase.interactable);
             ann.m_buttonPurchase.onClick.Invoke();
-            RunScene.WaitFor(() => ann.m_levelText.text == "2");
+            WaitFor(() => ann.m_levelText.text == "2");
             Assert.Equal(40, LocalPlayer.Instance.coins);
         }
     }

@@ -66,7 +66,7 @@ namespace Game.Tests
 
         static void WaitForRows(LeaderboardsScreen screen, int count)
         {
-            MenuScene.WaitFor(() => screen.loopScrollRect.totalCount == count && Row(screen, "1") != null);
+            WaitFor(() => screen.loopScrollRect.totalCount == count && Row(screen, "1") != null);
         }
 
         [Fact]
@@ -83,7 +83,7 @@ namespace Game.Tests
 
             OpenFrontEndScreen.Instance.OpenLeaderboardsScreen();
             WaitForRows(screen, 5);
-            MenuScene.WaitFor(() => screen.m_personalRankText.text == "6");
+            WaitFor(() => screen.m_personalRankText.text == "6");
             LeaderboardsEntry first = Row(screen, "1");
             Assert.Equal("Player 0", first.m_nameText.text);
             Assert.Equal("20", first.m_dayText.text);
@@ -107,13 +107,13 @@ namespace Game.Tests
             OpenFrontEndScreen.Instance.OpenLeaderboardsScreen();
 
             screen.RankByKillCount();
-            MenuScene.WaitFor(() => Row(screen, "1") != null && Row(screen, "1").m_nameText.text == "Daily");
+            WaitFor(() => Row(screen, "1") != null && Row(screen, "1").m_nameText.text == "Daily");
             Assert.False(screen.m_killCountButton.GetComponent<Button>().interactable);
             Assert.True(screen.m_allTimeButton.GetComponent<Button>().interactable);
             Assert.Equal(MenuScene.Text("$lb_no_rank_position"), screen.m_personalRankText.text);
 
             screen.SetDuration(new GameObject("_w"));
-            MenuScene.WaitFor(() => Row(screen, "1") != null && Row(screen, "1").m_nameText.text == "Weekly");
+            WaitFor(() => Row(screen, "1") != null && Row(screen, "1").m_nameText.text == "Weekly");
             Assert.Equal(1, screen.loopScrollRect.totalCount);
         }
 
@@ -128,13 +128,13 @@ namespace Game.Tests
             }
             bool loaded = false;
             manager.GetLeaderboardsList("high", 1, 5, () => loaded = true);
-            MenuScene.WaitFor(() => loaded);
+            WaitFor(() => loaded);
             Assert.Equal("bob", manager.GetLeaderboard()["high"][0].spriteId[0]);
 
-            MenuScene.Change(p => p.Props["t_active"] = true);
+            Change(p => p.Props["t_active"] = true);
             loaded = false;
             manager.GetLeaderboardsList("high", 1, 5, () => loaded = true);
-            MenuScene.WaitFor(() => loaded);
+            WaitFor(() => loaded);
             Assert.Equal(new[] { "dex", "eli", "", "", "" }, manager.GetLeaderboard()["high"][0].spriteId);
         }
     }

@@ -19,28 +19,8 @@ namespace Game.Tests
     {
         // Server fixture ------------------------------------------------------------------------
 
-        public static PlayerRecord Player
-        {
-            get { return Session.Server.Store.Players[Playground.App.Manager.LocalPlayer.Key]; }
-        }
 
-        /// <summary>Changes the player on the server, then lets the game see it (any reply carries the player).</summary>
-        public static void Change(Action<PlayerRecord> change)
-        {
-            lock (Session.Server.Store)
-            {
-                change(Player);
-            }
-            Request("timeTillTomorrow");
-        }
 
-        /// <summary>Sends a request as the game does and waits for its answer.</summary>
-        public static void Request(string name, MessagePackObjectDictionary args = null)
-        {
-            bool answered = false;
-            ConnectionManager.Instance.Request(name, args, r => answered = true, e => answered = true);
-            WaitFor(() => answered);
-        }
 
         public static MessagePackObjectDictionary Prop(PlayerRecord p, string key)
         {
@@ -75,10 +55,6 @@ namespace Game.Tests
             }
         }
 
-        public static void WaitFor(Func<bool> condition, double seconds = 5)
-        {
-            Assert.True(Session.RunUntil(condition, seconds), "waited in vain. Last log lines:\n" + Session.LastLog);
-        }
 
         /// <summary>Frames of game time as fast as they run (timers, coroutines, invokes).</summary>
         public static void Seconds(float seconds)

@@ -17,7 +17,7 @@ namespace Game.Tests
             s_base = null;
             RunScene.Register("base_screen", s => s_base = RunScene.BuildBaseScreen());
             StagePlayScene run = RunScene.StartRun("ann");
-            RunScene.Change(p =>
+            Change(p =>
             {
                 p.Props["prestige_level_reward"] = levelReward;
                 p.Props["prestige_boss_reward"] = bossReward;
@@ -40,7 +40,7 @@ namespace Game.Tests
             screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
             Object.FindObjectOfType<UpsellPrestigePromptScreen>().CancelUpsell();
-            RunScene.WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
+            WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
 
             Assert.Equal(32, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));
             Assert.Equal(3, RunScene.Read(p => p.Props["runs"].AsInt32()));
@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.False(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
             Assert.True(RunScene.IsOpen("Screen_Prompt"));
             RunScene.Screens.transform.Find("Screen_Prompt/background_panel/navigation_panel/left_button").GetComponent<Button>().onClick.Invoke();
-            RunScene.WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
+            WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
 
             Assert.Equal(3, RunScene.Read(p => p.Props["runs"].AsInt32()));
             Assert.Equal(7, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));

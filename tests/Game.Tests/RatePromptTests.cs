@@ -21,7 +21,7 @@ namespace Game.Tests
         static RatePrompt LogIn(long timesShown, long timesBeaten)
         {
             Session.LogIn();
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["auto_unlocked"] = true;
                 p.Props["starting_stage"] = 1;
@@ -34,7 +34,7 @@ namespace Game.Tests
 
         static MessagePackObjectDictionary RateNew
         {
-            get { return MenuScene.Prop(MenuScene.Player, "rate_new"); }
+            get { return MenuScene.Prop(Player, "rate_new"); }
         }
 
         [Fact]
@@ -51,10 +51,10 @@ namespace Game.Tests
 
             prompt.buttonYes.onClick.Invoke();
             Assert.Equal(MenuScene.Text("$rate_prompt_desc_android"), prompt.message.text);
-            MenuScene.WaitFor(() => RateNew["timesShown"].AsInt32() == 1);
+            WaitFor(() => RateNew["timesShown"].AsInt32() == 1);
 
             prompt.buttonYes.onClick.Invoke();
-            MenuScene.WaitFor(() => RateNew["didReview"].AsBoolean());
+            WaitFor(() => RateNew["didReview"].AsBoolean());
             Assert.False(prompt.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt(RatePromptController.presentedPrefNew));
         }
@@ -69,7 +69,7 @@ namespace Game.Tests
             Assert.False(prompt.gameObject.activeSelf);
 
             Object.Destroy(controller);
-            MenuScene.Change(p => MenuScene.Prop(p, "rate_new")["timesScoreBeaten"] = 3);
+            Change(p => MenuScene.Prop(p, "rate_new")["timesScoreBeaten"] = 3);
             new GameObject("rate").AddComponent<RatePromptController>();
             MenuScene.Seconds(5f);
             Assert.True(prompt.gameObject.activeSelf);
@@ -79,7 +79,7 @@ namespace Game.Tests
         public void NoPromptBeforeTheVanEscort()
         {
             RatePrompt prompt = LogIn(0, 5);
-            MenuScene.Change(p => p.Props["starting_stage"] = 0);
+            Change(p => p.Props["starting_stage"] = 0);
             new GameObject("rate").AddComponent<RatePromptController>();
             MenuScene.Seconds(5f);
             Assert.False(prompt.gameObject.activeSelf);
@@ -97,8 +97,8 @@ namespace Game.Tests
             Assert.False(prompt.gameObject.activeSelf);
             Assert.Equal(0, PlayerPrefs.GetInt(RatePromptController.presentedPrefNew));
 
-            MenuScene.WaitFor(() => RateNew["timesShown"].AsInt32() == 1);
-            MenuScene.Request("timeTillTomorrow");
+            WaitFor(() => RateNew["timesShown"].AsInt32() == 1);
+            Request("timeTillTomorrow");
             OpenFrontEndScreen.Instance.OpenRatePrompt();
             prompt.buttonNo.onClick.Invoke();
             prompt.buttonNo.onClick.Invoke();
@@ -115,7 +115,7 @@ namespace Game.Tests
             MenuScene.Seconds(3f);
             Assert.Equal(0, PlayerPrefs.GetInt("sessions_to_wait"));
 
-            MenuScene.Change(p => p.Props["auto_unlocked"] = true);
+            Change(p => p.Props["auto_unlocked"] = true);
             new GameObject("dialog").AddComponent<RateDialogController>();
             MenuScene.Seconds(3f);
             Assert.Equal(3, PlayerPrefs.GetInt("sessions_to_wait"));

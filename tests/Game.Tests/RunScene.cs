@@ -37,10 +37,6 @@ namespace Game.Tests
 
         // Server fixture ------------------------------------------------------------------------
 
-        public static PlayerRecord Player
-        {
-            get { return Session.Server.Store.Players[Playground.App.Manager.LocalPlayer.Key]; }
-        }
 
         /// <summary>
         /// Logs in a returning player past the tutorials with ann and bob unlocked (ann at the level
@@ -78,17 +74,6 @@ namespace Game.Tests
             return new MessagePackObject(map);
         }
 
-        /// <summary>Changes the player on the server, then lets the game see it (any reply carries the player).</summary>
-        public static void Change(Action<PlayerRecord> change)
-        {
-            lock (Session.Server.Store)
-            {
-                change(Player);
-            }
-            bool answered = false;
-            ConnectionManager.Instance.Request("timeTillTomorrow", null, r => answered = true, e => answered = true);
-            WaitFor(() => answered);
-        }
 
         public static T Read<T>(Func<PlayerRecord, T> read)
         {
@@ -98,10 +83,6 @@ namespace Game.Tests
             }
         }
 
-        public static void WaitFor(Func<bool> condition, double seconds = 5)
-        {
-            Assert.True(Session.RunUntil(condition, seconds), "Timed out. Last log lines:\n" + Session.LastLog);
-        }
 
         // Scene registry ------------------------------------------------------------------------
 

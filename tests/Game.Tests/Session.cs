@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Playground;
+using PlaygroundServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -129,6 +130,36 @@ namespace Game.Tests
             }
             FreshSingletons();
             EngineLoop.Reset();
+        }
+
+        /// <summary>The logged-in player's record on the server stand-in.</summary>
+        public static PlayerRecord Player
+        {
+            get { return Server.Store.Players[Manager.LocalPlayer.Key]; }
+        }
+
+        /// <summary>Changes the player on the server, then lets the game see it (any reply carries the player).</summary>
+        public static void Change(Action<PlayerRecord> change)
+        {
+            lock (Server.Store)
+            {
+                change(Player);
+            }
+            Request("timeTillTomorrow");
+        }
+
+        /// <summary>Sends a request as the game does and waits for its answer.</summary>
+        public static void Request(string name, MsgPack.MessagePackObjectDictionary args = null)
+        {
+            bool answered = false;
+            ConnectionManager.Instance.Request(name, args, r => answered = true, e => answered = true);
+            WaitFor(() => answered);
+        }
+
+        /// <summary>Runs frames until the condition holds, failing the test after the time given.</summary>
+        public static void WaitFor(Func<bool> condition, double seconds = 5)
+        {
+            Assert.True(RunUntil(condition, seconds), "Not reached in time. Last log lines:\n" + LastLog);
         }
 
         /// <summary>The game's plain singletons start anew, as in a new process.</summary>

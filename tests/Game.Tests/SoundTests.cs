@@ -9,7 +9,7 @@ namespace Game.Tests
         {
             lock (Session.Server.Store)
             {
-                return StagePlayScene.Player.Props[key].AsString();
+                return Player.Props[key].AsString();
             }
         }
 

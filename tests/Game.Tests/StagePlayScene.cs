@@ -57,11 +57,6 @@ namespace Game.Tests
             };
         }
 
-        /// <summary>The logged-in player as the server keeps it.</summary>
-        public static PlaygroundServer.PlayerRecord Player
-        {
-            get { return Session.Server.Store.Players[Playground.App.Manager.LocalPlayer.Key]; }
-        }
 
         /// <summary>
         /// A returning player (one run done, tutorials done) with these survivors unlocked starts a

@@ -15,7 +15,7 @@ namespace Game.Tests
             LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
             lock (Session.Server.Store)
             {
-                StagePlayScene.Player.Props["next_crate"] = 0;
+                Player.Props["next_crate"] = 0;
             }
             s.Continue();
 
@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 300));
             Assert.Equal(1, LocalPlayer.Instance.currentStage);
             Assert.Equal(30, LocalPlayer.Instance.coins);
-            Assert.Equal(8, StagePlayScene.Player.Props["daily_obj"].AsDictionary()["prog"].AsInt32());
+            Assert.Equal(8, Player.Props["daily_obj"].AsDictionary()["prog"].AsInt32());
 
             s.Continue();
             Assert.True(s.Until(() => s.Walking.Count > 0, 60));

@@ -12,7 +12,7 @@ namespace Game.Tests
             RunScene.Register("team_select", s => scene = RunScene.BuildTeamSelect());
             RunScene.Register("game_master", s => { });
             GameAppStateManager.Instance.RequestTeam();
-            RunScene.WaitFor(() => scene != null && SceneManager.GetActiveScene().name == "team_select");
+            WaitFor(() => scene != null && SceneManager.GetActiveScene().name == "team_select");
             return scene;
         }
 
@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.Equal(expected.ToString(), scene.Builder.m_damageTextLabel.text);
 
             scene.Start.onClick.Invoke();
-            RunScene.WaitFor(() => SceneManager.GetActiveScene().name == "game_master");
+            WaitFor(() => SceneManager.GetActiveScene().name == "game_master");
 
             Assert.Equal(new[] { "bob", "ann" }, ServerTeam());
             Assert.True(LocalPlayer.Instance.isOnRun);
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.True(scene.Drag("ann", 0));
 
             scene.Start.onClick.Invoke();
-            RunScene.WaitFor(() => RunScene.IsOpen("Screen_UpsellVanPrompt"));
+            WaitFor(() => RunScene.IsOpen("Screen_UpsellVanPrompt"));
 
             Assert.True(LocalPlayer.Instance.vanAdBonus > 0);
             Assert.False(RunScene.Read(p => p.Props["on_run"].AsBoolean()));

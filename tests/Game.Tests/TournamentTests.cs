@@ -26,11 +26,11 @@ namespace Game.Tests
         {
             Session.LogIn();
             MenuScene.ClearBoards();
-            MenuScene.Change(p => p.Props["prestige_tokens"] = tokens);
+            Change(p => p.Props["prestige_tokens"] = tokens);
             MenuScene.FrontEnd();
             if (join)
             {
-                MenuScene.Request("joinTournament");
+                Request("joinTournament");
             }
             return Tournaments();
         }
@@ -88,7 +88,7 @@ namespace Game.Tests
             try
             {
                 request();
-                MenuScene.WaitFor(() => screen != null);
+                WaitFor(() => screen != null);
             }
             finally
             {
@@ -120,7 +120,7 @@ namespace Game.Tests
         public void PayingTheEntryJoinsTheRunningTournament()
         {
             TournamentsManager manager = LogIn(120);
-            MenuScene.WaitFor(() => manager.state == TournamentState.Active);
+            WaitFor(() => manager.state == TournamentState.Active);
             TournamentsScreen screen = Enter(GameAppStateManager.Instance.RequestTournaments);
             Assert.EndsWith(" DAYS", manager.timer);
             Assert.True(screen.join.gameObject.activeSelf);
@@ -129,7 +129,7 @@ namespace Game.Tests
             screen.join.onClick.Invoke();
             Assert.True(screen.joinPrompt.gameObject.activeSelf);
             screen.joinPrompt.yesButton.onClick.Invoke();
-            MenuScene.WaitFor(() => !screen.joinPrompt.gameObject.activeSelf);
+            WaitFor(() => !screen.joinPrompt.gameObject.activeSelf);
 
             Assert.True(LocalPlayer.Instance.PaidForTournament);
             Assert.True(LocalPlayer.Instance.ActiveInTournament);
@@ -168,7 +168,7 @@ namespace Game.Tests
             Assert.Equal(TournamentState.None, manager.state);
 
             Stats.end = now + 86400000;
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["t_id"] = "an_earlier_one";
                 p.Props["t_active"] = true;
@@ -182,7 +182,7 @@ namespace Game.Tests
         public void JoinPromptRefusesYesWithoutTheTokensAndClosesWhenTheTournamentEnds()
         {
             TournamentsManager manager = LogIn(10);
-            MenuScene.WaitFor(() => manager.state == TournamentState.Active);
+            WaitFor(() => manager.state == TournamentState.Active);
             TournamentJoinPrompt prompt = JoinPrompt(null);
             prompt.gameObject.SetActive(true);
             Assert.False(prompt.yesButton.interactable);
@@ -199,12 +199,12 @@ namespace Game.Tests
         {
             TournamentsManager manager = LogIn(50, join: true);
             Assert.True(LocalPlayer.Instance.ActiveInTournament);
-            MenuScene.WaitFor(() => manager.state == TournamentState.Active);
+            WaitFor(() => manager.state == TournamentState.Active);
             TournamentLeavePrompt prompt = LeavePrompt(null);
             prompt.gameObject.SetActive(true);
 
             prompt.yesButton.onClick.Invoke();
-            MenuScene.WaitFor(() => SceneManager.GetActiveScene().name == "base_screen");
+            WaitFor(() => SceneManager.GetActiveScene().name == "base_screen");
             Assert.False(LocalPlayer.Instance.ActiveInTournament);
             Assert.True(LocalPlayer.Instance.PaidForTournament);
             Assert.True(InputEnabled);
@@ -214,7 +214,7 @@ namespace Game.Tests
         public void EndingTournamentPromptsTheActivePlayerToLeave()
         {
             TournamentsManager manager = LogIn(50, join: true);
-            MenuScene.WaitFor(() => manager.state == TournamentState.Active);
+            WaitFor(() => manager.state == TournamentState.Active);
             TournamentsScreen screen = Enter(GameAppStateManager.Instance.RequestBase);
             MenuScene.Seconds(2.5f);
             Assert.False(OpenFrontEndScreen.Instance.IsScreenOpen("Screen_Prompt"));
@@ -228,7 +228,7 @@ namespace Game.Tests
             Assert.True(InputEnabled);
 
             OpenFrontEndScreen.Instance.transform.Find("Screen_Prompt/background_panel/navigation_panel/center_button").GetComponent<Button>().onClick.Invoke();
-            MenuScene.WaitFor(() => SceneManager.GetActiveScene().name == "base_screen");
+            WaitFor(() => SceneManager.GetActiveScene().name == "base_screen");
             Assert.False(LocalPlayer.Instance.ActiveInTournament);
         }
 
@@ -245,7 +245,7 @@ namespace Game.Tests
 
             results.m_claimBtn.onClick.Invoke();
             Assert.False(InputEnabled);
-            MenuScene.WaitFor(() => LocalPlayer.Instance.ClaimedTournamentReward);
+            WaitFor(() => LocalPlayer.Instance.ClaimedTournamentReward);
             Assert.Equal(100 + 20, LocalPlayer.Instance.prestigeTokens);
             Assert.Equal(70, LocalPlayer.Instance.premiumCurrency);
             Assert.True(LocalPlayer.Instance.survivors["dex"].unlocked);
@@ -263,7 +263,7 @@ namespace Game.Tests
             TournamentResultScreen results = Results();
 
             results.m_claimBtn.onClick.Invoke();
-            MenuScene.WaitFor(() => InputEnabled);
+            WaitFor(() => InputEnabled);
             Assert.False(LocalPlayer.Instance.ClaimedTournamentReward);
             Assert.Equal(0, LocalPlayer.Instance.prestigeTokens);
             Assert.True(results.m_claimBtn.gameObject.activeSelf);

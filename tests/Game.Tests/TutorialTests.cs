@@ -15,7 +15,7 @@ namespace Game.Tests
         /// <summary>A first run on the day given (the stage is the day less one).</summary>
         static void FirstRunOnDay(int day)
         {
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["on_run"] = true;
                 p.Props["stage"] = day - 1;
@@ -34,8 +34,8 @@ namespace Game.Tests
             Assert.True(TutorialManager.Instance.CrateStarted);
             Assert.True(view.m_cratesButton.activeSelf);
             Assert.False(InputEnabled);
-            MenuScene.WaitFor(() => LocalPlayer.Instance.tutorialCrateDone);
-            Assert.True(MenuScene.Player.Props["tutorial"].AsDictionary()["crate"].AsBoolean());
+            WaitFor(() => LocalPlayer.Instance.tutorialCrateDone);
+            Assert.True(Player.Props["tutorial"].AsDictionary()["crate"].AsBoolean());
 
             TutorialScreen modal = MenuScene.TutorialModal;
             MenuScene.Seconds(1.9f);
@@ -56,10 +56,10 @@ namespace Game.Tests
         public void UpgradeScreenGivesTheLessonOfTheDay()
         {
             Session.LogIn();
-            MenuScene.Change(p => p.Props["s_bob"].AsDictionary()["unlocked"] = true);
-            MenuScene.Request("startRun", new MessagePackObjectDictionary { { "team", new MessagePackObject(new[] { new MessagePackObject("bob") }) } });
+            Change(p => p.Props["s_bob"].AsDictionary()["unlocked"] = true);
+            Request("startRun", new MessagePackObjectDictionary { { "team", new MessagePackObject(new[] { new MessagePackObject("bob") }) } });
             FirstRunOnDay(2);
-            MenuScene.Change(p => p.Props["coins"] = 1000000);
+            Change(p => p.Props["coins"] = 1000000);
             MenuScene.FrontEnd(tutorials: true);
             StageView view = MenuScene.Stage();
             Transform lesson = view.m_upgradeHUD.transform.Find("Screen_TutorialUpgrade");
@@ -85,7 +85,7 @@ namespace Game.Tests
         public void BaseScreenRunsTheBookLessonBeforeTheVanLesson()
         {
             Session.LogIn();
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["runs"] = 1;
                 p.Props["highest_stage"] = 9;
@@ -111,7 +111,7 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.Equal(MenuScene.Text("$book_intro_message"), MenuScene.Message(MenuScene.TutorialModal));
 
-            MenuScene.Change(p => p.Props["s_bob"] = new MessagePackObject(new MessagePackObjectDictionary
+            Change(p => p.Props["s_bob"] = new MessagePackObject(new MessagePackObjectDictionary
             {
                 { "unlocked", true }, { "rank_cl", 0 }, { "level_cl", 1 }, { "level_uc", 1 },
                 { "Passive", new MessagePackObject(new MessagePackObjectDictionary { { "cl", 0 }, { "uc", 1 } }) },
@@ -121,12 +121,12 @@ namespace Game.Tests
             Assert.NotNull(TutorialManager.Instance.VanTutorial);
             Assert.False(survivors.activeSelf);
             Assert.True(van.activeSelf);
-            MenuScene.WaitFor(() => MenuScene.Player.Props["tutorial"].AsDictionary()["van"].AsBoolean());
+            WaitFor(() => Player.Props["tutorial"].AsDictionary()["van"].AsBoolean());
 
             GameAppStateManager.Instance.m_gameEvent.OnFrontEndMenu(GameEvent.FEScreen.Van, true);
             Assert.Equal(TutorialVan.State.Info, TutorialManager.Instance.VanTutorial.VanState);
             Assert.False(back.activeSelf);
-            MenuScene.Change(p => p.Props["starting_stage"] = 1);
+            Change(p => p.Props["starting_stage"] = 1);
             EngineLoop.Step();
             Assert.True(survivors.activeSelf && van.activeSelf && start.interactable);
             MenuScene.Seconds(0.6f);

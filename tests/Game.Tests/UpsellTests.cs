@@ -31,7 +31,7 @@ namespace Game.Tests
         public void TreasureZombieRewardIsGrantedWhenNoAdComes()
         {
             Session.LogIn();
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["tz_reward"] = 40;
                 p.Props["tz_premium"] = true;
@@ -69,7 +69,7 @@ namespace Game.Tests
             Assert.True(reward.gameObject.activeSelf);
             Assert.False(reward.m_okBtn.activeSelf);
 
-            MenuScene.WaitFor(() => reward.m_okBtn.activeSelf);
+            WaitFor(() => reward.m_okBtn.activeSelf);
             Assert.Equal("YOU'VE EARNED <color=#00FDFB>40 GEMS</color> FROM WATCHING THAT VIDEO!", reward.m_currencyBonusText.text);
             Assert.Equal(20 + 40, LocalPlayer.Instance.premiumCurrency);
             reward.DismissPrompt();
@@ -95,15 +95,15 @@ namespace Game.Tests
             Assert.True(Data.UserWatchedCrateAd);
 
             AdTimeout.Find("background_panel/navigation_panel/Button").GetComponent<Button>().onClick.Invoke();
-            MenuScene.WaitFor(() => MenuScene.Player.Props.ContainsKey("free_crate_tc"));
-            Assert.Equal(3, MenuScene.Player.Props.Where(kv => kv.Key.AsString().StartsWith("inv_manual_")).Sum(kv => kv.Value.AsInt32()));
+            WaitFor(() => Player.Props.ContainsKey("free_crate_tc"));
+            Assert.Equal(3, Player.Props.Where(kv => kv.Key.AsString().StartsWith("inv_manual_")).Sum(kv => kv.Value.AsInt32()));
         }
 
         [Fact]
         public void PrestigeUpsellTimeoutStillDoublesTheMedals()
         {
             Session.LogIn();
-            MenuScene.Change(p =>
+            Change(p =>
             {
                 p.Props["prestige_level_reward"] = 10;
                 p.Props["prestige_boss_reward"] = 4;
