@@ -60,6 +60,7 @@ namespace PlaygroundServer
             result = Error.OK;
             try
             {
+                m_store.NewDay(p);
                 return Run(p, name, args);
             }
             catch (Refused refused)
@@ -89,7 +90,7 @@ namespace PlaygroundServer
                     StartRun(p, (List(args, "team") ?? new List<MessagePackObject>()).Where(id => id.IsRaw).Select(id => id.AsString()), Bool(args, "adsWatched"));
                     return Ok();
                 case "continueRun":
-                    return Ok(V(StageData(Long(p.Props, "stage"), Long(p.Props, "stage") == Long(p.Props, "next_boss"))));
+                    return Ok(V(StageData(p)));
                 case "completedStage":
                     return CompletedStage(p, args);
                 case "completedRun":
@@ -124,6 +125,7 @@ namespace PlaygroundServer
                         throw Declined("not_ready");
                     }
                     daily["done"] = true;
+                    daily["day"] = Store.Today();
                     Give(p, "premium_currency", Long(Sub(m_store.Tuning("challenges"), Text(daily, "id")), "reward"));
                     return Ok();
                 }
@@ -146,6 +148,10 @@ namespace PlaygroundServer
                     Spend(p, "prestige_tokens", Long(module, "cost"));
                     Add(module, "lvl", 1);
                     module["cost"] = Grow(Long(module, "cost"));
+                    if (Text(module, "id") == "van_distance")
+                    {
+                        RaiseVanLevel(p);
+                    }
                     return Ok();
                 }
                 case "sellVanModule":
@@ -156,7 +162,14 @@ namespace PlaygroundServer
                     return Ok();
                 }
                 case "purchaseVanUpgrade":
-                    Add(p.Props, "inv_" + Text(args, "upgradeId"), 1);
+                    if (Text(args, "upgradeId") == "VanLevel")
+                    {
+                        RaiseVanLevel(p);
+                    }
+                    else
+                    {
+                        Add(p.Props, "inv_" + Text(args, "upgradeId"), 1);
+                    }
                     return Ok();
                 case "joinTournament":
                 {
@@ -262,8 +275,8 @@ namespace PlaygroundServer
             p.Props["van_ad_bonus"] = 0;
             p.Props["prestige_level_reward"] = 0;
             p.Props["prestige_boss_reward"] = 0;
-            // next_* are 0-based days.
-            p.Props["next_boss"] = stage + Long(Rules, "boss_every") - 1;
+            // next_* are 0-based days; a boss comes on every boss_every-th day of the count.
+            p.Props["next_boss"] = stage + Long(Rules, "boss_every") - 1 - stage % Long(Rules, "boss_every");
             p.Props["next_prestige"] = stage + Long(Rules, "prestige_every") - 1;
             p.Props["next_crate"] = stage + Long(Rules, "crate_every") - 1;
         }
@@ -302,38 +315,69 @@ namespace PlaygroundServer
             };
         }
 
-        /// <summary>continueRun's data: Data/rules.json "stage", zombie health grown by the day, its boss on a boss day.</summary>
-        private Map StageData(long day, bool bossDay)
+        /// <summary>
+        /// continueRun's data: Data/rules.json "stage", zombie health grown by the day. On a boss day
+        /// (next_boss) the rules' bosses come in turn, one each boss_every days; on other days every
+        /// special_zombies.every days (from .at) one special kind in turn joins the waves. Every
+        /// treasure_zombie.every days (from .at) the treasure zombie comes, its reward (gems on every
+        /// premium_every-th such day, coins otherwise) set for its upsell.
+        /// </summary>
+        private Map StageData(PlayerRecord p)
         {
+            long day = Long(p.Props, "stage");
             Map stage = Sub(Rules, "stage");
             double scale = 1 + Double(stage, "health_growth") * day;
-            Map types = new Map();
-            IList<MessagePackObject> list = List(stage, "zombie_types");
-            for (int i = 0; i < list.Count; i++)
-            {
-                Map type = new Map();
-                foreach (KeyValuePair<MessagePackObject, MessagePackObject> pair in list[i].AsDictionary())
-                {
-                    type[pair.Key] = pair.Value;
-                }
-                type["h"] = Double(type, "h") * scale;
-                // The waves name their zombie type by this index.
-                types[i] = V(type);
-            }
+            List<MessagePackObject> list = List(stage, "zombie_types").ToList();
+            List<MessagePackObject> waves = List(stage, "waves").ToList();
             Map data = new Map
             {
                 { "coinVal", stage["coinVal"] },
                 { "bonus", stage["bonus"] },
                 { "c", stage["c"] },
-                { "zT", V(types) },
-                { "z", stage["waves"] },
                 { "tn", stage["template"] },
             };
-            if (bossDay)
+            if (day == Long(p.Props, "next_boss"))
             {
-                data["boss"] = stage["boss"];
+                IList<MessagePackObject> bosses = List(stage, "bosses");
+                data["boss"] = bosses[(int)(day / Long(Rules, "boss_every") % bosses.Count)];
+            }
+            else if (OnDay(Sub(stage, "special_zombies"), day))
+            {
+                Map special = Sub(stage, "special_zombies");
+                IList<MessagePackObject> kinds = List(special, "kinds");
+                Map kind = kinds[(int)(day / Long(special, "every") % kinds.Count)].AsDictionary();
+                foreach (MessagePackObject wave in List(kind, "waves"))
+                {
+                    Map spawn = Copy(wave.AsDictionary());
+                    spawn["id"] = list.Count;
+                    waves.Add(V(spawn));
+                }
+                list.Add(kind["type"]);
+            }
+            Map types = new Map();
+            for (int i = 0; i < list.Count; i++)
+            {
+                Map type = Copy(list[i].AsDictionary());
+                type["h"] = Double(type, "h") * scale;
+                // The waves name their zombie type by this index.
+                types[i] = V(type);
+            }
+            data["zT"] = V(types);
+            data["z"] = V(waves);
+            Map treasure = Sub(stage, "treasure_zombie");
+            if (OnDay(treasure, day))
+            {
+                data["tZ"] = treasure["data"];
+                p.Props["tz_reward"] = Long(treasure, "reward");
+                p.Props["tz_premium"] = day / Long(treasure, "every") % Long(treasure, "premium_every") == Long(treasure, "premium_every") - 1;
             }
             return data;
+        }
+
+        /// <summary>Whether the day is one of a rule's days: every .every days from day .at.</summary>
+        private static bool OnDay(Map rule, long day)
+        {
+            return rule != null && day % Long(rule, "every") == Long(rule, "at");
         }
 
         private Map CompletedStage(PlayerRecord p, Map args)
@@ -368,7 +412,12 @@ namespace PlaygroundServer
                 long done = Long(p.Props, "stage");
                 long stage = done + 1;
                 p.Props["stage"] = stage;
-                p.Props["highest_stage"] = Math.Max(stage, Long(p.Props, "highest_stage"));
+                if (stage > Long(p.Props, "highest_stage"))
+                {
+                    // A new best day: the rate prompt counts them.
+                    Add(Sub(p.Props, "rate_new"), "timesScoreBeaten", 1);
+                    p.Props["highest_stage"] = stage;
+                }
                 p.Props["prestige_level_reward"] = (stage - Long(p.Props, "starting_stage")) * Long(Rules, "prestige_per_stage");
                 if (done >= Long(p.Props, "next_crate"))
                 {
@@ -377,6 +426,7 @@ namespace PlaygroundServer
                 }
                 if (done >= Long(p.Props, "next_boss"))
                 {
+                    Add(p.Props, "prestige_boss_reward", Long(Rules, "prestige_per_boss"));
                     Add(p.Props, "next_boss", Long(Rules, "boss_every"));
                 }
                 if (done >= Long(p.Props, "next_prestige"))
@@ -503,6 +553,21 @@ namespace PlaygroundServer
             owned.Insert(0, V(new Map { { "id", left[Random.Shared.Next(left.Count)] }, { "cost", Long(Rules, "module_upgrade_cost") }, { "lvl", 1 } }));
             p.Props["van_module_cost"] = Grow(Long(p.Props, "van_module_cost"));
             return Ok();
+        }
+
+        /// <summary>
+        /// One van level (inv_VanLevel): the van reaches tuning van.init_level_bonus days at the first
+        /// level and per_level_bonus more at each next one, and the next run starts there.
+        /// </summary>
+        private void RaiseVanLevel(PlayerRecord p)
+        {
+            Map van = Sub(m_store.Tuning("player"), "van");
+            Add(p.Props, "inv_VanLevel", 1);
+            p.Props["starting_stage"] = Long(van, "init_level_bonus") + Long(van, "per_level_bonus") * (Long(p.Props, "inv_VanLevel") - 1);
+            if (!Bool(p.Props, "on_run"))
+            {
+                p.Props["stage"] = p.Props["starting_stage"];
+            }
         }
 
         private Map OwnedModule(PlayerRecord p, string id)
@@ -762,6 +827,16 @@ namespace PlaygroundServer
         private static MessagePackObject V(List<MessagePackObject> list)
         {
             return new MessagePackObject(list);
+        }
+
+        private static Map Copy(Map map)
+        {
+            Map copy = new Map();
+            foreach (KeyValuePair<MessagePackObject, MessagePackObject> pair in map)
+            {
+                copy[pair.Key] = pair.Value;
+            }
+            return copy;
         }
 
         private static MessagePackObject Get(Map map, string key)

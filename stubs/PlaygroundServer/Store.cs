@@ -99,6 +99,47 @@ namespace PlaygroundServer
                     calendar["st"] = Today() - progress;
                 }
             }
+            NewDay(player);
+        }
+
+        /// <summary>
+        /// On a day after its claim, a claimed daily challenge (daily_obj, claimed on day "day")
+        /// gives way to the next challenge of the tuning in turn, and a finished calendar (dc_cal) to
+        /// the next calendar, starting today.
+        /// </summary>
+        public void NewDay(PlayerRecord player)
+        {
+            MessagePackObject value;
+            if (player.Props.TryGetValue("daily_obj", out value) && value.AsDictionary()["done"].AsBoolean()
+                && value.AsDictionary().ContainsKey("day") && value.AsDictionary()["day"].AsInt64() < Today())
+            {
+                MessagePackObjectDictionary challenges = Tuning("challenges");
+                string id = Next(challenges, value.AsDictionary()["id"].AsString());
+                player.Props["daily_obj"] = new MessagePackObject(new MessagePackObjectDictionary
+                {
+                    { "id", id }, { "done", false }, { "prog", 0 }, { "req", challenges[id].AsDictionary()["required"] },
+                });
+            }
+            if (player.Props.TryGetValue("dc_cal", out value))
+            {
+                MessagePackObjectDictionary calendar = value.AsDictionary();
+                MessagePackObjectDictionary calendars = Tuning("calendars");
+                string id = calendar["id"].AsString();
+                long progress = calendar["prog"].AsInt64();
+                if (calendars.ContainsKey(id) && progress >= calendars[id].AsList().Count && calendar["st"].AsInt64() + progress - 1 < Today())
+                {
+                    calendar["id"] = Next(calendars, id);
+                    calendar["prog"] = 0;
+                    calendar["st"] = Today();
+                }
+            }
+        }
+
+        /// <summary>The key after this one in the map's order, the first after the last.</summary>
+        private static string Next(MessagePackObjectDictionary map, string key)
+        {
+            List<string> keys = map.Keys.Select(k => k.AsString()).ToList();
+            return keys[(keys.IndexOf(key) + 1) % keys.Count];
         }
 
         public PayloadPlayer Payload(PlayerRecord player)
@@ -168,15 +209,18 @@ namespace PlaygroundServer
 
         // Data --------------------------------------------------------------------------------
 
-        /// <summary>Days since 1970 (UTC).</summary>
+        /// <summary>How far the server's clock runs ahead of the machine's, in ms; moved on, it stands for a later day.</summary>
+        public static long ClockAhead;
+
+        /// <summary>Days since 1970 (UTC), by the server's clock.</summary>
         public static long Today()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 86400000;
+            return Now() / 86400000;
         }
 
         public static long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ClockAhead;
         }
 
         public static byte[] Pack(MessagePackObject value)
