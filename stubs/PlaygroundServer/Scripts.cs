@@ -317,7 +317,7 @@ namespace PlaygroundServer
 
         /// <summary>
         /// continueRun's data: Data/rules.json "stage", zombie health grown by the day. On a boss day
-        /// (next_boss) the rules' bosses come in turn, one each boss_every days; on other days every
+        /// the rules' bosses come in turn; on other days every
         /// special_zombies.every days (from .at) one special kind in turn joins the waves. Every
         /// treasure_zombie.every days (from .at) the treasure zombie comes, its reward (gems on every
         /// premium_every-th such day, coins otherwise) set for its upsell.
@@ -336,7 +336,7 @@ namespace PlaygroundServer
                 { "c", stage["c"] },
                 { "tn", stage["template"] },
             };
-            if (day == Long(p.Props, "next_boss"))
+            if (BossDay(day))
             {
                 IList<MessagePackObject> bosses = List(stage, "bosses");
                 data["boss"] = bosses[(int)(day / Long(Rules, "boss_every") % bosses.Count)];
@@ -372,6 +372,12 @@ namespace PlaygroundServer
                 p.Props["tz_premium"] = day / Long(treasure, "every") % Long(treasure, "premium_every") == Long(treasure, "premium_every") - 1;
             }
             return data;
+        }
+
+        /// <summary>Every boss_every-th day of the count (0-based days 4, 9, ... for 5) brings a boss.</summary>
+        private bool BossDay(long day)
+        {
+            return (day + 1) % Long(Rules, "boss_every") == 0;
         }
 
         /// <summary>Whether the day is one of a rule's days: every .every days from day .at.</summary>
@@ -424,10 +430,10 @@ namespace PlaygroundServer
                     crates.Add(V(OpenCrate(p, CrateRules(Text(Rules, "stage_crate")))));
                     Add(p.Props, "next_crate", Long(Rules, "crate_every"));
                 }
-                if (done >= Long(p.Props, "next_boss"))
+                if (BossDay(done))
                 {
                     Add(p.Props, "prestige_boss_reward", Long(Rules, "prestige_per_boss"));
-                    Add(p.Props, "next_boss", Long(Rules, "boss_every"));
+                    p.Props["next_boss"] = done + Long(Rules, "boss_every");
                 }
                 if (done >= Long(p.Props, "next_prestige"))
                 {

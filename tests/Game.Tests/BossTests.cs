@@ -9,62 +9,50 @@ namespace Game.Tests
 {
     public class BossTests : StagePlayTest
     {
-        /// <summary>Plays the day's wave off (every zombie shot once it is on the road).</summary>
-        static bool ClearWave(StagePlayScene s, string until, int frames = 900)
+        /// <summary>A run on the day given (0-based), its pools for the day's boss made first.</summary>
+        static StagePlayScene RunOnDay(int day, Action<StagePlayScene> pools = null)
         {
-            return s.Until(() =>
-            {
-                if (s.State == until)
-                {
-                    return true;
-                }
-                foreach (ZombieControl z in s.Walking.Where(z => z.GetComponentInChildren<ShooterTargetScript>() != null && z.transform.position.x < 9.5f && !z.m_data.m_health.IsZero()))
-                {
-                    Shoot(z, 1000);
-                }
-                return false;
-            }, frames);
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            FromDay(day, "bob");
+            pools?.Invoke(s);
+            s.Continue();
+            return s;
         }
 
         [Fact]
         public void ABossWaveFollowsTheDaysWaveAndBeatingItWinsTheDay()
         {
-            Session.LogIn();
-            StagePlayScene s = StartRun(null, "bob");
-            s.Continue();
-            s.PendBoss(Map("boss_type", "boss_wave", "boss_wave_data", Map(
-                "boss_wave_zombies", new MessagePackObject[] { Map("id", 2, "t", 0.5f, "s", 1f, "c", 2), Map("id", 2, "t", 1f, "s", 1f, "c", 2) },
-                "bt", "two tanks")).AsDictionary());
+            // The fifth day brings the server's first boss: its tank wave.
+            StagePlayScene s = RunOnDay(4);
             Assert.True(s.Zombies.m_bossIndicator.activeSelf);
 
-            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            Assert.True(s.ClearWave("K_BOSS_IN_PROGRESS"));
             Assert.True(s.Zombies.isZombieBossWave);
             Assert.NotNull(s.Zombies.m_boss.GetComponent<BossWaveControl>());
             Assert.True(UIManager.Instance.IsPopupActive());
             Assert.True(s.Until(() => s.Walking.Count(z => z.name == "tank") == 2, 120));
-            Assert.Equal(40f, s.Walking.First(z => z.name == "tank").m_data.m_health.MaxHealth);
+            Assert.Equal(64f, s.Walking.First(z => z.name == "tank").m_data.m_health.MaxHealth, 3);
 
-            Assert.True(ClearWave(s, "K_COMPLETED", 300));
+            Assert.True(s.ClearWave("K_COMPLETED", 300));
             Assert.True(s.Stage.m_data.m_beatBoss);
-            Assert.Equal("two tanks", s.Stage.m_data.BossTemplateName);
+            Assert.Equal("tank wave", s.Stage.m_data.BossTemplateName);
             Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
-            Assert.Equal(1, LocalPlayer.Instance.currentStage);
+            Assert.Equal(5, LocalPlayer.Instance.currentStage);
+            Assert.Equal(9, LocalPlayer.Instance.nextBossBattle);
         }
 
         [Fact]
         public void TheTotemSummonerIsShieldedByItsTotemThrowsAtTheBarricadesAndFallsOnceItIsDown()
         {
-            Session.LogIn();
-            StagePlayScene s = StartRun(null, "bob");
-            Pool(s.Zombies.transform, TotemSummoner(), 1);
-            Pool(s.Zombies.transform, Zombie<HandControl>("totem_hand"), 5);
-            s.Continue();
-            s.PendBoss(Map("boss_type", "totem_summoner", "totem_summoner_data", Map(
-                "boss_health", 100, "attack_damage", 7, "shot_damage_mod", 0.5f, "spawn_pos_x", 6, "spawn_pos_y", 0, "target_pos_x", -2, "target_pos_y", 0,
-                "warp_points", new MessagePackObject[] { Map("x", 6, "y", 0), Map("x", 5, "y", 2), Map("x", 5, "y", -2) },
-                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 1, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
+            // The second boss, on the tenth day.
+            StagePlayScene s = RunOnDay(9, r =>
+            {
+                Pool(r.Zombies.transform, TotemSummoner(), 1);
+                Pool(r.Zombies.transform, Zombie<HandControl>("totem_hand"), 5);
+            });
 
-            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            Assert.True(s.ClearWave("K_BOSS_IN_PROGRESS"));
             TotemSummonerBossControl boss = s.Zombies.m_boss.GetComponent<TotemSummonerBossControl>();
             Assert.Equal(new Vector2(6f, 0f), (Vector2)boss.transform.position);
             HandControl totem = s.Walking.OfType<HandControl>().Single();
@@ -89,22 +77,17 @@ namespace Game.Tests
             Assert.Equal(88f, boss.m_data.m_health.CurrentHealth);
 
             Shoot(boss, 1000);
-            Assert.True(ClearWave(s, "K_COMPLETED", 300));
+            Assert.True(s.ClearWave("K_COMPLETED", 300));
             Assert.True(s.Stage.m_data.m_beatBoss);
         }
 
         [Fact]
         public void TheBoomerKingTakesShotsAtItsDamageRateAndSendsItsMinions()
         {
-            Session.LogIn();
-            StagePlayScene s = StartRun(null, "bob");
-            s.Continue();
-            s.PendBoss(Map("boss_type", "boomer_king", "boomer_king_data", Map(
-                "duration", 20f, "boss_health", 200, "attack_damage", 10, "shot_damage_mod", 0.5f,
-                "spawn_pos_x", 9, "spawn_pos_y", 0, "target_pos_x", -3, "target_pos_y", 0,
-                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 2, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
+            // The third boss, on the fifteenth day.
+            StagePlayScene s = RunOnDay(14);
 
-            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            Assert.True(s.ClearWave("K_BOSS_IN_PROGRESS"));
             BoomerKingBossControl king = s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
             Assert.Equal(0.6f, king.m_data.Speed, 3);
             Assert.Equal(9f, king.transform.position.x);
@@ -116,11 +99,8 @@ namespace Game.Tests
         [Fact]
         public void TheTreasureZombieShowsUpDropsItsCoinsAsItIsShotAndLeavesWhenKilled()
         {
-            Session.LogIn();
-            StagePlayScene s = StartRun(null, "bob");
-            s.Continue();
-            s.Zombies.InitTreasureZombie(true, Map("h", 100, "coins_pre_drop", 2, "drops_from_shots", 4, "coins_death", 5, "coin_value", 3f,
-                "min_hidden_time", 1f, "max_hidden_time", 1f, "min_visible_time", 5f, "max_visible_time", 5f, "max_num_appearances", 2).AsDictionary());
+            // The server's first treasure day, the fourth.
+            StagePlayScene s = RunOnDay(3);
             GameObject treasure = s.Zombies.m_treasureZombie;
             Assert.True(s.Until(() => treasure.transform.Find("puppet").gameObject.activeSelf, 120));
             Assert.InRange(treasure.transform.position.x, 2f, 6f);

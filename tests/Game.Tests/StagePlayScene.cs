@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using MsgPack;
 using UnityEngine;
@@ -94,6 +95,21 @@ namespace Game.Tests
             return Current;
         }
 
+        /// <summary>
+        /// The run started anew by the server from the day given (0-based), as the van would bring the
+        /// team there; the stage scene stays loaded and waits for its first day.
+        /// </summary>
+        public static void FromDay(int day, params string[] team)
+        {
+            Session.Change(p => p.Props["starting_stage"] = day);
+            List<MessagePackObject> ids = new List<MessagePackObject>();
+            foreach (string id in team)
+            {
+                ids.Add(id);
+            }
+            Session.Request("startRun", new MessagePackObjectDictionary { { "team", new MessagePackObject(ids) } });
+        }
+
         /// <summary>The continue button: the next day starts once the server has sent it.</summary>
         public void Continue()
         {
@@ -116,19 +132,21 @@ namespace Game.Tests
             return condition();
         }
 
-        /// <summary>
-        /// What the pre-stage does with a continueRun reply that carries a boss (the server stand-in
-        /// sends none): the boss block parsed against the day's zombie types, the boss set pending.
-        /// </summary>
-        public BossToSpawn PendBoss(MessagePackObjectDictionary bossData)
+        /// <summary>Plays the day's wave off (every zombie shot once it is on the road) until the stage state named.</summary>
+        public bool ClearWave(string until, int frames = 900)
         {
-            StageData data = Stage.m_data;
-            BossToSpawn boss = new BossToSpawn();
-            Spawner.ParseBossData(bossData, data.m_zombieTypeData, boss, data);
-            data.m_bossData = bossData;
-            Zombies.SetPendingBoss(boss);
-            data.m_isBossStage = true;
-            return boss;
+            return Until(() =>
+            {
+                if (State == until)
+                {
+                    return true;
+                }
+                foreach (ZombieControl z in Walking.Where(z => z.GetComponentInChildren<ShooterTargetScript>() != null && z.transform.position.x < 9.5f && !z.m_data.m_health.IsZero()))
+                {
+                    Shoot(z, 1000);
+                }
+                return false;
+            }, frames);
         }
 
         /// <summary>A MsgPack map from key and value pairs, as the server's replies carry them.</summary>
