@@ -10,18 +10,20 @@ namespace Game.Tests
     {
         static RunScene.BaseScreen s_base;
 
-        static PrestigeScreen Fleeing(int levelReward, int bossReward)
+        /// <summary>The flee button pressed on the run's day, after the fifth day's boss is beaten when asked.</summary>
+        static PrestigeScreen Fleeing(bool beatBoss)
         {
             RunScene.Returning(p => p.Props["prestige_tokens"] = 7);
             PrestigeScreen screen = RunScene.PrestigePopups();
             s_base = null;
             RunScene.Register("base_screen", s => s_base = RunScene.BuildBaseScreen());
             StagePlayScene run = RunScene.StartRun("ann");
-            Change(p =>
+            if (beatBoss)
             {
-                p.Props["prestige_level_reward"] = levelReward;
-                p.Props["prestige_boss_reward"] = bossReward;
-            });
+                StagePlayScene.FromDay(4, "ann");
+                run.Continue();
+                Assert.True(run.ClearWave("K_PRE_STAGE", 1500));
+            }
             run.Stage.GetStageView().m_fleeButton.onClick.Invoke();
             Assert.True(RunScene.IsOpen("Screen_Prestige"));
             return screen;
@@ -30,26 +32,26 @@ namespace Game.Tests
         [Fact]
         public void FleeingEndsTheRunAndItsTokensFlyToTheCounter()
         {
-            PrestigeScreen screen = Fleeing(20, 5);
+            PrestigeScreen screen = Fleeing(true);
             StagePlayScene run = StagePlayScene.Current;
             Assert.Equal("K_PRESTIGE_SCREEN", run.State);
-            Assert.Equal("20", screen.m_survivalValueText.text);
+            Assert.Equal("1", screen.m_survivalValueText.text);
             Assert.Equal("5", screen.m_bossValueText.text);
-            Assert.Equal("25", screen.m_totalText.text);
+            Assert.Equal("6", screen.m_totalText.text);
 
             screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
             Object.FindObjectOfType<UpsellPrestigePromptScreen>().CancelUpsell();
             WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
 
-            Assert.Equal(32, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));
+            Assert.Equal(13, RunScene.Read(p => p.Props["prestige_tokens"].AsInt32()));
             Assert.Equal(3, RunScene.Read(p => p.Props["runs"].AsInt32()));
             Assert.False(LocalPlayer.Instance.isOnRun);
             Assert.Equal("7", s_base.Counter.m_presitageTokenCount.text);
 
             Assert.True(EngineLoop.RunUntil(() => s_base.Tokens.Cast<Transform>().Any(t => t.gameObject.activeSelf), 90));
             Assert.True(EngineLoop.RunUntil(() => !GameAppStateManager.Instance.m_data.ShowingPrestigeTransition, 300));
-            Assert.Equal("32", s_base.Counter.m_presitageTokenCount.text);
+            Assert.Equal("13", s_base.Counter.m_presitageTokenCount.text);
             Assert.Equal(40, s_base.Tokens.childCount);
             Assert.DoesNotContain(s_base.Tokens.Cast<Transform>(), t => t.gameObject.activeSelf);
         }
@@ -57,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void CancellingTheFleeGoesBackToTheDayAndKeepsTheRun()
         {
-            PrestigeScreen screen = Fleeing(20, 5);
+            PrestigeScreen screen = Fleeing(true);
 
             screen.m_cancelButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(StagePlayScene.Current.Until(() => StagePlayScene.Current.State == "K_PRE_STAGE", 30));
@@ -72,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void FleeingWithNothingEarnedAsksFirstThenEndsTheRun()
         {
-            PrestigeScreen screen = Fleeing(0, 0);
+            PrestigeScreen screen = Fleeing(false);
 
             screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             Assert.False(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
