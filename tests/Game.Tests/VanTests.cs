@@ -99,19 +99,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VanCountsTheDaysToTheRunsStartingDayThenStartsTheStage()
+        public void ADistanceUpgradeTakesTheNextRunsVanADayFurtherThenTheStageStarts()
         {
             VanTransitionScript van = null;
             VanScene(script => van = script);
-            LogIn(more: p => { p.Props["starting_stage"] = 6; p.Props["stage"] = 6; });
+            OpenVan(0, 300, p =>
+            {
+                p.Props["modules"] = Owned(("van_distance", 1));
+                p.Props["inv_VanLevel"] = 1;
+                p.Props["highest_stage"] = 11;
+            });
+            VanModule distance = Row(m_van, "BIGGER TANK");
+            Assert.Equal("THE VAN TAKES YOU TO DAY 2", distance.m_description.text);
 
-            GameAppStateManager.Instance.OnStartRun();
+            Press(distance.m_upgradeButton, distance.OnClickUpgrade);
+            WaitFor(() => Row(m_van, "BIGGER TANK").m_description.text == "THE VAN TAKES YOU TO DAY 3");
+            ServerRequestUtils.RequestStartRun(new System.Collections.Generic.List<MessagePackObject> { "bob" }, false);
             WaitFor(() => van != null);
             Text counter = van.m_dayCounters[0];
-            WaitFor(() => counter.text == "3");
             Assert.Equal("van_transport", SceneManager.GetActiveScene().name);
             WaitFor(() => SceneManager.GetActiveScene().name == "game_master", 10);
-            Assert.Equal("7", counter.text);
+            Assert.Equal("3", counter.text);
+            Assert.Equal(2, LocalPlayer.Instance.currentStage);
             Assert.True(BackgroundSceneManager.Instance);
         }
     }
