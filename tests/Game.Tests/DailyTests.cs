@@ -64,6 +64,21 @@ namespace Game.Tests
             Assert.True(daily.Challenge.glow.activeSelf);
             Assert.Equal(25, LocalPlayer.Instance.premiumCurrency);
             Assert.True(GameAppStateManager.Instance.m_input.m_inputEnabled);
+
+            // The next day the server gives the next challenge.
+            PlaygroundServer.Store.ClockAhead = 86400000;
+            try
+            {
+                Request("timeTillTomorrow");
+                m_screens.DismissScreen();
+                m_screens.OpenDaily();
+                Assert.Equal("0/5", daily.Challenge.progressText.text);
+                Assert.False(daily.Challenge.glow.activeSelf);
+            }
+            finally
+            {
+                PlaygroundServer.Store.ClockAhead = 0;
+            }
         }
 
         [Fact]
