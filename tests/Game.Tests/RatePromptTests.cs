@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class RatePromptTests : EngineTest
+    public class RatePromptTests : StagePlayTest
     {
         static RatePrompt Prompt()
         {
@@ -40,7 +40,28 @@ namespace Game.Tests
         [Fact]
         public void BeatingTheBestDayTwiceAsksForAReview()
         {
-            RatePrompt prompt = LogIn(0, 2);
+            // A player whose best is the third day, taken by the van to the second: only the days
+            // won past the best count.
+            Session.LogIn();
+            StagePlayScene s = StagePlayScene.StartRun(p =>
+            {
+                p.Props["auto_unlocked"] = true;
+                p.Props["highest_stage"] = 2;
+            }, "bob");
+            StagePlayScene.FromDay(1, "bob");
+            StagePlayScene.Pool(s.Zombies.transform, StagePlayScene.Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 2);
+            LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
+            for (int day = 1; day <= 3; day++)
+            {
+                s.Continue();
+                Assert.True(s.ClearWave(day == 3 ? "K_AWARDING_CRATES" : "K_PRE_STAGE", 1500));
+                Assert.Equal(day - 1, RateNew["timesScoreBeaten"].AsInt32());
+            }
+            Assert.True(s.Until(() => GameAppStateManager.Instance.IsShowingCrate, 300));
+            FrontEndScene.OpenCrate(loot);
+            StagePlayScene.DeliverPuppets();
+            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 300));
+            RatePrompt prompt = Prompt();
             new GameObject("rate").AddComponent<RatePromptController>();
 
             MenuScene.Seconds(3.5f);
