@@ -317,10 +317,10 @@ namespace PlaygroundServer
 
         /// <summary>
         /// continueRun's data: Data/rules.json "stage", zombie health grown by the day. On a boss day
-        /// the rules' bosses come in turn; on other days every
-        /// special_zombies.every days (from .at) one special kind in turn joins the waves. Every
-        /// treasure_zombie.every days (from .at) the treasure zombie comes, its reward (gems on every
-        /// premium_every-th such day, coins otherwise) set for its upsell.
+        /// the rules' bosses come in turn; on other days, every special_zombies.every days (from day
+        /// .at), one special kind in turn joins the waves. Every treasure_zombie.every days (from day
+        /// .at) the treasure zombie comes, its reward for the upsell set (gems on every
+        /// premium_every-th such day, coins otherwise).
         /// </summary>
         private Map StageData(PlayerRecord p)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the game's backend server: accounts, players and leaderboards kept in memory, and the data files.
+// Stand-in for the game's backend server: accounts, players and leaderboards kept in memory, the data files and the server's clock.
 using System;
 using System.Collections.Generic;
 using System.IO;
