@@ -22,8 +22,8 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit: Run stops.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate,
-        /// end-of-frame coroutines, then the destroys that are due.</summary>
+        /// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke timers, coroutines, the animators,
+        /// LateUpdate, end-of-frame coroutines, then the destroys that are due.</summary>
         public static void Step()
         {
             Time.BeginFrame(FrameTime);
@@ -45,6 +45,7 @@ namespace UnityEngine
                     c.Advance();
                 }
             }
+            Animator.UpdateAll();
             Send("LateUpdate");
             List<Coroutine> endOfFrame = s_Coroutines.FindAll(c => c.WaitsForEndOfFrame);
             foreach (Coroutine c in endOfFrame)
