@@ -72,16 +72,11 @@ namespace Game.Tests
             GameObject body = boss.transform.Find("body").gameObject;
 
             Assert.True(s.Until(() => puppet.activeSelf, 90));
-            puppet.GetComponent<Animator>().Play("power_idle");
-            EngineLoop.Run(2);
-            Assert.False(body.activeSelf);
-            Assert.True(s.Until(() => s.Walking.Any(z => z.name == "walker"), 150));
+            Assert.True(s.Until(() => !body.activeSelf, 90));
+            Assert.True(s.Until(() => s.Walking.Any(z => z.name == "walker"), 300));
 
-            Assert.True(s.Until(() => puppet.GetComponent<Animator>().speed == 0f, 300));
-            puppet.GetComponent<Animator>().Play("power_attack_anticipation");
             Assert.True(s.Until(() => s.Barriers.Sum(b => b.MaxHealth - b.CurrentHealth) > 0f, 300));
             Assert.Equal(7f, s.Barriers.Sum(b => b.MaxHealth - b.CurrentHealth), 3);
-            puppet.GetComponent<Animator>().Play("power_idle");
 
             Shoot(totem, 100);
             Assert.True(s.Until(() => body.activeSelf, 10));

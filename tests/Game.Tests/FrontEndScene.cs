@@ -352,7 +352,9 @@ namespace Game.Tests
             for (int i = 0; i < 6; i++)
             {
                 string card = "Crate/crate_objects/card_" + i;
-                Add<Animator>(t, card, card + "/hero/unlocked", card + "/scale");
+                Animators.Add(Node(t, card).gameObject, Animators.CardTurn());
+                Animators.Add(Node(t, card + "/hero/unlocked").gameObject, Animators.CardBadge());
+                Animators.Add(Node(t, card + "/scale").gameObject, Animators.CardPlace());
                 Add<SpriteRenderer>(t, card + "/hero", card + "/hero/count", card + "/scale");
                 Add<BoxCollider2D>(t, card);
                 Add<CrateCard>(t, card);
@@ -370,6 +372,10 @@ namespace Game.Tests
             giver.SetActive(true);
 
             LootManager loot = root.AddComponent<LootManager>();
+            // The banner a super rare or epic card shows as it turns.
+            loot.rarityPrefab = Prefab("rarity_banner");
+            Add<Text>(loot.rarityPrefab.transform, "ability_title", "ability_info");
+            Add<Image>(loot.rarityPrefab.transform, "ability_image");
             loot.prestigeGiver = giver.AddComponent<PrestigeGiver>();
             // As GameAppStateManager does once front_end has loaded.
             loot.prestigeGiver.Initialize();
@@ -386,18 +392,22 @@ namespace Game.Tests
             return upsell;
         }
 
-        /// <summary>Opens the crate shown: a tap on it, each card's reveal animation ending, then confirm until it closes.</summary>
+        /// <summary>Opens the crate shown: a tap on it, a tap on each card once it is in place (its turn ends in its reveal), then confirm until it closes.</summary>
         public static void OpenCrate(LootManager loot)
         {
             int cards = GameAppStateManager.Instance.m_crate.CrateList[0].itemList.Count;
             Button confirm = loot.transform.Find("InfoCanvas/confirm_button").GetComponent<Button>();
             loot.OnTap();
-            Assert.Equal(cards, loot.GetComponentsInChildren<CrateCard>().Length);
-            for (int card = 1; card <= cards; card++)
+            CrateCard[] shown = loot.GetComponentsInChildren<CrateCard>();
+            Assert.Equal(cards, shown.Length);
+            foreach (CrateCard card in shown)
             {
                 Assert.False(confirm.gameObject.activeSelf);
-                loot.Reveal(card);
+                // The card is tapped once its place animation has it in position.
+                WaitFor(() => card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("shown"));
+                card.OnTap();
             }
+            WaitFor(() => confirm.gameObject.activeSelf);
             while (GameAppStateManager.Instance.IsShowingCrate)
             {
                 Press(confirm);

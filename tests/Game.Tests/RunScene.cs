@@ -459,17 +459,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the ability popup's animation does at its last state: tells the popup it is done and
-        /// hides it. The popup fades in and out in real time.
+        /// The ability popup shows, its animation plays to its last state, which ends it, and the game
+        /// goes on. The popup fades in and out in real time.
         /// </summary>
         public static void AbilityPopupEnds()
         {
             ActiveAbilityPopupController popup = UIManager.Instance.m_activeAbilityPopupController;
             WaitFor(() => popup.m_currentPopup != null, 2);
-            GameObject shown = popup.m_currentPopup;
-            popup.Finished();
-            shown.SetActive(false);
-            WaitFor(() => !GameplayStateManager.Instance.Paused, 2);
+            WaitFor(() => !GameplayStateManager.Instance.Paused, 4);
         }
 
         /// <summary>The upgrade panel showing the survivor between days.</summary>

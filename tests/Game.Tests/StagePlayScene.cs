@@ -457,15 +457,27 @@ namespace Game.Tests
             sfx.AddComponent<SurvivorSFX>();
 
             GameObject actives = Off("ActiveAbilitiesManager");
-            Area(Node(actives.transform, "active_ability_data").transform, "area", new Vector3(0f, 0f, 0f), 12f, 8f);
-            foreach (string id in new[] { "frag", "bomb", "airstrike", "flash", "golden", "energy", "fast_reload" })
+            SpawnArea targets = Area(Node(actives.transform, "active_ability_data").transform, "area", new Vector3(0f, 0f, 0f), 12f, 8f);
+            GameObject bomb = Off("airstrike_bomb");
+            Animators.Add(bomb, Animators.AirStrikeBomb());
+            bomb.SetActive(true);
+            foreach (string id in new[] { "frag", "bomb", "airstrike" })
             {
-                Node(actives.transform, "active_ability_data/active_" + id).AddComponent<ActivePFX>();
+                ActiveTargetablePFX strike = Node(actives.transform, "active_ability_data/active_" + id).AddComponent<ActiveTargetablePFX>();
+                strike.m_bombPfx = bomb;
+                strike.m_targetArea = targets;
+            }
+            Node(actives.transform, "active_ability_data/active_flash").AddComponent<ActiveFlashPFX>();
+            foreach (string id in new[] { "golden", "energy", "fast_reload" })
+            {
+                Node(actives.transform, "active_ability_data/active_" + id).AddComponent<ActiveModStatPFX>();
             }
             foreach (string popup in new[] { "frag_grenade_ability", "bomb_ability", "airstrike_ability", "flash_bang_ability",
                 "exploding_bullets_ability", "energy_drink_ability", "faster_reload_ability" })
             {
-                Node(actives.transform, popup);
+                GameObject shown = Node(actives.transform, popup);
+                shown.SetActive(false);
+                Animators.Add(shown, Animators.AbilityPopup(), AnimatorUpdateMode.UnscaledTime);
             }
             GameObject abilityButton = Off("ability_button");
             abilityButton.AddComponent<RectTransform>();
@@ -531,7 +543,7 @@ namespace Game.Tests
             GameObject go = Off("treasure_zombie", parent);
             TreasureZombieView view = go.AddComponent<TreasureZombieView>();
             view.m_puppet = Node(go.transform, "puppet");
-            view.m_puppet.AddComponent<Animator>();
+            Animators.Add(view.m_puppet, Animators.TreasureZombie());
             view.m_splat = Node(go.transform, "splat");
             view.m_splat.AddComponent<ParticleSystem>();
             view.m_healthUI = Node(go.transform, "health", true).AddComponent<HealthSlider>();
@@ -678,7 +690,7 @@ namespace Game.Tests
             GameObject go = Off(type);
             go.AddComponent<Rigidbody2D>();
             GameObject puppet = Node(go.transform, puppetName);
-            puppet.AddComponent<Animator>();
+            Animators.Add(puppet, Animators.Zombie(typeof(T)));
             V view = go.AddComponent<V>();
             view.m_puppet = puppet;
             view.m_splat = Node(go.transform, "splat");
@@ -751,7 +763,7 @@ namespace Game.Tests
         public static GameObject Puppet(string id)
         {
             GameObject go = new GameObject(id);
-            go.AddComponent<Animator>();
+            Animators.Add(go, Animators.Survivor());
             Node(go.transform, "pelvis/spine/spine1/spine2/Rarm/Rforearm/Rhand");
             return go;
         }
