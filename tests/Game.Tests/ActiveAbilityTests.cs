@@ -93,6 +93,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AirStrikeBombFallsWhereTouchedAndExplodesAsItLeavesItsFall()
+        {
+            RunScene.Returning();
+            StagePlayScene run = Playing(2f, "ann");
+            Press(0);
+            RunScene.AbilityPopupEnds();
+            Transform camera = CameraManager.Instance.transform;
+            Vector3 rest = camera.localPosition;
+
+            Touch(run, 1f, 0.5f);
+            EngineLoop.Run(3);
+            AirStrikeBomb bomb = Object.FindObjectOfType<AirStrikeBomb>();
+            Assert.Equal(new Vector2(1f, 0.5f), (Vector2)bomb.transform.position);
+            Animator animator = bomb.GetComponent<Animator>();
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
+            Assert.Equal(rest, camera.localPosition);
+
+            // The explosion shakes the camera.
+            Assert.True(EngineLoop.RunUntil(() => camera.localPosition != rest, 30));
+            Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
+        }
+
+        [Fact]
         public void TwoTargetedAbilitiesNeverRunTogether()
         {
             RunScene.Returning(p =>

@@ -108,6 +108,62 @@ namespace Game.Tests
             Assert.True(s.Until(() => s.Walking.Count(z => z.name == "walker") == 2, 240));
         }
 
+        /// <summary>The boomer king's day: it walks from x 9 to the barricade line at x -3 in the time given.</summary>
+        static BoomerKingBossControl BoomerKingDay(StagePlayScene s, float duration)
+        {
+            s.Continue();
+            s.PendBoss(Map("boss_type", "boomer_king", "boomer_king_data", Map(
+                "duration", duration, "boss_health", 200, "attack_damage", 10, "shot_damage_mod", 0.5f,
+                "spawn_pos_x", 9, "spawn_pos_y", 0, "target_pos_x", -3, "target_pos_y", 0,
+                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 2, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
+            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
+            return s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
+        }
+
+        [Fact]
+        public void TheBoomerKingWalksInAndShotDownWinsTheDayOrReachesTheBarricadeAndLosesIt()
+        {
+            Session.LogIn();
+            StagePlayScene s = StartRun(null, "bob");
+            BoomerKingBossControl king = BoomerKingDay(s, 20f);
+            Assert.True(s.Until(() => king.transform.position.x < 8.5f, 150));
+            Shoot(king, 1000);
+            Assert.True(ClearWave(s, "K_COMPLETED", 600));
+            Assert.True(s.Stage.m_data.m_beatBoss);
+            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
+            Assert.Equal(1, LocalPlayer.Instance.currentStage);
+
+            king = BoomerKingDay(s, 3f);
+            Assert.True(s.Until(() => s.State == "K_FAILED", 300));
+            Assert.True(king.transform.position.x <= -3f);
+            Assert.False(s.Stage.m_data.m_beatBoss);
+        }
+
+        [Fact]
+        public void ALeaperLeapsLandsWalksOnAndIsShotDead()
+        {
+            Session.LogIn();
+            using (Serve("zombie_types", new MessagePackObject[] { Map("id", "leaper", "h", 10, "a", 1) },
+                "waves", new MessagePackObject[] { Map("id", 0, "t", 0.5f, "s", 1f, "c", 1, "v_i", 10f) }))
+            {
+                StagePlayScene s = StartRun(null, "bob");
+                Pool(s.Zombies.transform, Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 1);
+                s.Continue();
+                Assert.True(s.Until(() => s.Walking.Count == 1, 60));
+                LeaperZombieControl leaper = s.Walking.OfType<LeaperZombieControl>().Single();
+                float start = leaper.transform.position.y;
+                Assert.True(s.Until(() => leaper.transform.position.y > start + 0.5f, 30));
+                Assert.True(s.Until(() => ((LeaperZombieData)leaper.m_data).HasLanded, 120));
+                float landed = leaper.transform.position.x;
+                Assert.InRange(landed, -2.5f, -1.5f);
+                Assert.True(s.Until(() => leaper.transform.position.x < landed - 0.2f, 120));
+
+                Shoot(leaper, 100);
+                Assert.True(s.Until(() => s.State == "K_COMPLETED", 120));
+                Assert.Equal(1, s.Zombies.NumZombiesKilled());
+            }
+        }
+
         [Fact]
         public void TheTreasureZombieShowsUpDropsItsCoinsAsItIsShotAndLeavesWhenKilled()
         {
