@@ -144,5 +144,12 @@ namespace Game.Tests
         {
             return Controller(Any(), State("hidden", null, 1f, "reset>reveal"), State("reveal", null, 1f, new CardReveal()));
         }
+
+        /// <summary>The survivor book: it opens on its trigger, and leaving the opening state shows the page.</summary>
+        public static RuntimeAnimatorController Book()
+        {
+            return Controller(Any("reset>closed"), State("closed", null, 1f, "open_book>open"), State("open", null, 0.5f, ">opened", new BookOpenAnimFinished()),
+                State("opened", null, 1f));
+        }
     }
 }

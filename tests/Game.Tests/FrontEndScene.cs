@@ -403,8 +403,8 @@ namespace Game.Tests
             foreach (CrateCard card in shown)
             {
                 Assert.False(confirm.gameObject.activeSelf);
-                // The card is tapped once its place animation has it in position.
-                WaitFor(() => card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("shown"));
+                // The card is tapped once its place animation has it in position and no rarity banner is up.
+                WaitFor(() => card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("shown") && !loot.animActive);
                 card.OnTap();
             }
             WaitFor(() => confirm.gameObject.activeSelf);
@@ -470,6 +470,10 @@ namespace Game.Tests
             book.m_prestigeHolder = Node(page, "prestige_holder").gameObject;
             book.m_gemsHolder = Node(page, "gems_holder").gameObject;
             book.m_upgradeScreen = screen.gameObject;
+            // The opening book, shown until its animation has opened it; the page shows after.
+            book.m_book = Node(page, "book_anim").gameObject;
+            Animators.Add(book.m_book, Animators.Book());
+            book.m_book.SetActive(false);
             book.m_backButton = Node(page, "back_button/Arrow").parent.gameObject;
             book.m_bottomPanel = Node(page, "bottom_panel").gameObject;
             book.m_activeRank = Art("star_on");

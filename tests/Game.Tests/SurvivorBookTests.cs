@@ -23,6 +23,7 @@ namespace Game.Tests
             m_book = Book(m_screens);
             EngineLoop.Step();
             m_screens.OpenPopup("Screen_SurvivorUpgrades");
+            WaitFor(() => !m_book.m_book.activeSelf && m_book.m_upgradeScreen.activeSelf);
             m_roster = m_book.transform.parent.GetComponentInChildren<SurvivorSort>();
         }
 
