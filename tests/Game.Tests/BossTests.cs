@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBoomerKingTakesShotsAtItsDamageRateAndSendsItsMinions()
+        public void TheBoomerKingWalksInTakesShotsAtItsDamageRateSendsItsMinionsAndShotDownWinsTheDay()
         {
             // The third boss, on the fifteenth day.
             StagePlayScene s = RunOnDay(14);
@@ -86,39 +86,28 @@ namespace Game.Tests
             BoomerKingBossControl king = s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
             Assert.Equal(0.6f, king.m_data.Speed, 3);
             Assert.Equal(9f, king.transform.position.x);
+            Assert.True(s.Until(() => king.transform.position.x < 8.5f, 150));
             Shoot(king, 25);
             Assert.Equal(188f, king.m_data.m_health.CurrentHealth);
             Assert.True(s.Until(() => s.Walking.Count(z => z.name == "walker") == 2, 240));
-        }
 
-        /// <summary>The boomer king's day: it walks from x 9 to the barricade line at x -3 in the time given.</summary>
-        static BoomerKingBossControl BoomerKingDay(StagePlayScene s, float duration)
-        {
-            s.Continue();
-            s.PendBoss(Map("boss_type", "boomer_king", "boomer_king_data", Map(
-                "duration", duration, "boss_health", 200, "attack_damage", 10, "shot_damage_mod", 0.5f,
-                "spawn_pos_x", 9, "spawn_pos_y", 0, "target_pos_x", -3, "target_pos_y", 0,
-                "m", Map("0", Map("dT", 2f, "sT", 0.5f, "n", 2, "m", Map("id", 0, "t", 0f, "s", 1f, "c", 1))))).AsDictionary());
-            Assert.True(ClearWave(s, "K_BOSS_IN_PROGRESS"));
-            return s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
+            Shoot(king, 1000);
+            Assert.True(s.ClearWave("K_COMPLETED", 600));
+            Assert.True(s.Stage.m_data.m_beatBoss);
+            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
+            Assert.Equal(15, LocalPlayer.Instance.currentStage);
         }
 
         [Fact]
-        public void TheBoomerKingWalksInAndShotDownWinsTheDayOrReachesTheBarricadeAndLosesIt()
+        public void TheBoomerKingReachingTheBarricadeLosesTheDay()
         {
-            Session.LogIn();
-            StagePlayScene s = StartRun(null, "bob");
-            BoomerKingBossControl king = BoomerKingDay(s, 20f);
-            Assert.True(s.Until(() => king.transform.position.x < 8.5f, 150));
-            Shoot(king, 1000);
-            Assert.True(ClearWave(s, "K_COMPLETED", 600));
-            Assert.True(s.Stage.m_data.m_beatBoss);
-            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
-            Assert.Equal(1, LocalPlayer.Instance.currentStage);
-
-            king = BoomerKingDay(s, 3f);
-            Assert.True(s.Until(() => s.State == "K_FAILED", 300));
-            Assert.True(king.transform.position.x <= -3f);
+            StagePlayScene s = RunOnDay(14);
+            Assert.True(s.ClearWave("K_BOSS_IN_PROGRESS"));
+            BoomerKingBossControl king = s.Zombies.m_boss.GetComponent<BoomerKingBossControl>();
+            Assert.True(s.Until(() => king.transform.position.x <= -3f, 900));
+            // Its smash at the barricade ends the fight as lost once its minions are gone too.
+            Assert.True(s.Until(() => !king, 120));
+            Assert.True(s.ClearWave("K_FAILED"));
             Assert.False(s.Stage.m_data.m_beatBoss);
         }
 
@@ -137,8 +126,11 @@ namespace Game.Tests
                 float start = leaper.transform.position.y;
                 Assert.True(s.Until(() => leaper.transform.position.y > start + 0.5f, 30));
                 Assert.True(s.Until(() => ((LeaperZombieData)leaper.m_data).HasLanded, 120));
+                // It lands in the leaper's target area, within the last frame's move of its aim.
                 float landed = leaper.transform.position.x;
-                Assert.InRange(landed, -2.5f, -1.5f);
+                float aim = ((LeaperZombieData)leaper.m_data).TargetPosiiton.x;
+                Assert.InRange(aim, -2.5f, -1.5f);
+                Assert.InRange(landed, aim - 0.34f, aim + 0.34f);
                 Assert.True(s.Until(() => leaper.transform.position.x < landed - 0.2f, 120));
 
                 Shoot(leaper, 100);
