@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MsgPack;
 using PlaygroundServer;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -201,8 +202,8 @@ namespace Game.Tests
 
         /// <summary>
         /// The front end of the base screen: the front_end scene's screen and modal (after login), with
-        /// the prompt popup, the popups the back button handler looks up, the main camera and the
-        /// front end's singletons.
+        /// the prompt popup (its buttons wired to DismissPopup), the popups the back button handler
+        /// looks up, the main camera and the front end's singletons.
         /// </summary>
         public static OpenFrontEndScreen FrontEnd()
         {
@@ -235,11 +236,11 @@ namespace Game.Tests
             Transform ui = screens.transform;
             screens.greyscaleMat = new Material(Shader.Find("greyscale"));
             screens.m_crateHolder = Popup(ui, "CrateHolder");
-            Popup(ui, "Screen_Prompt").AddComponent<PromptScreen>();
+            PromptScreen prompt = Popup(ui, "Screen_Prompt").AddComponent<PromptScreen>();
             Add<Text>(ui, "Screen_Prompt/background_panel/info_panel/text_heading", "Screen_Prompt/background_panel/info_panel/text_message");
             foreach (string button in new[] { "left_button", "center_button", "right_button" })
             {
-                ButtonAt(ui, "Screen_Prompt/background_panel/navigation_panel/" + button);
+                UnityEventTools.AddPersistentListener(ButtonAt(ui, "Screen_Prompt/background_panel/navigation_panel/" + button).onClick, prompt.DismissPopup);
                 At<Text>(ui, "Screen_Prompt/background_panel/navigation_panel/" + button + "/Text");
             }
             foreach (string popup in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige", "Screen_Ad_Timeout", "Screen_RatePrompt", "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellPrestigePrompt", "Screen_UpsellTreasureZombiePrompt", "Screen_UpsellTreasureZombieResume" })

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MsgPack;
 using PlaygroundServer;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
@@ -117,10 +118,10 @@ namespace Game.Tests
 
         /// <summary>
         /// The front end after login (the front_end scene's screen and modal) with what the scene has
-        /// besides: the back-button handler and the screens it finds, the prompt popup, the ad
-        /// timeout popup, the scene fader, the tutorial screen of the modal (UI_FrontEndModal), and
-        /// the front end's singletons. The tutorial manager runs the tutorials
-        /// only when asked.
+        /// besides: the back-button handler and the screens it finds, the prompt popup (its buttons
+        /// wired to DismissPopup), the ad timeout popup, the scene fader, the tutorial screen of the
+        /// modal (UI_FrontEndModal), and the front end's singletons. The tutorial manager runs the
+        /// tutorials only when asked.
         /// </summary>
         public static OpenFrontEndScreen FrontEnd(bool tutorials = false)
         {
@@ -146,12 +147,12 @@ namespace Game.Tests
             screens.greyscaleMat = new Material(Shader.Find("greyscale"));
             Transform ui = screens.transform;
             screens.m_crateHolder = Node(ui, "CrateHolder", false).gameObject;
-            Node(ui, "Screen_Prompt", false).gameObject.AddComponent<PromptScreen>();
+            PromptScreen prompt = Node(ui, "Screen_Prompt", false).gameObject.AddComponent<PromptScreen>();
             At<Text>(ui, "Screen_Prompt/background_panel/info_panel/text_heading");
             At<Text>(ui, "Screen_Prompt/background_panel/info_panel/text_message");
             foreach (string button in new[] { "left_button", "center_button", "right_button" })
             {
-                ButtonAt(ui, "Screen_Prompt/background_panel/navigation_panel/" + button);
+                UnityEventTools.AddPersistentListener(ButtonAt(ui, "Screen_Prompt/background_panel/navigation_panel/" + button).onClick, prompt.DismissPopup);
             }
             Node(ui, "Screen_Ad_Timeout", false);
             ButtonAt(ui, "Screen_Ad_Timeout/background_panel/navigation_panel/Button");

@@ -63,24 +63,8 @@ namespace Game.Tests
         public class FrontEnd
         {
             public OpenFrontEndScreen Screens;
-            public AndroidBackButton Back;
             public PauseScreen Pause;
             public GameObject ExitPrompt;
-
-            /// <summary>
-            /// What the back key does: AndroidBackButton.Update fires one of its events (the engine
-            /// stand-in has no keys to press).
-            /// </summary>
-            public void PressBack(string eventName)
-            {
-                Delegate handler = (Delegate)typeof(AndroidBackButton)
-                    .GetField(eventName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .GetValue(Back);
-                if (handler != null)
-                {
-                    handler.DynamicInvoke();
-                }
-            }
         }
 
         /// <summary>
@@ -106,7 +90,7 @@ namespace Game.Tests
                 canvas.AddComponent<Canvas>();
                 fe.Screens = canvas.AddComponent<OpenFrontEndScreen>();
             }
-            fe.Back = canvas.AddComponent<AndroidBackButton>();
+            AndroidBackButton back = canvas.AddComponent<AndroidBackButton>();
             fe.Screens.m_crateHolder = Child(canvas, "CrateHolder", false);
 
             GameObject pause = Child(canvas, "Screen_Pause", false);
@@ -115,7 +99,7 @@ namespace Game.Tests
             fe.Pause.m_quitButton.AddComponent<Button>();
             fe.Pause.m_quitButton.AddComponent<ButtonDisable>();
             fe.Pause.m_confirmPrompt = Child(pause, "confirm_prompt", false);
-            fe.Back.m_confirmPrompt = fe.Pause.m_confirmPrompt;
+            back.m_confirmPrompt = fe.Pause.m_confirmPrompt;
 
             fe.ExitPrompt = Child(canvas, "Screen_ExitGamePrompt", false);
             fe.ExitPrompt.AddComponent<ExitGamePrompt>();

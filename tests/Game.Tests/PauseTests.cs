@@ -6,19 +6,11 @@ namespace Game.Tests
 {
     public class PauseTests : EngineTest
     {
-        const string k_onPlaying = "BackButtonClicked_OnPlaying";
-        const string k_baseScreen = "BackButtonClicked_BaseScreen";
-        const string k_betweenDays = "BackButtonClicked_BetweenDays";
-
+        /// <summary>A returning player past the tutorials (the back key only shows a hint during them) in a day.</summary>
         static PauseScene.FrontEnd InGame()
         {
+            RunScene.Returning();
             PauseScene.LoadEmpty("game_master");
-            if (SoundManager.Instance == null)
-            {
-                PlayerPrefs.SetInt("sfx_level", 0);
-                PlayerPrefs.SetInt("bgm_level", 0);
-                PauseScene.Sound();
-            }
             PauseScene.PlayingStage();
             PauseScene.FrontEnd fe = PauseScene.BuildFrontEnd();
             EngineLoop.Step();
@@ -28,7 +20,6 @@ namespace Game.Tests
         [Fact]
         public void LosingFocusMidRunPausesUntilThePlayerResumes()
         {
-            Session.LogIn();
             PauseScene.FrontEnd fe = InGame();
             EngineLoop.SendApplicationFocus(false);
             Assert.False(GameplayStateManager.Instance.Paused);
@@ -47,7 +38,7 @@ namespace Game.Tests
             fe.Pause.OnResumeClicked(null);
             Assert.False(fe.Pause.gameObject.activeSelf);
             Assert.Equal(1f, Time.timeScale);
-            fe.PressBack(k_onPlaying);
+            PressBack();
             Assert.True(fe.Pause.gameObject.activeSelf);
         }
 
@@ -60,12 +51,12 @@ namespace Game.Tests
             fe.Pause.OnQuitClicked(null);
             Assert.True(fe.Pause.m_confirmPrompt.activeSelf);
 
-            fe.PressBack(k_onPlaying);
+            PressBack();
             Assert.False(fe.Pause.m_confirmPrompt.activeSelf);
             Assert.True(fe.Pause.gameObject.activeSelf);
             Assert.True(GameplayStateManager.Instance.Paused);
 
-            fe.PressBack(k_onPlaying);
+            PressBack();
             Assert.False(fe.Pause.gameObject.activeSelf);
             Assert.False(GameplayStateManager.Instance.Paused);
         }
@@ -73,20 +64,21 @@ namespace Game.Tests
         [Fact]
         public void OnTheBaseScreenTheBackKeyOpensAndClosesTheExitPrompt()
         {
+            RunScene.Returning();
             PauseScene.LoadEmpty("base_screen");
             PauseScene.FrontEnd fe = PauseScene.BuildFrontEnd();
             EngineLoop.Step();
 
-            fe.PressBack(k_baseScreen);
+            PressBack();
             Assert.True(fe.ExitPrompt.activeSelf);
-            fe.PressBack(k_baseScreen);
+            PressBack();
             Assert.False(fe.ExitPrompt.activeSelf);
 
-            fe.PressBack(k_baseScreen);
+            PressBack();
             Assert.True(fe.ExitPrompt.activeSelf);
             fe.ExitPrompt.GetComponent<ExitGamePrompt>().DismissScreen();
             Assert.False(fe.ExitPrompt.activeSelf);
-            fe.PressBack(k_baseScreen);
+            PressBack();
             Assert.True(fe.ExitPrompt.activeSelf);
 
             fe.ExitPrompt.GetComponent<ExitGamePrompt>().ExitGame();
@@ -99,10 +91,10 @@ namespace Game.Tests
             PauseScene.FrontEnd fe = InGame();
             StageManager.Instance.m_data.IsStagePlaying = false;
 
-            fe.PressBack(k_betweenDays);
+            PressBack();
             Assert.True(fe.ExitPrompt.activeSelf);
             Assert.False(GameplayStateManager.Instance.Paused);
-            fe.PressBack(k_betweenDays);
+            PressBack();
             Assert.False(fe.ExitPrompt.activeSelf);
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MsgPack;
 using PlaygroundServer;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -226,16 +227,19 @@ namespace Game.Tests
             }
             if (AndroidBackButton.Instance == null)
             {
-                GameObject back = Off("AndroidBackButton");
-                foreach (string path in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige/TopPanel/back_button",
-                    "Screen_Ad_Timeout/background_panel/navigation_panel/Button", "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton",
-                    "Screen_Prompt/background_panel/navigation_panel/right_button" })
+                // The back key handler sits on the front-end screen, over the screens it finds there.
+                foreach (string popup in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_UpsellPrestigePrompt",
+                    "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellTreasureZombiePrompt" })
                 {
-                    At<Button>(back.transform, path);
+                    Popup(popup);
                 }
-                back.AddComponent<AndroidBackButton>();
-                UnityEngine.Object.DontDestroyOnLoad(back);
-                back.SetActive(true);
+                foreach (string path in new[] { "Screen_Prestige/TopPanel/back_button", "Screen_Ad_Timeout/background_panel/navigation_panel/Button",
+                    "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton", "Screen_Prompt/background_panel/navigation_panel/right_button" })
+                {
+                    int slash = path.IndexOf('/');
+                    At<Button>(Popup(path.Substring(0, slash)).transform, path.Substring(slash + 1));
+                }
+                Screens.gameObject.AddComponent<AndroidBackButton>();
             }
         }
 
@@ -413,10 +417,10 @@ namespace Game.Tests
             view.m_autoPlayPlusButtonInGame.transform.SetParent(view.m_controlHUD.transform, false);
             At<Text>(view.m_autoPlayButtonInGame.transform, "Label");
             AutoPlayButton auto = view.m_autoPlayButtonInGame.AddComponent<AutoPlayButton>();
-            view.m_autoPlayButtonInGame.GetComponent<Button>().onClick.AddListener(auto.OnClick);
+            UnityEventTools.AddPersistentListener(view.m_autoPlayButtonInGame.GetComponent<Button>().onClick, auto.OnClick);
             AutoPlayPlusButton plus = view.m_autoPlayPlusButtonInGame.AddComponent<AutoPlayPlusButton>();
-            view.m_autoPlayPlusButtonInGame.GetComponent<Button>().onClick.AddListener(plus.OnAutoPlayPlusClick);
-            view.m_fleeButton.onClick.AddListener(scene.Stage.ShowPrestigeUI);
+            UnityEventTools.AddPersistentListener(view.m_autoPlayPlusButtonInGame.GetComponent<Button>().onClick, plus.OnAutoPlayPlusClick);
+            UnityEventTools.AddPersistentListener(view.m_fleeButton.onClick, scene.Stage.ShowPrestigeUI);
 
             foreach (StatUIScript stat in scene.Ui.GetComponentsInChildren<StatUIScript>(true))
             {
@@ -425,7 +429,7 @@ namespace Game.Tests
                 stat.m_purchaseSFX.AddComponent<ParticleSystem>();
                 stat.m_purchaseSFX.SetActive(false);
                 stat.m_damagePFX.SetActive(false);
-                stat.m_buttonPurchase.onClick.AddListener(stat.OnClick);
+                UnityEventTools.AddPersistentListener(stat.m_buttonPurchase.onClick, stat.OnClick);
             }
 
             // The button prefab is an asset: its copies come out active, the asset stays out of the scene.
@@ -482,7 +486,8 @@ namespace Game.Tests
 
         /// <summary>
         /// The front end's prestige popups: the prestige screen (its flee button wired to
-        /// OnFleeClick as the prefab wires it), the double-medals upsell and the prompt.
+        /// OnFleeClick as the prefab wires it), the double-medals upsell and the prompt (its buttons
+        /// wired to DismissPopup).
         /// </summary>
         public static PrestigeScreen PrestigePopups()
         {
@@ -495,7 +500,7 @@ namespace Game.Tests
             screen.m_cancelButton = At<Button>(t, "TopPanel/back_button").gameObject;
             screen.m_fleeButton = At<Button>(t, "BottomPanel/PrestigeOptions/PrestigeButton").gameObject;
             Node(screen.m_fleeButton.transform, "Arrow");
-            screen.m_fleeButton.GetComponent<Button>().onClick.AddListener(screen.OnFleeClick);
+            UnityEventTools.AddPersistentListener(screen.m_fleeButton.GetComponent<Button>().onClick, screen.OnFleeClick);
             screen.m_watchFleeButton = At<Button>(t, "BottomPanel/PrestigeOptions/WatchButton").gameObject;
             screen.m_survivalValueText = At<Text>(t, "PrestigeScreen/survival");
             screen.m_bossValueText = At<Text>(t, "PrestigeScreen/boss");
@@ -514,13 +519,13 @@ namespace Game.Tests
             GameObject prompt = Popup("Screen_Prompt");
             At<Text>(prompt.transform, "background_panel/info_panel/text_heading");
             At<Text>(prompt.transform, "background_panel/info_panel/text_message");
+            PromptScreen promptScreen = prompt.AddComponent<PromptScreen>();
             foreach (string button in new[] { "left_button", "right_button", "center_button" })
             {
-                At<Button>(prompt.transform, "background_panel/navigation_panel/" + button);
+                UnityEventTools.AddPersistentListener(At<Button>(prompt.transform, "background_panel/navigation_panel/" + button).onClick, promptScreen.DismissPopup);
                 At<ButtonDisable>(prompt.transform, "background_panel/navigation_panel/" + button);
                 At<Text>(prompt.transform, "background_panel/navigation_panel/" + button + "/Text");
             }
-            prompt.AddComponent<PromptScreen>();
             return screen;
         }
 

@@ -162,6 +162,13 @@ namespace Game.Tests
             Assert.True(RunUntil(condition, seconds), "Not reached in time. Last log lines:\n" + LastLog);
         }
 
+        /// <summary>The device's back key (Escape to Unity) pressed for one frame.</summary>
+        public static void PressBack()
+        {
+            Input.PressKey(KeyCode.Escape);
+            EngineLoop.Step();
+        }
+
         /// <summary>The game's plain singletons start anew, as in a new process.</summary>
         internal static void FreshSingletons()
         {

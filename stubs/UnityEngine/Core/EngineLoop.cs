@@ -23,7 +23,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate,
-        /// end-of-frame coroutines, then the destroys that are due.</summary>
+        /// end-of-frame coroutines, the release of the keys pressed, then the destroys that are due.</summary>
         public static void Step()
         {
             Time.BeginFrame(FrameTime);
@@ -54,6 +54,7 @@ namespace UnityEngine
                     c.Advance();
                 }
             }
+            Input.EndFrame();
             RunDestroys();
             if (QuitRequested && !s_QuitSent)
             {
@@ -111,6 +112,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0f;
             s_QuitSent = false;
             QuitRequested = false;
+            Input.Reset();
             Time.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reload();
