@@ -3,6 +3,7 @@
 // FindObjectOfType instead of creating them, front_end with the front-end screen and modal, and the
 // Spinner prefab of the Resources folder (and blank placeholders for the hat prefabs). Objects are made inactive and switched on at the end, so that every
 // Awake finds the scene's other objects, as Unity calls Awake once the whole scene is loaded.
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -60,18 +61,22 @@ public static class FirstScene
     }
 
     /// <summary>
-    /// The front-end screen with the error screen that a failed request opens, and the front-end modal with
-    /// the three popups that the boot path shows, each with its panel, and the tutorial panels it closes.
+    /// The front-end screen with the error screen that a failed request opens (its button wired to dismiss it), and
+    /// the front-end modal with the three popups that the boot path shows, each with its panel, and the tutorial
+    /// panels it closes.
     /// </summary>
     static void BuildFrontEnd()
     {
         GameObject screen = Root("OpenFrontEndScreen", typeof(Canvas), typeof(OpenFrontEndScreen));
         GameObject error = Child(screen, "Screen_Error");
         error.SetActive(false);
-        error.AddComponent<ErrorPopup>();
-        GameObject info = Child(Child(error, "background_panel"), "info_panel");
+        ErrorPopup errorPopup = error.AddComponent<ErrorPopup>();
+        GameObject background = Child(error, "background_panel");
+        GameObject info = Child(background, "info_panel");
         Child(info, "text_heading").AddComponent<Text>();
         Child(info, "text_message").AddComponent<Text>();
+        // The code leaves its button to the scene, which wires it to DismissPopup.
+        UnityEventTools.AddPersistentListener(Button(Child(background, "navigation_panel"), "Button").onClick, errorPopup.DismissPopup);
 
         GameObject modal = Root("UI_FrontEndModal", typeof(Canvas), typeof(FrontEndModal));
         Popup(modal, "Screen_Popup", false).AddComponent<FrontEndPopup>();
@@ -100,11 +105,12 @@ public static class FirstScene
         return popup;
     }
 
-    static void Button(GameObject panel, string name)
+    static Button Button(GameObject panel, string name)
     {
         GameObject button = Child(panel, name);
-        button.AddComponent<Button>();
+        Button pressed = button.AddComponent<Button>();
         Child(button, "text").AddComponent<Text>();
+        return pressed;
     }
 
     /// <summary>The Spinner prefab: a spinner with its widget, kept inactive as an asset is.</summary>

@@ -158,7 +158,8 @@ namespace Game.Tests
             ButtonAt(ui, "Screen_Ad_Timeout/background_panel/navigation_panel/Button");
             At<Text>(ui, "Screen_Ad_Timeout/background_panel/info_panel/text_heading");
             At<Text>(ui, "Screen_Ad_Timeout/background_panel/info_panel/text_message");
-            foreach (string path in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige" })
+            foreach (string path in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige", "Screen_UpsellPrestigePrompt",
+                "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellTreasureZombiePrompt" })
             {
                 Node(ui, path, false);
             }
@@ -192,8 +193,7 @@ namespace Game.Tests
         /// <summary>A screen of the front end, inactive until opened, with the component it runs.</summary>
         public static T Screen<T>(string name) where T : Component
         {
-            GameObject screen = Off(name, OpenFrontEndScreen.Instance.transform);
-            return screen.AddComponent<T>();
+            return Node(OpenFrontEndScreen.Instance.transform, name, false).gameObject.AddComponent<T>();
         }
 
         /// <summary>The stage's UI root and upgrade screen as far as the tutorials use them.</summary>
