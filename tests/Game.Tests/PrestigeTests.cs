@@ -73,18 +73,17 @@ namespace Game.Tests
         public void FleeingWithNothingEarnedAsksFirstThenEndsTheRun()
         {
             PrestigeScreen screen = Fleeing(0, 0);
-            Button flee = screen.m_fleeButton.GetComponent<Button>();
-            Transform answers = RunScene.Screens.transform.Find("Screen_Prompt/background_panel/navigation_panel");
 
-            // No, by its button or by the back key, closes the question and stays on the screen;
-            // the next back key press leaves the screen for the day.
-            flee.onClick.Invoke();
+            screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             Assert.False(RunScene.IsOpen("Screen_UpsellPrestigePrompt"));
             Assert.True(RunScene.IsOpen("Screen_Prompt"));
+            // No, by its button or by the back key, closes the question and stays on the screen;
+            // the next back key press leaves the screen for the day.
+            Transform answers = RunScene.Screens.transform.Find("Screen_Prompt/background_panel/navigation_panel");
             answers.Find("right_button").GetComponent<Button>().onClick.Invoke();
             Assert.False(RunScene.IsOpen("Screen_Prompt"));
             Assert.True(RunScene.IsOpen("Screen_Prestige"));
-            flee.onClick.Invoke();
+            screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             PressBack();
             Assert.False(RunScene.IsOpen("Screen_Prompt"));
             Assert.True(RunScene.IsOpen("Screen_Prestige"));
@@ -93,7 +92,7 @@ namespace Game.Tests
             Assert.True(StagePlayScene.Current.Until(() => StagePlayScene.Current.State == "K_PRE_STAGE", 30));
 
             StagePlayScene.Current.Stage.GetStageView().m_fleeButton.onClick.Invoke();
-            flee.onClick.Invoke();
+            screen.m_fleeButton.GetComponent<Button>().onClick.Invoke();
             answers.Find("left_button").GetComponent<Button>().onClick.Invoke();
             WaitFor(() => s_base != null && SceneManager.GetActiveScene().name == "base_screen");
 
