@@ -1,6 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): 2D colliders as plain state holders, rigidbodies that move by
-// their velocity each physics step, layers by a fixed table. Nothing collides: casts find no hits and the
-// OnTrigger/OnCollision messages are never sent.
+// Stand-in for the Unity engine (UnityEngine): 2D colliders as axis-aligned boxes (their world bounds), rigidbodies
+// that move by their velocity each physics step, layers by a fixed table. The casts the game makes, all with a zero
+// direction, find the active, enabled colliders their point or circle meets (the circle cast honouring the layer
+// mask); GetRayIntersectionAll those a ray passes through. In each physics step, when two colliders' bounds begin to
+// overlap, one a trigger and one with a Rigidbody2D on its object or a parent, OnTriggerEnter2D is sent to the
+// scripts of both objects. Nothing is pushed apart: no collision response, no OnCollision or OnTriggerStay/Exit.
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -90,6 +94,13 @@ namespace UnityEngine
         private Vector2 m_Point;
         private float m_Distance;
 
+        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
+        {
+            m_Collider = collider;
+            m_Point = point;
+            m_Distance = distance;
+        }
+
         public Collider2D collider { get { return m_Collider; } }
         public Vector2 point { get { return m_Point; } }
         public float distance { get { return m_Distance; } }
@@ -97,14 +108,111 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        private static readonly RaycastHit2D[] s_NoHits = new RaycastHit2D[0];
+        /// <summary>Every layer but Ignore Raycast, as Unity's casts take without a mask.</summary>
+        public const int DefaultRaycastLayers = ~(1 << 2);
 
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return s_NoHits; }
+        private static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
 
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction) { return s_NoHits; }
+        /// <summary>With a zero direction: the colliders whose bounds hold the point.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
+        {
+            return CircleCastAll(origin, 0f, direction, Mathf.Infinity, DefaultRaycastLayers);
+        }
 
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask) { return s_NoHits; }
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction)
+        {
+            return CircleCastAll(origin, radius, direction, Mathf.Infinity, DefaultRaycastLayers);
+        }
 
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance) { return s_NoHits; }
+        /// <summary>With a zero direction: the colliders on the mask's layers whose bounds meet the circle.</summary>
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
+        {
+            List<RaycastHit2D> hits = new List<RaycastHit2D>();
+            foreach (Collider2D collider in ActiveColliders())
+            {
+                Bounds b = collider.bounds;
+                Vector2 nearest = new Vector2(Mathf.Clamp(origin.x, b.min.x, b.max.x), Mathf.Clamp(origin.y, b.min.y, b.max.y));
+                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && (nearest - origin).sqrMagnitude <= radius * radius)
+                {
+                    hits.Add(new RaycastHit2D(collider, nearest, 0f));
+                }
+            }
+            return hits.ToArray();
+        }
+
+        /// <summary>The colliders the ray passes through (each a flat box at its depth), nearest first.</summary>
+        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance)
+        {
+            List<RaycastHit2D> hits = new List<RaycastHit2D>();
+            foreach (Collider2D collider in ray.direction.z != 0f ? ActiveColliders() : new List<Collider2D>())
+            {
+                Bounds b = collider.bounds;
+                float along = (b.center.z - ray.origin.z) / ray.direction.z;
+                Vector3 point = ray.GetPoint(along);
+                if (along >= 0f && along <= distance && Overlaps(b, new Bounds(point, Vector3.zero)))
+                {
+                    hits.Add(new RaycastHit2D(collider, point, along));
+                }
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        /// <summary>After the bodies move in a physics step: OnTriggerEnter2D for each pair that began to overlap.</summary>
+        internal static void Step()
+        {
+            List<Collider2D> colliders = ActiveColliders();
+            Rigidbody2D[] bodies = colliders.ConvertAll(c => c.GetComponentInParent<Rigidbody2D>()).ToArray();
+            HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+            List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider2D a = colliders[i];
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D b = colliders[j];
+                    // colliders on one body never meet
+                    if ((a.isTrigger || b.isTrigger) && (bodies[i] != null || bodies[j] != null) && bodies[i] != bodies[j] && Overlaps(a.bounds, b.bounds))
+                    {
+                        touching.Add((a, b));
+                        if (!s_Touching.Contains((a, b)))
+                        {
+                            entered.Add((a, b));
+                        }
+                    }
+                }
+            }
+            s_Touching = touching;
+            foreach ((Collider2D a, Collider2D b) in entered)
+            {
+                if (a && b)
+                {
+                    a.gameObject.SendMessage("OnTriggerEnter2D", b, SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage("OnTriggerEnter2D", a, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+
+        private static List<Collider2D> ActiveColliders()
+        {
+            List<Collider2D> colliders = new List<Collider2D>();
+            foreach (GameObject go in EngineLoop.s_GameObjects)
+            {
+                foreach (Component c in go.m_Components)
+                {
+                    if (c is Collider2D collider && collider.enabled && go.activeInHierarchy)
+                    {
+                        colliders.Add(collider);
+                    }
+                }
+            }
+            return colliders;
+        }
+
+        /// <summary>Whether two boxes meet in the plane (depth left out).</summary>
+        private static bool Overlaps(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+        }
     }
 }

@@ -185,17 +185,11 @@ namespace Game.Tests
             get { return new List<ZombieControl>(Zombies.GetComponentsInChildren<ZombieControl>()); }
         }
 
-        /// <summary>A gun's hit on the zombie's shootable zone (guns find it by a raycast, which finds nothing here).</summary>
+        /// <summary>A hit of this damage on the zombie's shootable zone, where a gun's shot would land it.</summary>
         public static void Shoot(ZombieControl zombie, int damage)
         {
             ShooterTargetScript target = zombie.GetComponentInChildren<ShooterTargetScript>();
             target.OnShot(new Gun.SpecialBullet { Damage = damage, HitLocation = target.transform.position });
-        }
-
-        /// <summary>What physics reports when the zombie's legs enter the barricade's trigger.</summary>
-        public static void Reach(ZombieControl zombie, BarrierControl barrier)
-        {
-            barrier.GetComponentInChildren<BarrierSection>().SendMessage("OnTriggerEnter2D", zombie.transform.Find("legs").GetComponent<Collider2D>(), SendMessageOptions.RequireReceiver);
         }
 
         // ---- building blocks -----------------------------------------------------------------
@@ -395,7 +389,9 @@ namespace Game.Tests
                 BarrierControl control = barrier.AddComponent<BarrierControl>();
                 control.m_barrier_ID = i;
                 GameObject section = Node(barrier.transform, "section");
-                section.AddComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
+                BoxCollider2D zone = section.AddComponent<BoxCollider2D>();
+                zone.size = new Vector2(1f, 2f);
+                zone.isTrigger = true;
                 section.AddComponent<BarrierSection>();
                 Barriers.Add(control);
             }
@@ -698,6 +694,10 @@ namespace Game.Tests
             GameObject legs = Node(go.transform, "legs");
             legs.tag = "zombie_legs";
             legs.AddComponent<BoxCollider2D>();
+            foreach (Transform part in go.GetComponentsInChildren<Transform>(true))
+            {
+                part.gameObject.layer = LayerMask.NameToLayer("zombie");
+            }
             go.AddComponent<T>();
             return go;
         }

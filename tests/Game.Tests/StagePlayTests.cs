@@ -1,4 +1,5 @@
 using System.Linq;
+using MsgPack;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -11,7 +12,7 @@ namespace Game.Tests
         public void ADayIsWonAgainstItsWaveItsCrateOpensAndTheNextDayBegins()
         {
             Session.LogIn();
-            StagePlayScene s = StagePlayScene.StartRun(null, "bob");
+            StagePlayScene s = StagePlayScene.StartRun(null, "bob", "ann");
             LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
             lock (Session.Server.Store)
             {
@@ -20,22 +21,8 @@ namespace Game.Tests
             s.Continue();
 
             Assert.True(s.Until(() => s.Walking.Count > 0, 60));
-            ZombieControl first = s.Walking[0];
-            Assert.Equal(10f, first.transform.position.x);
-            BarrierControl barrier = s.Barriers[1];
-            Assert.True(s.Until(() => first.transform.position.x <= barrier.transform.position.x, 600));
-            StagePlayScene.Reach(first, barrier);
-            EngineLoop.Run(30);
-            Assert.Equal(barrier.MaxHealth - 1f, barrier.CurrentHealth, 1);
-
-            s.Until(() =>
-            {
-                foreach (ZombieControl z in s.Walking.Where(z => z.transform.position.x < 9.5f && !z.m_data.m_health.IsZero()))
-                {
-                    StagePlayScene.Shoot(z, 100);
-                }
-                return s.State != "K_STAGE_IN_PROGRESS";
-            }, 900);
+            Assert.Equal(10f, s.Walking[0].transform.position.x);
+            Assert.True(s.Until(() => s.State != "K_STAGE_IN_PROGRESS", 1800));
             Assert.Equal("K_COMPLETED", s.State);
             Assert.Equal(8, s.Zombies.NumZombiesKilled());
 
@@ -57,40 +44,36 @@ namespace Game.Tests
         public void ABrokenBarricadeLosesTheDaySurvivorsFleeAndTheSameWaveIsRetried()
         {
             Session.LogIn();
-            StagePlayScene s = StagePlayScene.StartRun(null, "bob", "ann");
-            s.Continue();
-            SurvivorControl ann = s.Group.transform.GetChild(1).GetComponent<SurvivorControl>();
-            BarrierControl barrier = s.Barriers[1];
-
-            Assert.True(s.Until(() => ann.m_data.CurrentTarget != null, 600));
-            Assert.Same(s.Walking.OrderBy(z => z.transform.position.x).First().gameObject, ann.m_data.CurrentTarget);
-            // A kill drops coins, which the lost day waits for until they reach the wallet.
-            StagePlayScene.Shoot(s.Walking.Last(), 1000);
-
-            s.Until(() =>
+            using (StagePlayScene.Serve("zombie_types", new MessagePackObject[] { StagePlayScene.Map("id", "walker", "h", 10, "a", 1),
+                StagePlayScene.Map("id", "runner", "h", 6, "a", 1), StagePlayScene.Map("id", "tank", "h", 100000, "a", 20) }))
             {
-                foreach (ZombieControl z in s.Walking.Where(z => barrier.gameObject.activeSelf && z.transform.position.x <= barrier.transform.position.x && !z.m_data.IsAttacking))
-                {
-                    StagePlayScene.Reach(z, barrier);
-                }
-                return s.State != "K_STAGE_IN_PROGRESS";
-            }, 1800);
-            Assert.Equal("K_FAILED", s.State);
-            Assert.False(barrier.gameObject.activeSelf);
-            Vector3 leader = s.Group.Leader.transform.position;
-            EngineLoop.Run(10);
-            Assert.True(s.Group.Leader.transform.position.x < leader.x);
+                StagePlayScene s = StagePlayScene.StartRun(null, "bob", "ann");
+                s.Continue();
+                SurvivorControl ann = s.Group.transform.GetChild(1).GetComponent<SurvivorControl>();
 
-            Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
-            Assert.True(barrier.gameObject.activeSelf);
-            Assert.Equal(barrier.MaxHealth, barrier.CurrentHealth);
-            Assert.Equal(0, LocalPlayer.Instance.currentStage);
-            Assert.True(Object.FindObjectOfType<FrontEndModal>().transform.Find("Screen_Popup").gameObject.activeSelf);
+                Assert.True(s.Until(() => ann.m_data.CurrentTarget != null, 600));
+                Assert.Same(s.Walking.OrderBy(z => z.transform.position.x).First().gameObject, ann.m_data.CurrentTarget);
+                // Ann's kills drop coins, which the lost day waits for until they reach the wallet; the tanks she
+                // can't stop walk into the barricades.
+                Assert.True(s.Until(() => s.State != "K_STAGE_IN_PROGRESS", 1800));
+                Assert.Equal("K_FAILED", s.State);
+                Assert.True(s.Zombies.NumZombiesKilled() > 0);
+                BarrierControl barrier = s.Barriers.Single(b => !b.gameObject.activeSelf);
+                Vector3 leader = s.Group.Leader.transform.position;
+                EngineLoop.Run(10);
+                Assert.True(s.Group.Leader.transform.position.x < leader.x);
 
-            s.Continue();
-            Assert.Equal(1, s.Stage.m_data.m_retryCount);
-            Assert.True(s.Until(() => s.Walking.Count > 0, 60));
-            Assert.Equal(10f, s.Walking[0].m_data.m_health.MaxHealth);
+                Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
+                Assert.True(barrier.gameObject.activeSelf);
+                Assert.Equal(barrier.MaxHealth, barrier.CurrentHealth);
+                Assert.Equal(0, LocalPlayer.Instance.currentStage);
+                Assert.True(Object.FindObjectOfType<FrontEndModal>().transform.Find("Screen_Popup").gameObject.activeSelf);
+
+                s.Continue();
+                Assert.Equal(1, s.Stage.m_data.m_retryCount);
+                Assert.True(s.Until(() => s.Walking.Count > 0, 60));
+                Assert.Equal(10f, s.Walking[0].m_data.m_health.MaxHealth);
+            }
         }
     }
 }

@@ -180,6 +180,7 @@ namespace UnityEngine
                             }
                         }
                     }
+                    Physics2D.Step();
                 }
                 finally
                 {
