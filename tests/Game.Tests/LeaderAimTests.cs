@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using MsgPack;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,10 +36,14 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The day's zombies, tough enough to take a magazine.</summary>
+        static readonly MessagePackObject[] s_tough = { Map("id", "walker", "h", 1000, "a", 1), Map("id", "runner", "h", 1000, "a", 1), Map("id", "tank", "h", 1000, "a", 1) };
+
         [Fact]
         public void TheLeaderShootsWhereTheFingerIsAndReloadsByItsIconOnceTheFingerIsUp()
         {
             Session.LogIn();
+            using System.IDisposable tough = Serve("zombie_types", s_tough);
             StagePlayScene s = StartRun(null, "bob");
             s.Continue();
             LeaderControl leader = s.Group.Leader.GetComponent<LeaderControl>();
@@ -58,9 +63,18 @@ namespace Game.Tests
             Assert.True(s.Until(() => !data.IsShooting, 240));
             Assert.False(data.HasTarget);
 
-            // The magazine fired empty: the shots that spend it need hits, which the stand-in's casts never find.
-            data.m_gun.m_ammo.CurrentAmmo = 0;
-            s.Touch.OnPointerDown(Press(new Vector3(4f, 1f, 0f)));
+            // Each tap on a zombie is a shot that hits it, until the magazine is spent.
+            Assert.True(s.Until(() => s.Walking.Count > 0, 120));
+            ZombieControl zombie = s.Walking[0];
+            for (int ammo = 11; ammo >= 0; ammo--)
+            {
+                s.Touch.OnPointerDown(Press(zombie.transform.position));
+                Assert.True(s.Until(() => data.m_gun.m_ammo.CurrentAmmo == ammo, 30));
+                s.Touch.OnPointerUp(Press(zombie.transform.position));
+                Assert.True(s.Until(() => !data.IsShooting, 120));
+            }
+            Assert.True(zombie.m_data.m_health.CurrentHealth <= 1000 - 12 * data.DoGetCurrentDamage());
+            s.Touch.OnPointerDown(Press(zombie.transform.position));
             EngineLoop.Run(2);
             Assert.True(data.ShootingEmpty);
             Assert.False(data.IsShooting);
@@ -84,12 +98,25 @@ namespace Game.Tests
         public void ACriticalHitWithTheCritCoinModuleDropsAShareOfTheDaysCoinCount()
         {
             Session.LogIn();
-            using (Serve("c", 650))
+            using (Serve("c", 650, "zombie_types", s_tough))
             {
                 OwnModule("crit_coin", 1, "flat_value", 1f);
                 StagePlayScene s = StartRun(null, "bob");
+                // Every shot of the leader's gun a critical hit.
+                Change(p => p.Props["team"].AsList()[0].AsDictionary()["gun"].AsDictionary()["critical_chance"] = 1f);
                 s.Continue();
-                ReloadManager.Instance.OnCritical(s.Group.Leader.GetComponent<LeaderControl>().m_data, new Vector3(4f, 0f, 0f));
+                LeaderData data = (LeaderData)s.Group.Leader.GetComponent<LeaderControl>().m_data;
+                Assert.True(s.Until(() => s.Walking.Count > 0, 120));
+                ZombieControl zombie = s.Walking[0];
+
+                s.Touch.OnPointerDown(Press(zombie.transform.position));
+                Assert.True(s.Until(() => data.m_gun.m_ammo.CurrentAmmo < 12, 10));
+                s.Touch.OnPointerUp(Press(zombie.transform.position));
+                Assert.Equal(11, data.m_gun.m_ammo.CurrentAmmo);
+                int damage = data.DoGetCurrentDamage();
+                Assert.Equal(1000 - (damage * data.survivorProperties.gunData.criticalMultiplier).RoundAwayFromZeroToInt(), zombie.m_data.m_health.CurrentHealth);
+                // The day's damage stat takes the hit before its crit.
+                Assert.Equal((float)damage, typeof(DamageStatsManagerScript).GetField("m_teamDamage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DamageStatsManagerScript.Instance));
                 CoinScript[] coins = CoinManager.Instance.GetComponentsInChildren<CoinScript>();
                 Assert.Equal(5, coins.Length);
                 Assert.All(coins, c => Assert.Equal(2f, c.m_value));

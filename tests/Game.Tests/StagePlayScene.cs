@@ -691,6 +691,7 @@ namespace Game.Tests
             target.m_healthSystem = system;
             target.IsTargetableByNPC = true;
             target.DamageMultiplier = 1f;
+            target.CriticalChanceMulti = 1f;
             GameObject legs = Node(go.transform, "legs");
             legs.tag = "zombie_legs";
             legs.AddComponent<BoxCollider2D>();
