@@ -10,11 +10,6 @@ namespace Game.Tests
 {
     public class LeaderAimTests : StagePlayTest
     {
-        static PointerEventData Press(Vector3 point)
-        {
-            return new PointerEventData(null) { pointerPressRaycast = new RaycastResult { worldPosition = point }, pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
-        }
-
         /// <summary>Taps the leader's reload icon, then counts the seconds until the gun is full.</summary>
         static float Reload(StagePlayScene s, LeaderControl leader)
         {

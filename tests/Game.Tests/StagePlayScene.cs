@@ -192,6 +192,12 @@ namespace Game.Tests
             target.OnShot(new Gun.SpecialBullet { Damage = damage, HitLocation = target.transform.position });
         }
 
+        /// <summary>A touch at the world point, as the touch area's handlers receive it.</summary>
+        public static PointerEventData Press(Vector3 point)
+        {
+            return new PointerEventData(null) { pointerPressRaycast = new RaycastResult { worldPosition = point }, pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
+        }
+
         // ---- building blocks -----------------------------------------------------------------
 
         public static GameObject Node(Transform parent, string path, bool ui = false)

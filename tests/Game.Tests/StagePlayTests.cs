@@ -75,5 +75,33 @@ namespace Game.Tests
                 Assert.Equal(10f, s.Walking[0].m_data.m_health.MaxHealth);
             }
         }
+
+        [Fact]
+        public void ABoomersDeathBlastHurtsTheZombiesWithinItsRadiusAndNoOther()
+        {
+            Session.LogIn();
+            using (StagePlayScene.Serve("zombie_types", new MessagePackObject[] { StagePlayScene.Map("id", "walker", "h", 100, "a", 1),
+                StagePlayScene.Map("id", "boomer", "h", 10, "a", 1, "e_r", 6f, "e_d", 30) },
+                "waves", new MessagePackObject[] { StagePlayScene.Map("id", 0, "t", 0.5f, "s", 1f, "c", 1),
+                StagePlayScene.Map("id", 1, "t", 8.5f, "s", 1f, "c", 1), StagePlayScene.Map("id", 0, "t", 10.5f, "s", 1f, "c", 1) }))
+            {
+                StagePlayScene s = StagePlayScene.StartRun(null, "bob");
+                GameObject prefab = StagePlayScene.Zombie<BoomerZombieControl>("boomer");
+                prefab.AddComponent<BoomerZombieAbility>();
+                StagePlayScene.Pool(s.Zombies.transform, prefab, 1);
+                s.Continue();
+
+                // The boomer 2 ahead of one walker and 8 behind the other when the leader's shot kills it.
+                Assert.True(s.Until(() => s.Walking.Count == 3, 400));
+                ZombieControl boomer = s.Walking.Single(z => z.name == "boomer");
+                s.Touch.OnPointerDown(StagePlayScene.Press(boomer.transform.position));
+                Assert.True(s.Until(() => boomer.m_data.m_health.IsZero(), 10));
+                s.Touch.OnPointerUp(StagePlayScene.Press(boomer.transform.position));
+                EngineLoop.Run(30);
+                ZombieControl[] walkers = s.Walking.Where(z => z.name == "walker").OrderBy(z => z.transform.position.x).ToArray();
+                Assert.Equal(100f, walkers[0].m_data.m_health.CurrentHealth);
+                Assert.Equal(70f, walkers[1].m_data.m_health.CurrentHealth);
+            }
+        }
     }
 }
