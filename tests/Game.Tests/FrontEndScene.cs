@@ -553,6 +553,9 @@ namespace Game.Tests
                 collision.m_vanBottom = Node(t, "bottom");
                 collision.m_vanTransformPassenger = Node(t, "passenger");
                 collision.m_vanTransformDriver = Node(t, "driver");
+                // The van's collision zone, which the van zombies' trigger boxes run into.
+                van.AddComponent<BoxCollider2D>().size = new Vector2(4f, 2f);
+                van.AddComponent<Rigidbody2D>();
                 Add<Animator>(t, "puppet");
                 Add<VanController>(t, "puppet");
                 At<VanVignette>(t, "vignette").m_vignette = new[] { "FadeIn", "Moving", "Crash", "FadeOut" }.Select(step =>
