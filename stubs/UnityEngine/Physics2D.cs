@@ -75,7 +75,7 @@ namespace UnityEngine
             m_Velocity += force / m_Mass * Time.fixedDeltaTime;
         }
 
-        /// <summary>The physics step: the body moves by its velocity (nothing collides).</summary>
+        /// <summary>The physics step: the body moves by its velocity (nothing pushes it back).</summary>
         internal void Step(float deltaTime)
         {
             transform.position += (Vector3)(m_Velocity * deltaTime);
@@ -109,19 +109,19 @@ namespace UnityEngine
     public static class Physics2D
     {
         /// <summary>Every layer but Ignore Raycast, as Unity's casts take without a mask.</summary>
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        private const int k_DefaultRaycastLayers = ~(1 << 2);
 
         private static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>With a zero direction: the colliders whose bounds hold the point.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
         {
-            return CircleCastAll(origin, 0f, direction, Mathf.Infinity, DefaultRaycastLayers);
+            return CircleCastAll(origin, 0f, direction, Mathf.Infinity, k_DefaultRaycastLayers);
         }
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction)
         {
-            return CircleCastAll(origin, radius, direction, Mathf.Infinity, DefaultRaycastLayers);
+            return CircleCastAll(origin, radius, direction, Mathf.Infinity, k_DefaultRaycastLayers);
         }
 
         /// <summary>With a zero direction: the colliders on the mask's layers whose bounds meet the circle.</summary>
