@@ -183,6 +183,7 @@ namespace UnityEngine
                             }
                         }
                     }
+                    Physics2D.Step();
                 }
                 finally
                 {
