@@ -84,6 +84,7 @@ namespace Game.Tests
             OpenFrontEndScreen.Instance.OpenLeaderboardsScreen();
             WaitForRows(screen, 5);
             WaitFor(() => screen.m_personalRankText.text == "6");
+            Assert.Equal("DAY 9", screen.m_personalDayText.text);
             LeaderboardsEntry first = Row(screen, "1");
             Assert.Equal("Player 0", first.m_nameText.text);
             Assert.Equal("20", first.m_dayText.text);

@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.True(Session.RunUntil(() => Object.FindObjectOfType<FrontEndModal>() != null && Prompts.Popup("Screen_Popup").activeInHierarchy, 10), Session.LastLog);
             GameObject popup = Prompts.Popup("Screen_Popup");
             Assert.Equal("ERROR", Prompts.Text(popup, "heading_text"));
-            Assert.EndsWith("ACCOUNT_USERNAME_TAKEN", Prompts.Text(popup, "message_text"));
+            Assert.Equal("THAT USER NAME IS ALREADY TAKEN.", Prompts.Text(popup, "message_text"));
             Assert.Equal("RECONNECT", popup.transform.Find("main_panel/button").GetComponentInChildren<Text>().text);
             Assert.False(Manager.IsOnline);
             Assert.True(ConnectionManager.IsGuestAccount);
