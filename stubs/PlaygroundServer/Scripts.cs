@@ -267,7 +267,7 @@ namespace PlaygroundServer
                 throw Declined("no_team");
             }
             long stage = Long(p.Props, "starting_stage");
-            p.Props["team"] = V(members.Select(id => V(Member(id))).ToList());
+            p.Props["team"] = V(members.Select(id => V(Member(p, id))).ToList());
             p.Props["last_leader"] = members[0];
             p.Props["on_run"] = true;
             p.Props["stage"] = stage;
@@ -281,8 +281,8 @@ namespace PlaygroundServer
             p.Props["next_crate"] = stage + Long(Rules, "crate_every") - 1;
         }
 
-        /// <summary>A team member for the stage, from the survivor's tuning: gun level 0.</summary>
-        private Map Member(string id)
+        /// <summary>A team member for the stage, from the survivor's tuning: gun level 0, its active's value at its active level.</summary>
+        private Map Member(PlayerRecord p, string id)
         {
             Map tuning = Sub(m_store.Tuning("survivors"), id);
             Map active = Sub(m_store.Tuning("actives"), Text(tuning, "activeID"));
@@ -307,12 +307,28 @@ namespace PlaygroundServer
                 { "leader_reload_time", Double(tuning, "reloadTime") * Double(Rules, "leader_reload_factor") },
                 { "attack_rate", tuning["attacksPerSecond"] },
                 { "gun", V(gun) },
-                { "active", V(new Map { { "cooldown", Rules["active_cooldown"] }, { "lu", 0 }, { "duration", Double(active, "duration") } }) },
+                { "active", V(new Map { { "cooldown", Rules["active_cooldown"] }, { "lu", 0 }, { "duration", Double(active, "duration") },
+                    { "cv", ActiveValue(active, Long(Sub(Survivor(p, id), "Active"), "cl")) } }) },
                 { "cl", 0 },
                 { "cv", damage },
                 { "ua", Math.Max(1, (long)Math.Round(damage * Double(tuning, "initLevelDamMod"))) },
                 { "uc", Long(Rules, "gun_upgrade_cost") },
             };
+        }
+
+        /// <summary>
+        /// An active's value at a level, as the game's survivor book computes it: a damage grown by
+        /// active_scaler of itself a level, or a multiplier grown by active_scaler a level.
+        /// </summary>
+        private static double ActiveValue(Map active, long level)
+        {
+            Map damage = Sub(active, "damage");
+            if (damage != null)
+            {
+                return Double(damage, "init_damage") * (1 + Double(damage, "active_scaler") * level);
+            }
+            Map multiplier = Sub(active, "multiplier");
+            return Double(multiplier, "init_multiplier") + Double(multiplier, "active_scaler") * level;
         }
 
         /// <summary>
@@ -724,7 +740,7 @@ namespace PlaygroundServer
                 IList<MessagePackObject> team = List(p.Props, "team");
                 if (unlocked && Bool(p.Props, "on_run") && team != null && team.Count(m => m.IsDictionary) < Long(Rules, "team_size"))
                 {
-                    team.Add(V(Member(id)));
+                    team.Add(V(Member(p, id)));
                 }
             }
             long tokens = Long(crate, "prestige_tokens");

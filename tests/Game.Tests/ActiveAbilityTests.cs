@@ -93,26 +93,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AirStrikeBombFallsWhereTouchedAndExplodesAsItLeavesItsFall()
+        public void AirStrikeBombFallsWhereTouchedAndItsExplosionAsItLeavesItsFallHurtsTheZombiesWithinItsRadiusOnly()
         {
             RunScene.Returning();
-            StagePlayScene run = Playing(2f, "ann");
-            Press(0);
-            RunScene.AbilityPopupEnds();
-            Transform camera = CameraManager.Instance.transform;
-            Vector3 rest = camera.localPosition;
+            using (StagePlayScene.Serve("zombie_types", new MessagePackObject[] { StagePlayScene.Map("id", "walker", "h", 1000, "a", 1) },
+                "waves", new MessagePackObject[] { StagePlayScene.Map("id", 0, "t", 0.5f, "s", 1f, "c", 1), StagePlayScene.Map("id", 0, "t", 6f, "s", 1f, "c", 1) }))
+            {
+                StagePlayScene run = Playing(2f, "ann");
+                Assert.True(run.Until(() => run.Walking.Count == 2, 400));
+                ZombieControl near = run.Walking.OrderBy(z => z.transform.position.x).First();
+                ZombieControl far = run.Walking.OrderBy(z => z.transform.position.x).Last();
+                Press(0);
+                RunScene.AbilityPopupEnds();
+                Transform camera = CameraManager.Instance.transform;
+                Vector3 rest = camera.localPosition;
 
-            Touch(run, 1f, 0.5f);
-            EngineLoop.Run(3);
-            AirStrikeBomb bomb = Object.FindObjectOfType<AirStrikeBomb>();
-            Assert.Equal(new Vector2(1f, 0.5f), (Vector2)bomb.transform.position);
-            Animator animator = bomb.GetComponent<Animator>();
-            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
-            Assert.Equal(rest, camera.localPosition);
+                Vector2 target = near.transform.position;
+                Touch(run, target.x, target.y);
+                EngineLoop.Run(3);
+                AirStrikeBomb bomb = Object.FindObjectOfType<AirStrikeBomb>();
+                Assert.Equal(target, (Vector2)bomb.transform.position);
+                Animator animator = bomb.GetComponent<Animator>();
+                Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
+                Assert.Equal(rest, camera.localPosition);
+                Assert.Equal(1000f, near.m_data.m_health.CurrentHealth);
 
-            // The explosion shakes the camera.
-            Assert.True(EngineLoop.RunUntil(() => camera.localPosition != rest, 30));
-            Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
+                // The explosion shakes the camera and hurts the zombie under it, not the one 2 radii away.
+                Assert.True(EngineLoop.RunUntil(() => camera.localPosition != rest, 30));
+                Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("fall"));
+                Assert.Equal(900f, near.m_data.m_health.CurrentHealth);
+                Assert.True(far.transform.position.x - bomb.transform.position.x > 4f);
+                Assert.Equal(1000f, far.m_data.m_health.CurrentHealth);
+            }
         }
 
         [Fact]
