@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.False(days.GetChild(1).GetComponent<CalendarEntry>().overlay.activeSelf);
             Button claim = daily.Calendar.claimButton.GetComponent<Button>();
 
-            Press(claim, daily.Calendar.ClaimClicked);
+            Press(claim);
             WaitFor(() => !claim.enabled);
             Assert.Equal(25, LocalPlayer.Instance.premiumCurrency);
             Assert.Equal("25", daily.Calendar.coinScript.m_premiumCoinCount.text);
@@ -58,7 +58,7 @@ namespace Game.Tests
             Change(p => p.Props["daily_obj"] = Map(("id", "kill_zombies"), ("done", false), ("prog", 100), ("req", 100)));
             m_screens.DismissScreen();
             m_screens.OpenDaily();
-            Press(claim, daily.Challenge.ClaimClicked);
+            Press(claim);
             WaitFor(() => daily.Challenge.progressText.text == "COMPLETED!");
             Assert.False(claim.enabled);
             Assert.True(daily.Challenge.glow.activeSelf);
@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Equal("3/10", days.m_progressText.text);
             Assert.False(AchievementsManager.Instance.ClaimAchievementReward(AchievementIds.days_survived));
 
-            Press(kills.m_claimButton.GetComponent<Button>(), kills.ClaimClicked);
+            Press(kills.m_claimButton.GetComponent<Button>());
             Assert.False(AchievementsManager.Instance.ClaimAchievementReward(AchievementIds.zombies_killed));
             WaitFor(() => AchievementsManager.Instance.achievements[AchievementIds.zombies_killed].currentRank == 1);
             WaitFor(() => GameAppStateManager.Instance.m_input.m_inputEnabled);

@@ -5,6 +5,7 @@ using MsgPack;
 using PlaygroundServer;
 using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -77,11 +78,10 @@ namespace Game.Tests
 
 
         /// <summary>A button press as the player makes it: only an interactable, shown button reacts.</summary>
-        public static void Press(Button button, Action wiredHandler = null)
+        public static void Press(Button button)
         {
             Assert.True(button.interactable && button.enabled && button.gameObject.activeInHierarchy, button.name + " can't be pressed");
             button.onClick.Invoke();
-            wiredHandler?.Invoke();
         }
 
         // Scene building ------------------------------------------------------------------------
@@ -145,10 +145,15 @@ namespace Game.Tests
             }
         }
 
-        public static Button ButtonAt(Transform parent, string path)
+        /// <summary>The button at the path, its OnClick list holding onClick (when given) as the scene or prefab wires it.</summary>
+        public static Button ButtonAt(Transform parent, string path, UnityAction onClick = null)
         {
             Button button = At<Button>(parent, path);
             At<ButtonDisable>(parent, path).buttonScript = button;
+            if (onClick != null)
+            {
+                UnityEventTools.AddPersistentListener(button.onClick, onClick);
+            }
             return button;
         }
 
@@ -306,8 +311,8 @@ namespace Game.Tests
             item.m_currencyIcon = At<Image>(t, "purchase/currency_icon").gameObject;
             item.m_displayPrice = At<Text>(t, "purchase/price");
             item.m_iapPrice = At<Text>(t, "purchase/iap_price");
-            item.m_buyButton = ButtonAt(t, "purchase/buy_button").gameObject;
-            item.m_freeButton = ButtonAt(t, "free_button").gameObject;
+            item.m_buyButton = ButtonAt(t, "purchase/buy_button", item.OnClickPurchase).gameObject;
+            item.m_freeButton = ButtonAt(t, "free_button", item.OnClickPurchase).gameObject;
             item.m_tutorialArrow = Node(t, "tutorial_arrow").gameObject;
             item.m_promoInfoLabel = At<Text>(t, "promo");
             store.m_itemPrefab = store.m_billboardPrefab = prefab;
@@ -441,8 +446,8 @@ namespace Game.Tests
             sort.m_superRareBackground = Art("super_rare");
             sort.m_epicBackground = Art("epic");
             Add<Text>(popup, "sort_button/Text");
-            Add<Button>(popup, "sort_button");
-            Add<SurvivorSortButton>(popup, "sort_button");
+            Button sortButton = At<Button>(popup, "sort_button");
+            UnityEventTools.AddPersistentListener(sortButton.onClick, At<SurvivorSortButton>(popup, "sort_button").OnSurvivorSortButtonClicked);
 
             Transform screen = Node(popup, "book/upgrade_screen");
             string panel = SurvivorPanel;
@@ -503,8 +508,8 @@ namespace Game.Tests
             row.m_frame = At<Image>(t, "frame");
             row.m_graphic = At<Image>(t, "graphic");
             row.m_upgradeBonus = At<Text>(t, "bonus");
-            row.m_sellButton = ButtonAt(t, "sell_button");
-            row.m_upgradeButton = ButtonAt(t, "upgrade_button");
+            row.m_sellButton = ButtonAt(t, "sell_button", row.OnClickSell);
+            row.m_upgradeButton = ButtonAt(t, "upgrade_button", row.OnClickUpgrade);
             Add<Text>(t, "upgrade_button/content/cost_of_upgrade", "upgrade_button/content/LockedText");
             Add<RectTransform>(t, "upgrade_button/content/coin_icon");
 
@@ -514,13 +519,13 @@ namespace Game.Tests
             van.m_modules = new List<VanModule>();
             van.m_scrollView = At<ScrollRect>(popup, "scroll");
             van.m_contentRect = Node(popup, "scroll/content");
-            van.m_buyButton = ButtonAt(popup, "buy_panel/buy_button");
+            van.m_buyButton = ButtonAt(popup, "buy_panel/buy_button", van.OnClickPurchase);
             van.m_buyButtonGlow = At<Image>(popup, "buy_panel/buy_button/glow");
             van.m_moduleCost = At<Text>(popup, "buy_panel/cost");
             van.m_slotsUsed = At<Text>(popup, "buy_panel/slots");
             SellModulePopup sell = van.m_sellPopup = At<SellModulePopup>(popup, "sell_popup");
             sell.m_desc = At<Text>(popup, "sell_popup/desc");
-            sell.m_yesButton = ButtonAt(popup, "sell_popup/yes");
+            sell.m_yesButton = ButtonAt(popup, "sell_popup/yes", sell.OnClickSell);
             sell.m_noButton = ButtonAt(popup, "sell_popup/no");
             Add<Text>(popup, "sell_popup/yes/Text", "sell_popup/no/Text");
             sell.gameObject.SetActive(false);
@@ -616,7 +621,7 @@ namespace Game.Tests
             calendar.screenTitleText = At<Text>(popup, "rewards/screen_title");
             calendar.titleText = At<Text>(popup, "rewards/title");
             calendar.progressText = At<Text>(popup, "rewards/progress");
-            calendar.claimButton = ButtonAt(popup, "rewards/claim_button").gameObject;
+            calendar.claimButton = ButtonAt(popup, "rewards/claim_button", calendar.ClaimClicked).gameObject;
             calendar.calendarEntryPrefab = entry;
             calendar.contentRect = Node(popup, "rewards/content");
             calendar.coinScript = top;
@@ -632,7 +637,7 @@ namespace Game.Tests
             challenge.progressBar = Node(popup, "challenges/progress_bar").gameObject;
             challenge.progressBarFill = At<Image>(popup, "challenges/progress_bar/fill");
             challenge.glow = Node(popup, "challenges/glow").gameObject;
-            challenge.claimButton = ButtonAt(popup, "challenges/claim_button").gameObject;
+            challenge.claimButton = ButtonAt(popup, "challenges/claim_button", challenge.ClaimClicked).gameObject;
             challenge.coinScript = top;
             challenge.giver = giver;
             Add<Text>(popup, "rewards/claim_button/claim_text", "challenges/claim_button/claim_text");
@@ -654,7 +659,7 @@ namespace Game.Tests
             row.m_progressBar = Node(t, "progress_bar").gameObject;
             row.m_progressBarFill = At<Image>(t, "progress_bar/fill");
             row.m_glow = Node(t, "glow").gameObject;
-            row.m_claimButton = ButtonAt(t, "claim_button").gameObject;
+            row.m_claimButton = ButtonAt(t, "claim_button", row.ClaimClicked).gameObject;
             row.m_starHolder = Node(t, "stars").gameObject;
             Add<Image>(t, "stars/star_0", "stars/star_1", "stars/star_2");
             row.m_filledStar = Art("star_filled");

@@ -25,7 +25,7 @@ namespace Game.Tests
         private void Buy(string name)
         {
             StoreItem item = Item(m_store.m_crateScrollViewContent, name);
-            Press(item.m_buyButton.GetComponent<Button>(), item.OnClickPurchase);
+            Press(item.m_buyButton.GetComponent<Button>());
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.Equal("CLAIM NOW!", free.m_promoInfoLabel.text);
 
-            Press(free.m_freeButton.GetComponent<Button>(), free.OnClickPurchase);
+            Press(free.m_freeButton.GetComponent<Button>());
             Assert.True(m_screens.IsScreenOpen("Screen_UpsellCratePrompt"));
             upsell.DeclineUpsell();
             WaitFor(() => GameAppStateManager.Instance.IsShowingCrate);
@@ -104,7 +104,7 @@ namespace Game.Tests
 
             for (int attempt = 0; attempt < 2; attempt++)
             {
-                Press(pack.m_buyButton.GetComponent<Button>(), pack.OnClickPurchase);
+                Press(pack.m_buyButton.GetComponent<Button>());
                 Assert.False(GameAppStateManager.Instance.m_input.m_inputEnabled);
                 WaitFor(() => popup.gameObject.activeSelf);
                 Assert.Contains("PurchasingUnavailable", popup.transform.Find("main_panel/message_text").GetComponent<Text>().text);

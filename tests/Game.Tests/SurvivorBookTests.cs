@@ -134,15 +134,15 @@ namespace Game.Tests
             Text label = sort.GetComponentInChildren<Text>();
             Assert.Equal("dex,bob,ann,eli,cora", Order());
 
-            Press(sort.GetComponent<Button>(), sort.OnSurvivorSortButtonClicked);
+            Press(sort.GetComponent<Button>());
             Assert.Equal("ann,bob,dex,eli,cora", Order());
             Assert.EndsWith("RANK", label.text);
 
-            Press(sort.GetComponent<Button>(), sort.OnSurvivorSortButtonClicked);
+            Press(sort.GetComponent<Button>());
             Assert.Equal("bob,ann,dex,eli,cora", Order());
             Assert.EndsWith("STARS", label.text);
 
-            Press(sort.GetComponent<Button>(), sort.OnSurvivorSortButtonClicked);
+            Press(sort.GetComponent<Button>());
             Assert.Equal("dex,bob,ann,eli,cora", Order());
             Assert.EndsWith("RARITY", label.text);
         }

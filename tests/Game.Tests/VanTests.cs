@@ -42,7 +42,7 @@ namespace Game.Tests
             Assert.Equal(0f, VanArtifactManager.GetSurvivorBonusDamage(GunType.Single, true));
 
             // The server gives one of the two modules not owned (dmg_all or dmg_single), at random.
-            Press(m_van.m_buyButton, m_van.OnClickPurchase);
+            Press(m_van.m_buyButton);
             WaitFor(() => m_van.m_modules.Count == 3);
             IList owned = (IList)((HybridDictionary)Playground.App.Manager.LocalPlayer.Property("modules"))["owned"];
             string id = (string)((HybridDictionary)owned[0])["id"];
@@ -57,7 +57,7 @@ namespace Game.Tests
             Assert.Equal(id == "dmg_all" ? bonus : 0f, VanArtifactManager.GetSurvivorBonusDamage(GunType.Burst, false), 3);
 
             VanModule row = Row(m_van, tuning.name);
-            Press(row.m_upgradeButton, row.OnClickUpgrade);
+            Press(row.m_upgradeButton);
             WaitFor(() => Row(m_van, tuning.name).m_level.text == "LVL 2");
             Assert.Equal(2 * bonus, VanArtifactManager.GetSurvivorBonusDamage(GunType.Single, true), 3);
             Assert.Equal(180, LocalPlayer.Instance.prestigeTokens);
@@ -82,17 +82,17 @@ namespace Game.Tests
             Assert.Equal("+1 DAYS", distance.m_upgradeBonus.text);
             Assert.False(distance.m_sellButton.gameObject.activeSelf);
 
-            Press(health.m_sellButton, health.OnClickSell);
+            Press(health.m_sellButton);
             Assert.True(m_van.m_sellPopup.gameObject.activeSelf);
-            Press(m_van.m_sellPopup.m_yesButton, m_van.m_sellPopup.OnClickSell);
+            Press(m_van.m_sellPopup.m_yesButton);
             EngineLoop.Run(10);
             Assert.False(m_van.m_sellPopup.gameObject.activeSelf);
             Assert.Equal(2, m_van.m_modules.Count);
 
             Change(p => p.Meta = 20);
             health = Row(m_van, "SILVER BULLETS");
-            Press(health.m_sellButton, health.OnClickSell);
-            Press(m_van.m_sellPopup.m_yesButton, m_van.m_sellPopup.OnClickSell);
+            Press(health.m_sellButton);
+            Press(m_van.m_sellPopup.m_yesButton);
             WaitFor(() => m_van.m_modules.Count == 1);
             Assert.Equal("BIGGER TANK", m_van.m_modules[0].m_name.text);
             Assert.Equal("SLOTS USED: 1/3", m_van.m_slotsUsed.text);
@@ -112,7 +112,7 @@ namespace Game.Tests
             VanModule distance = Row(m_van, "BIGGER TANK");
             Assert.Equal("THE VAN TAKES YOU TO DAY 2", distance.m_description.text);
 
-            Press(distance.m_upgradeButton, distance.OnClickUpgrade);
+            Press(distance.m_upgradeButton);
             WaitFor(() => Row(m_van, "BIGGER TANK").m_description.text == "THE VAN TAKES YOU TO DAY 3");
             ServerRequestUtils.RequestStartRun(new System.Collections.Generic.List<MessagePackObject> { "bob" }, false);
             WaitFor(() => van != null);
