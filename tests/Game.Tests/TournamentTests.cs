@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -42,7 +43,7 @@ namespace Game.Tests
             prompt.desc = MenuScene.At<Text>(prompt.transform, "desc");
             prompt.yesButton = MenuScene.ButtonAt(prompt.transform, "yes");
             prompt.noButton = MenuScene.ButtonAt(prompt.transform, "no");
-            prompt.yesButton.onClick.AddListener(prompt.YesPressed);
+            UnityEventTools.AddPersistentListener(prompt.yesButton.onClick, prompt.YesPressed);
             return prompt;
         }
 
@@ -53,7 +54,7 @@ namespace Game.Tests
             prompt.desc = MenuScene.At<Text>(prompt.transform, "desc");
             prompt.yesButton = MenuScene.ButtonAt(prompt.transform, "yes");
             prompt.noButton = MenuScene.ButtonAt(prompt.transform, "no");
-            prompt.yesButton.onClick.AddListener(prompt.YesPressed);
+            UnityEventTools.AddPersistentListener(prompt.yesButton.onClick, prompt.YesPressed);
             return prompt;
         }
 
@@ -69,7 +70,7 @@ namespace Game.Tests
             screen.tournyActiveMessage = MenuScene.At<Text>(t, "active/text");
             screen.leaderboardBtn = MenuScene.ButtonAt(t, "leaderboard");
             screen.join = MenuScene.ButtonAt(t, "join");
-            screen.join.onClick.AddListener(screen.JoinPressed);
+            UnityEventTools.AddPersistentListener(screen.join.onClick, screen.JoinPressed);
             screen.returnToBase = MenuScene.ButtonAt(t, "leave");
             screen.survivorUpgrades = MenuScene.ButtonAt(t, "survivors");
             screen.vanUpgrades = MenuScene.ButtonAt(t, "van");
