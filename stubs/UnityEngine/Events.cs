@@ -27,14 +27,10 @@ namespace UnityEngine.Events
             {
                 return;
             }
-            for (Type type = m_Target.GetType(); type != null; type = type.BaseType)
+            MethodInfo method = ScriptMessages.Find(m_Target.GetType(), m_MethodName, 0);
+            if (method != null)
             {
-                MethodInfo method = type.GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (method != null)
-                {
-                    method.Invoke(m_Target, null);
-                    return;
-                }
+                method.Invoke(m_Target, null);
             }
         }
     }

@@ -195,18 +195,7 @@ namespace UnityEngine
 
         private static List<Collider2D> ActiveColliders()
         {
-            List<Collider2D> colliders = new List<Collider2D>();
-            foreach (GameObject go in EngineLoop.s_GameObjects)
-            {
-                foreach (Component c in go.m_Components)
-                {
-                    if (c is Collider2D collider && collider.enabled && go.activeInHierarchy)
-                    {
-                        colliders.Add(collider);
-                    }
-                }
-            }
-            return colliders;
+            return new List<Collider2D>(Object.FindObjectsOfType<Collider2D>()).FindAll(c => c.enabled);
         }
 
         /// <summary>Whether two boxes meet in the plane (depth left out).</summary>
