@@ -754,14 +754,14 @@ namespace PlaygroundServer
 
         // Scores and progress -------------------------------------------------------------------
 
-        /// <summary>Daily objective and achievements whose tuning key Data/rules.json "progress" maps to the stat.</summary>
+        /// <summary>Daily objective (up to its requirement) and achievements whose tuning key Data/rules.json "progress" maps to the stat.</summary>
         private void Progress(PlayerRecord p, string stat, long amount)
         {
             Map keys = Sub(Rules, "progress");
             Map daily = Sub(p.Props, "daily_obj");
             if (daily != null && !Bool(daily, "done") && Text(keys, Text(daily, "id") ?? string.Empty) == stat)
             {
-                Add(daily, "prog", amount);
+                daily["prog"] = Math.Min(Long(daily, "prog") + amount, Long(daily, "req"));
             }
             if (!p.Props.ContainsKey("achievements"))
             {

@@ -148,18 +148,32 @@ namespace Game.Tests
             Assert.True(s.Until(() => treasure.transform.Find("puppet").gameObject.activeSelf, 120));
             Assert.InRange(treasure.transform.position.x, 2f, 6f);
 
-            Func<int> coins = () => CoinManager.Instance.GetComponentsInChildren<CoinScript>().Length;
-            ShooterTargetScript target = treasure.GetComponentInChildren<ShooterTargetScript>();
-            target.OnShot(new Gun.SpecialBullet { Damage = 25 });
-            EngineLoop.Step();
-            Assert.Equal(2, coins());
-            target.OnShot(new Gun.SpecialBullet { Damage = 30 });
-            EngineLoop.Step();
-            Assert.Equal(4, coins());
-            target.OnShot(new Gun.SpecialBullet { Damage = 45 });
-            Assert.Equal(13, coins());
-            Assert.All(CoinManager.Instance.GetComponentsInChildren<CoinScript>(), c => Assert.Equal(3f, c.m_value));
-            Assert.True(s.Until(() => !treasure.activeSelf, 90));
+            LeaderData leader = (LeaderData)s.Group.Leader.GetComponent<LeaderControl>().m_data;
+            Transform body = treasure.GetComponentInChildren<ShooterTargetScript>().transform;
+            // The leader's taps wherever it shows, the gun reloaded by its icon when spent, until it dies.
+            bool down = false;
+            int ammo = 0;
+            Assert.True(s.Until(() =>
+            {
+                if (down && leader.m_gun.m_ammo.CurrentAmmo < ammo)
+                {
+                    s.Touch.OnPointerUp(Press(body.position));
+                    down = false;
+                }
+                else if (leader.m_gun.m_ammo.CurrentAmmo == 0 && !leader.IsReloading)
+                {
+                    s.Group.Leader.transform.Find("reload_icon").GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(Press(Vector3.zero));
+                }
+                else if (!down && !leader.IsShooting && treasure.transform.Find("puppet").gameObject.activeSelf)
+                {
+                    ammo = leader.m_gun.m_ammo.CurrentAmmo;
+                    s.Touch.OnPointerDown(Press(body.position));
+                    down = true;
+                }
+                return !treasure.activeSelf;
+            }, 1200));
+            // Two coins of 3 as each fifth of its health went, five more as it died.
+            Assert.True(s.Until(() => CoinManager.Instance.StageCoinCount == 39f, 300));
         }
 
         [Fact]

@@ -340,6 +340,8 @@ namespace Game.Tests
                 t.m_footerEnterFrames = frames;
                 t.m_scaleUIElementFrames = frames;
                 t.m_survivorEnterFrames = frames;
+                t.m_topLeftPanelScale = t.m_topRightPanelScale = t.m_survivorFrameScale = t.m_survivorBook = new UIScaleData();
+                t.m_survivorBookBG = t.m_survivorPanelScale = t.m_teamSelectPanelScale = t.m_crateInfoPanelScale = new UIScaleData();
             });
             Ensure<ItemIconFinder>("ItemIconFinder", i =>
             {
@@ -571,7 +573,10 @@ namespace Game.Tests
             HealthSystem system = go.AddComponent<TreasureZombieHealthSystem>();
             GameObject body = Node(go.transform, "body");
             body.AddComponent<BoxCollider2D>();
-            body.AddComponent<ShooterTargetScript>().m_healthSystem = system;
+            ShooterTargetScript target = body.AddComponent<ShooterTargetScript>();
+            target.m_healthSystem = system;
+            target.DamageMultiplier = 1f;
+            target.CriticalChanceMulti = 1f;
             return go;
         }
 

@@ -14,9 +14,11 @@ namespace Game.Tests
             Session.LogIn();
             StagePlayScene s = StagePlayScene.StartRun(null, "bob", "ann");
             LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
+            FrontEndScene.DailyTabs daily = FrontEndScene.Daily(OpenFrontEndScreen.Instance);
             lock (Session.Server.Store)
             {
                 Player.Props["next_crate"] = 0;
+                Player.Props["daily_obj"].AsDictionary()["prog"] = 96;
             }
             s.Continue();
 
@@ -33,7 +35,12 @@ namespace Game.Tests
             Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 300));
             Assert.Equal(1, LocalPlayer.Instance.currentStage);
             Assert.Equal(30, LocalPlayer.Instance.coins);
-            Assert.Equal(8, Player.Props["daily_obj"].AsDictionary()["prog"].AsInt32());
+            // The day's 8 kills pass the challenge's 100, which stops there and can be claimed.
+            Assert.Equal(100, Player.Props["daily_obj"].AsDictionary()["prog"].AsInt32());
+            OpenFrontEndScreen.Instance.OpenDaily();
+            daily.Challenge.claimButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Session.WaitFor(() => daily.Challenge.progressText.text == "COMPLETED!");
+            OpenFrontEndScreen.Instance.DismissScreen();
 
             s.Continue();
             Assert.True(s.Until(() => s.Walking.Count > 0, 60));

@@ -51,9 +51,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClaimingTheFreeCrateStartsItsTimer()
+        public void ClaimingTheFreeCrateStartsItsTimerAndBuyingItMeanwhileCostsGems()
         {
-            OpenStore(gems: 20);
+            OpenStore(gems: 50);
             UpsellPromptScreen upsell = CrateUpsell(m_screens);
             StoreItem free = Item(m_store.m_crateScrollViewContent, "FREE CRATE");
             EngineLoop.Step();
@@ -71,7 +71,18 @@ namespace Game.Tests
             Assert.StartsWith("FREE IN 03:59:", free.m_promoInfoLabel.text);
             Assert.False(free.m_freeButton.activeSelf);
             Assert.True(free.m_buyButton.activeInHierarchy);
+            Assert.Equal(50, LocalPlayer.Instance.premiumCurrency);
+
+            // While it waits, the crate can be bought at its price, and no more once the gems run short.
+            Buy("FREE CRATE");
+            WaitFor(() => GameAppStateManager.Instance.IsShowingCrate);
+            OpenCrate(m_loot);
             Assert.Equal(20, LocalPlayer.Instance.premiumCurrency);
+            Buy("FREE CRATE");
+            Assert.True(m_screens.IsScreenOpen("Screen_Prompt"));
+            EngineLoop.Run(10);
+            Assert.Empty(GameAppStateManager.Instance.m_crate.CrateList);
+            Assert.Equal(20, Player.Meta);
         }
 
         [Fact]

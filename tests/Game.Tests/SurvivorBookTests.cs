@@ -54,6 +54,9 @@ namespace Game.Tests
             m_screens.OpenSurvivorUpgradesScreen("ann");
             Assert.Equal("ANN", BookPart<Text>(m_book, SurvivorPanel + "frame_bg/name").text);
             Assert.Equal("5", Level("level_panel"));
+            Press(BookPart<Button>(m_book, SurvivorPanel + "toggle_button"));
+            Assert.StartsWith("ANN NEVER MISSES", BookPart<Text>(m_book, "survivor_book_panel/book_panel/bio_panel/bio_body").text);
+            Press(BookPart<Button>(m_book, SurvivorPanel + "toggle_button"));
 
             Press(Upgrade("level_panel"));
             WaitFor(() => Level("level_panel") == "6");
