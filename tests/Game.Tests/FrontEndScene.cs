@@ -84,6 +84,13 @@ namespace Game.Tests
             button.onClick.Invoke();
         }
 
+        /// <summary>A tap on a 2D object as the player makes it: only a shown object whose collider the main camera's 2D raycaster can hit gets the click.</summary>
+        public static void Tap(GameObject target)
+        {
+            Assert.True(Camera.main.GetComponent<Physics2DRaycaster>().enabled && target.GetComponent<Collider2D>().enabled && target.activeInHierarchy, target.name + " can't be tapped");
+            target.GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(EventSystem.current));
+        }
+
         // Scene building ------------------------------------------------------------------------
 
         /// <summary>Gives a prefab of Resources or a scene its builder (null: none) until Close.</summary>
@@ -155,6 +162,14 @@ namespace Game.Tests
                 UnityEventTools.AddPersistentListener(button.onClick, onClick);
             }
             return button;
+        }
+
+        /// <summary>The event trigger at the path, its pointer click entry holding onTap as the scene or prefab wires it.</summary>
+        private static void TapAt(Transform parent, string path, UnityAction onTap)
+        {
+            EventTrigger.Entry click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+            UnityEventTools.AddPersistentListener(click.callback, onTap);
+            At<EventTrigger>(parent, path).triggers.Add(click);
         }
 
         public static GameObject Root(string name)
@@ -327,8 +342,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The crate opening (LootManager: the crate, six cards, the confirm button, the tutorial
-        /// prompts), the prestige token giver, and the crate art and survivor poses of Resources.
+        /// The crate opening (LootManager: the crate and six cards, each tapped through its event
+        /// trigger, the confirm button, the tutorial prompts), the prestige token giver, and the crate
+        /// art and survivor poses of Resources.
         /// </summary>
         public static LootManager Loot(OpenFrontEndScreen screens)
         {
@@ -354,6 +370,8 @@ namespace Game.Tests
             screens.m_crateHolder = Node(t, "Crate").gameObject;
 
             Add<Animator>(t, "Crate/crate_controller/crate", "Crate/crate_controller/crate/inside");
+            Add<BoxCollider2D>(t, "Crate/crate_controller/crate");
+            TapAt(t, "Crate/crate_controller/crate", At<CrateTap>(t, "Crate/crate_controller/crate").OnTap);
             Add<SpriteRenderer>(t, Enumerable.Range(0, 4).Select(i => "Crate/crate_controller/crate/crate_" + i).ToArray());
             for (int i = 0; i < 6; i++)
             {
@@ -363,7 +381,7 @@ namespace Game.Tests
                 Animators.Add(Node(t, card + "/scale").gameObject, Animators.CardPlace());
                 Add<SpriteRenderer>(t, card + "/hero", card + "/hero/count", card + "/scale");
                 Add<BoxCollider2D>(t, card);
-                Add<CrateCard>(t, card);
+                TapAt(t, card, At<CrateCard>(t, card).OnTap);
             }
             ButtonAt(t, "InfoCanvas/confirm_button");
             Add<RectTransform>(t, "InfoCanvas/Arrow", "InfoCanvas/confirm_button/UnlockArrow", "InfoCanvas/Screen_TutorialSurvivor", "InfoCanvas/Screen_TutorialCrateOpen", "InfoCanvas/Screen_CrateOpen/iphone", "InfoCanvas/Screen_CrateOpen/ipad");
@@ -403,7 +421,7 @@ namespace Game.Tests
         {
             int cards = GameAppStateManager.Instance.m_crate.CrateList[0].itemList.Count;
             Button confirm = loot.transform.Find("InfoCanvas/confirm_button").GetComponent<Button>();
-            loot.OnTap();
+            Tap(loot.transform.Find("Crate/crate_controller/crate").gameObject);
             CrateCard[] shown = loot.GetComponentsInChildren<CrateCard>();
             Assert.Equal(cards, shown.Length);
             foreach (CrateCard card in shown)
@@ -411,7 +429,7 @@ namespace Game.Tests
                 Assert.False(confirm.gameObject.activeSelf);
                 // The card is tapped once its place animation has it in position and no rarity banner is up.
                 WaitFor(() => card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("shown") && !loot.animActive);
-                card.OnTap();
+                Tap(card.gameObject);
             }
             WaitFor(() => confirm.gameObject.activeSelf);
             while (GameAppStateManager.Instance.IsShowingCrate)
