@@ -42,9 +42,13 @@ namespace Game.Tests
         public void AbilityRunsForItsDurationThenCoolsDownUntilReadyAgain()
         {
             RunScene.Returning(p => RunScene.Survivor(p, "bob")["level_cl"] = 4);
-            Playing(2f, "bob");
+            using System.IDisposable tough = StagePlayScene.Serve("zombie_types", new MessagePackObject[] { StagePlayScene.Map("id", "walker", "h", 1000, "a", 1) },
+                "waves", new MessagePackObject[] { StagePlayScene.Map("id", 0, "t", 0.5f, "s", 1f, "c", 1) });
+            StagePlayScene run = Playing(2f, "bob");
             Button button = RunScene.AbilityButton(0).GetComponent<Button>();
             Assert.True(button.interactable);
+            Assert.True(run.Until(() => run.Walking.Count > 0, 400));
+            ZombieControl zombie = run.Walking[0];
 
             Press(0);
             Assert.True(GameplayStateManager.Instance.Paused);
@@ -53,6 +57,14 @@ namespace Game.Tests
             Assert.Single(LocalPlayer.Instance.team[0].active.stageUses);
             Assert.False(button.interactable);
             Assert.False(Countdown(0).gameObject.activeSelf);
+
+            // Bob's golden guns: the leader's shot is an exploding bullet, its explosion taken from the gun effects' pool where it hit.
+            Vector3 aim = zombie.transform.position;
+            run.Touch.OnPointerDown(StagePlayScene.Press(aim));
+            Assert.True(run.Until(() => zombie.m_data.m_health.CurrentHealth < 1000, 30));
+            run.Touch.OnPointerUp(StagePlayScene.Press(aim));
+            ExplosiveBulletPFX explosion = GunPfxManager.Instance.GetComponentInChildren<ExplosiveBulletPFX>();
+            Assert.Equal(aim, explosion.transform.position);
 
             Assert.True(EngineLoop.RunUntil(() => Countdown(0).gameObject.activeSelf, (int)(5.5f / EngineLoop.FrameTime)));
             Assert.Matches("^00:0[2-7]$", Countdown(0).text);

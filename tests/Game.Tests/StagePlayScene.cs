@@ -456,6 +456,16 @@ namespace Game.Tests
             diamond.AddComponent<SpriteRenderer>();
             diamond.AddComponent<Rigidbody2D>();
             managers.AddComponent<DiamondManager>().m_diamondPrefab = diamond;
+            // The gun effects' manager pools its four effects; an exploding bullet's effect plays where the bullet hit.
+            GameObject gunPfx = Off("GunPfxManager");
+            GunPfxManager pfxs = gunPfx.AddComponent<GunPfxManager>();
+            pfxs.m_burnPfx = Off("burn_pfx");
+            pfxs.m_weakenPfx = Off("weaken_pfx");
+            pfxs.m_slowPfx = Off("slow_pfx");
+            pfxs.m_explosivePfx = Off("explosive_pfx");
+            pfxs.m_explosivePfx.AddComponent<ParticleSystem>();
+            pfxs.m_explosivePfx.AddComponent<ExplosiveBulletPFX>();
+            gunPfx.SetActive(true);
             GunLoader guns = managers.AddComponent<GunLoader>();
             guns.m_specialGuns = new List<SpecialGunData>();
             guns.m_guns = new List<GunEquipData>();
