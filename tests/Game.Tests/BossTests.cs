@@ -119,7 +119,6 @@ namespace Game.Tests
                 "waves", new MessagePackObject[] { Map("id", 0, "t", 0.5f, "s", 1f, "c", 1, "v_i", 10f) }))
             {
                 StagePlayScene s = StartRun(null, "bob");
-                Pool(s.Zombies.transform, Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 1);
                 s.Continue();
                 Assert.True(s.Until(() => s.Walking.Count == 1, 60));
                 LeaperZombieControl leaper = s.Walking.OfType<LeaperZombieControl>().Single();
@@ -185,7 +184,6 @@ namespace Game.Tests
             {
                 StagePlayScene s = StartRun(null, "bob");
                 Pool(s.Zombies.transform, Zombie<ParaZombieControl, ParaZombieView>("para"), 2);
-                Pool(s.Zombies.transform, Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 1);
                 s.Continue();
                 Assert.True(s.Until(() => s.Walking.Count == 3, 60));
                 ParaZombieControl[] paras = s.Walking.OfType<ParaZombieControl>().ToArray();

@@ -49,7 +49,6 @@ namespace Game.Tests
                 p.Props["highest_stage"] = 2;
             }, "bob");
             StagePlayScene.FromDay(1, "bob");
-            StagePlayScene.Pool(s.Zombies.transform, StagePlayScene.Zombie<LeaperZombieControl, LeaperZombieView>("leaper"), 2);
             LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
             for (int day = 1; day <= 3; day++)
             {

@@ -389,7 +389,7 @@ namespace Game.Tests
             });
             ServerRequestUtils.RequestStartRun(team.Select(id => new MessagePackObject(id)).ToList(), coins > 0);
             WaitFor(() => StagePlayScene.Current != null && SceneManager.GetActiveScene().name == StagePlayScene.Name);
-            StagePlayScene.Current.ZombiePools("walker", "runner", "tank");
+            StagePlayScene.Current.ZombiePools();
             EngineLoop.Run(5);
             StagePlayScene.DeliverPuppets();
             WaitFor(() => StagePlayScene.Current.Stage.GetCurrentStateID() == StageFSM.StageStateID.K_PRE_STAGE);

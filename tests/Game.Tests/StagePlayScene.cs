@@ -89,7 +89,7 @@ namespace Game.Tests
             }
             ServerRequestUtils.RequestStartRun(ids, false);
             Session.RunUntil(() => Current != null && Current.Stage != null, 10);
-            Current.ZombiePools("walker", "runner", "tank");
+            Current.ZombiePools();
             DeliverPuppets();
             Current.Until(() => Current.State == "K_PRE_STAGE", 300);
             return Current;
@@ -461,9 +461,11 @@ namespace Game.Tests
             // The gun effects' manager pools its four effects; an exploding bullet's effect plays where the bullet hit.
             GameObject gunPfx = Off("GunPfxManager");
             GunPfxManager pfxs = gunPfx.AddComponent<GunPfxManager>();
-            pfxs.m_burnPfx = Off("burn_pfx");
-            pfxs.m_weakenPfx = Off("weaken_pfx");
-            pfxs.m_slowPfx = Off("slow_pfx");
+            foreach (GameObject timed in new[] { pfxs.m_burnPfx = Off("burn_pfx"), pfxs.m_weakenPfx = Off("weaken_pfx"), pfxs.m_slowPfx = Off("slow_pfx") })
+            {
+                timed.AddComponent<ParticleSystem>();
+                timed.AddComponent<GunPfx>();
+            }
             pfxs.m_explosivePfx = Off("explosive_pfx");
             pfxs.m_explosivePfx.AddComponent<ParticleSystem>();
             pfxs.m_explosivePfx.AddComponent<ExplosiveBulletPFX>();
@@ -787,12 +789,35 @@ namespace Game.Tests
             ObjectPoolManager.Instance.CreatePool(prefab, container.transform, size, 100, true);
         }
 
-        /// <summary>The zombies bundle's prefabs for the server's zombie types (runners have their own control).</summary>
-        public void ZombiePools(params string[] types)
+        /// <summary>
+        /// What the zombie manager makes of the zombies bundle: a pool of each type the asset tuning
+        /// lists, of its initial size, from the type's prefab (runners, leapers, paratroopers and
+        /// boomers have their own control, view or ability).
+        /// </summary>
+        public void ZombiePools()
         {
-            foreach (string type in types)
+            foreach (KeyValuePair<string, AssetInfoTuning> info in TuningManager.Instance.assetTuning["zombies"].assetsInfo)
             {
-                Pool(Zombies.transform, type == "runner" ? Zombie<RunnerZombieControl>(type) : Zombie<ZombieControl>(type), 3);
+                Pool(Zombies.transform, ZombiePrefab(info.Key), Math.Max(1, info.Value.initObjectPoolSize));
+            }
+        }
+
+        static GameObject ZombiePrefab(string type)
+        {
+            switch (type)
+            {
+                case "runner":
+                    return Zombie<RunnerZombieControl>(type);
+                case "leaper":
+                    return Zombie<LeaperZombieControl, LeaperZombieView>(type);
+                case "para":
+                    return Zombie<ParaZombieControl, ParaZombieView>(type);
+                case "boomer":
+                    GameObject boomer = Zombie<BoomerZombieControl>(type);
+                    boomer.AddComponent<BoomerZombieAbility>();
+                    return boomer;
+                default:
+                    return Zombie<ZombieControl>(type);
             }
         }
 

@@ -93,9 +93,6 @@ namespace Game.Tests
                 StagePlayScene.Map("id", 1, "t", 8.5f, "s", 1f, "c", 1), StagePlayScene.Map("id", 0, "t", 10.5f, "s", 1f, "c", 1) }))
             {
                 StagePlayScene s = StagePlayScene.StartRun(null, "bob");
-                GameObject prefab = StagePlayScene.Zombie<BoomerZombieControl>("boomer");
-                prefab.AddComponent<BoomerZombieAbility>();
-                StagePlayScene.Pool(s.Zombies.transform, prefab, 1);
                 s.Continue();
 
                 // The boomer 2 ahead of one walker and 8 behind the other when the leader's shot kills it.
