@@ -141,8 +141,12 @@ namespace Game.Tests
         [Fact]
         public void TheTreasureZombieShowsUpDropsItsCoinsAsItIsShotAndLeavesWhenKilled()
         {
-            // The server's first treasure day, the fourth.
-            StagePlayScene s = RunOnDay(3);
+            // The server's first treasure day, the fourth, its walker late enough to leave the coins to the treasure zombie.
+            Session.LogIn();
+            using IDisposable late = Serve("waves", new MessagePackObject[] { Map("id", 0, "t", 30f, "s", 1f, "c", 1) });
+            StagePlayScene s = StartRun(null, "bob");
+            FromDay(3, "bob");
+            s.Continue();
             GameObject treasure = s.Zombies.m_treasureZombie;
             Assert.True(s.Until(() => treasure.transform.Find("puppet").gameObject.activeSelf, 120));
             Assert.InRange(treasure.transform.position.x, 2f, 6f);
