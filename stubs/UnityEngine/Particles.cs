@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): particle systems as plain state holders. Nothing is simulated; a
 // system emits while it plays (for its duration, or on and on when it loops) and its particles live startLifetime
-// seconds after their emission.
+// seconds after their emission. A system plays anew when its object becomes active.
 namespace UnityEngine
 {
     [RequireComponent(typeof(ParticleSystemRenderer))]
@@ -15,6 +15,19 @@ namespace UnityEngine
         private float m_LastEmission = float.NegativeInfinity;
 
         public float duration { get { return m_Duration; } }
+
+        /// <summary>The main module: its settings are the system's own.</summary>
+        public MainModule main { get { return new MainModule(this); } }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal MainModule(ParticleSystem system) { m_System = system; }
+
+            public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
+            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
+        }
         public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
 
         /// <summary>Playback position in seconds.</summary>
@@ -31,6 +44,14 @@ namespace UnityEngine
         public bool IsAlive()
         {
             return isEmitting || Time.time - m_LastEmission < m_StartLifetime;
+        }
+
+        /// <summary>Play On Awake (on, as a new system has it): the system plays anew each time its object becomes active.</summary>
+        internal void OnActivated()
+        {
+            m_Playing = true;
+            m_PlayStart = Time.time;
+            m_LastEmission = float.NegativeInfinity;
         }
 
         public void Play()

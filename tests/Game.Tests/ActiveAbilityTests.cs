@@ -65,6 +65,16 @@ namespace Game.Tests
             run.Touch.OnPointerUp(StagePlayScene.Press(aim));
             ExplosiveBulletPFX explosion = GunPfxManager.Instance.GetComponentInChildren<ExplosiveBulletPFX>();
             Assert.Equal(aim, explosion.transform.position);
+            // Its burst over, the effect goes back to the pool, and the leader's next exploding hit takes it again.
+            SurvivorData leader = run.Group.Leader.GetComponent<LeaderControl>().m_data;
+            Assert.True(run.Until(() => !explosion.gameObject.activeSelf && !leader.IsShooting, 120));
+            float health = zombie.m_data.m_health.CurrentHealth;
+            aim = zombie.transform.position;
+            run.Touch.OnPointerDown(StagePlayScene.Press(aim));
+            Assert.True(run.Until(() => zombie.m_data.m_health.CurrentHealth < health, 30));
+            run.Touch.OnPointerUp(StagePlayScene.Press(aim));
+            Assert.True(explosion.gameObject.activeSelf);
+            Assert.Equal(aim, explosion.transform.position);
 
             Assert.True(EngineLoop.RunUntil(() => Countdown(0).gameObject.activeSelf, (int)(5.5f / EngineLoop.FrameTime)));
             Assert.Matches("^00:0[2-7]$", Countdown(0).text);

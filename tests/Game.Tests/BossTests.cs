@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MsgPack;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.StagePlayScene;
 
@@ -175,6 +176,12 @@ namespace Game.Tests
                 }
                 return !treasure.activeSelf;
             }, 1200));
+            // Gone, it offers its death coins' worth again for an ad; no thanks resumes the day.
+            Assert.True(RunScene.IsOpen("Screen_UpsellTreasureZombiePrompt"));
+            UpsellTreasureZombiePromptScreen upsell = OpenFrontEndScreen.Instance.GetComponentInChildren<UpsellTreasureZombiePromptScreen>();
+            Assert.Equal("YOU GOT 15 COINS!", upsell.m_baseCoinsText.text);
+            upsell.transform.Find("Main Panel/CancelButton").GetComponent<Button>().onClick.Invoke();
+            Assert.False(GameplayStateManager.Instance.Paused);
             // Two coins of 3 as each fifth of its health went, five more as it died.
             Assert.True(s.Until(() => CoinManager.Instance.StageCoinCount == 39f, 300));
         }

@@ -263,13 +263,41 @@ namespace Game.Tests
                 UnityEventTools.AddPersistentListener(ButtonAt(ui, "Screen_Prompt/background_panel/navigation_panel/" + button).onClick, prompt.DismissPopup);
                 At<Text>(ui, "Screen_Prompt/background_panel/navigation_panel/" + button + "/Text");
             }
-            foreach (string popup in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige", "Screen_Ad_Timeout", "Screen_RatePrompt", "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellPrestigePrompt", "Screen_UpsellTreasureZombiePrompt", "Screen_UpsellTreasureZombieResume" })
-            {
-                Popup(ui, popup);
-            }
-            Add<RectTransform>(ui, "Screen_Prestige/TopPanel/back_button", "Screen_Ad_Timeout/background_panel/navigation_panel/Button", "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton", "Screen_RatePrompt/background_panel/navigation_panel/right_button", "Screen_UpsellTreasureZombieResume/Main Panel/CancelButton");
-            screens.gameObject.AddComponent<AndroidBackButton>();
+            BackKey(ui);
             return screens;
+        }
+
+        /// <summary>
+        /// The back key handler on the front-end screen, with the screens it looks up there (each made
+        /// inactive where missing): the treasure zombie's upsell and reward prompts as their prefabs hold them.
+        /// </summary>
+        public static void BackKey(Transform ui)
+        {
+            foreach (string popup in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige", "Screen_Prompt", "Screen_Ad_Timeout", "Screen_RatePrompt", "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellPrestigePrompt" })
+            {
+                if (ui.Find(popup) == null)
+                {
+                    Popup(ui, popup);
+                }
+            }
+            Add<Button>(ui, "Screen_Prestige/TopPanel/back_button", "Screen_Ad_Timeout/background_panel/navigation_panel/Button", "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton", "Screen_Prompt/background_panel/navigation_panel/right_button", "Screen_RatePrompt/background_panel/navigation_panel/right_button");
+
+            UpsellTreasureZombiePromptScreen upsell = Popup(ui, "Screen_UpsellTreasureZombiePrompt").AddComponent<UpsellTreasureZombiePromptScreen>();
+            Transform t = upsell.transform;
+            upsell.m_titleText = At<Text>(t, "Main Panel/TitleText");
+            upsell.m_watchText = At<Text>(t, "Main Panel/WatchText");
+            upsell.m_baseCoinsText = At<Text>(t, "Main Panel/BaseCoinsText");
+            upsell.m_coinsImage = Node(t, "Main Panel/coins").gameObject;
+            upsell.m_diamondsImage = Node(t, "Main Panel/gems").gameObject;
+            Add<Text>(t, "Main Panel/UpgradeNowText", "Main Panel/UpgradeButton/Text", "Main Panel/CancelButton/Text");
+            upsell.watchAdButton = ButtonAt(t, "Main Panel/UpgradeButton", upsell.WatchAd);
+            // Its call passes the default true, an argument the engine stand-in's persistent calls don't carry.
+            ButtonAt(t, "Main Panel/CancelButton").onClick.AddListener(() => upsell.CancelUpsell());
+            TreasureZombieAdReturnPrompt reward = Popup(ui, "Screen_UpsellTreasureZombieResume").AddComponent<TreasureZombieAdReturnPrompt>();
+            reward.m_currencyBonusText = At<Text>(reward.transform, "Main Panel/Text");
+            reward.m_okBtn = ButtonAt(reward.transform, "Main Panel/CancelButton", reward.DismissPrompt).gameObject;
+
+            ui.gameObject.AddComponent<AndroidBackButton>();
         }
 
         /// <summary>The front end's top panel with the gem counter (where reward animations land).</summary>

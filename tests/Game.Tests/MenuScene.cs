@@ -158,14 +158,7 @@ namespace Game.Tests
             ButtonAt(ui, "Screen_Ad_Timeout/background_panel/navigation_panel/Button");
             At<Text>(ui, "Screen_Ad_Timeout/background_panel/info_panel/text_heading");
             At<Text>(ui, "Screen_Ad_Timeout/background_panel/info_panel/text_message");
-            foreach (string path in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige", "Screen_UpsellPrestigePrompt",
-                "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellTreasureZombiePrompt" })
-            {
-                Node(ui, path, false);
-            }
-            Node(ui, "Screen_Prestige/TopPanel/back_button");
-            Node(ui, "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton");
-            screens.gameObject.AddComponent<AndroidBackButton>();
+            FrontEndScene.BackKey(ui);
 
             Transform modal = UnityEngine.Object.FindObjectOfType<FrontEndModal>().transform;
             Transform tutorialModal = Node(modal, "Screen_TutorialModal", false);

@@ -227,19 +227,7 @@ namespace Game.Tests
             }
             if (AndroidBackButton.Instance == null)
             {
-                // The back key handler sits on the front-end screen, over the screens it finds there.
-                foreach (string popup in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_UpsellPrestigePrompt",
-                    "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellTreasureZombiePrompt" })
-                {
-                    Popup(popup);
-                }
-                foreach (string path in new[] { "Screen_Prestige/TopPanel/back_button", "Screen_Ad_Timeout/background_panel/navigation_panel/Button",
-                    "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton", "Screen_Prompt/background_panel/navigation_panel/right_button" })
-                {
-                    int slash = path.IndexOf('/');
-                    At<Button>(Popup(path.Substring(0, slash)).transform, path.Substring(slash + 1));
-                }
-                Screens.gameObject.AddComponent<AndroidBackButton>();
+                FrontEndScene.BackKey(Screens.transform);
             }
         }
 

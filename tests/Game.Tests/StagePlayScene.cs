@@ -366,16 +366,9 @@ namespace Game.Tests
             }
             if (UnityEngine.Object.FindObjectOfType<AndroidBackButton>() == null)
             {
-                // The back key handler sits on the front-end screen, over its screens.
                 Transform screens = OpenFrontEndScreen.Instance.transform;
-                foreach (string path in new[] { "Screen_TutorialBackButton", "Screen_ExitGamePrompt", "Screen_Prestige/TopPanel/back_button",
-                    "Screen_Ad_Timeout/background_panel/navigation_panel/Button", "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton",
-                    "Screen_Prompt/background_panel/navigation_panel/right_button", "Screen_CrateStore" })
-                {
-                    Node(screens, path, true).AddComponent<Button>();
-                    screens.Find(path.Split('/')[0]).gameObject.SetActive(false);
-                }
-                screens.gameObject.AddComponent<AndroidBackButton>();
+                Node(screens, "Screen_CrateStore", true).SetActive(false);
+                FrontEndScene.BackKey(screens);
             }
         }
 
@@ -458,7 +451,7 @@ namespace Game.Tests
             diamond.AddComponent<SpriteRenderer>();
             diamond.AddComponent<Rigidbody2D>();
             managers.AddComponent<DiamondManager>().m_diamondPrefab = diamond;
-            // The gun effects' manager pools its four effects; an exploding bullet's effect plays where the bullet hit.
+            // The gun effects' manager pools its four effects; an exploding bullet's effect plays where the bullet hit, and ends.
             GameObject gunPfx = Off("GunPfxManager");
             GunPfxManager pfxs = gunPfx.AddComponent<GunPfxManager>();
             foreach (GameObject timed in new[] { pfxs.m_burnPfx = Off("burn_pfx"), pfxs.m_weakenPfx = Off("weaken_pfx"), pfxs.m_slowPfx = Off("slow_pfx") })
@@ -467,7 +460,10 @@ namespace Game.Tests
                 timed.AddComponent<GunPfx>();
             }
             pfxs.m_explosivePfx = Off("explosive_pfx");
-            pfxs.m_explosivePfx.AddComponent<ParticleSystem>();
+            // A one-shot burst: it plays for half a second, not on and on.
+            ParticleSystem.MainModule burst = pfxs.m_explosivePfx.AddComponent<ParticleSystem>().main;
+            burst.loop = false;
+            burst.duration = 0.5f;
             pfxs.m_explosivePfx.AddComponent<ExplosiveBulletPFX>();
             gunPfx.SetActive(true);
             GunLoader guns = managers.AddComponent<GunLoader>();

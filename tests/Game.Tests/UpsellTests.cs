@@ -37,19 +37,8 @@ namespace Game.Tests
                 p.Props["tz_premium"] = true;
             });
             MenuScene.FrontEnd();
-            UpsellTreasureZombiePromptScreen upsell = MenuScene.Screen<UpsellTreasureZombiePromptScreen>("Screen_UpsellTreasureZombiePrompt");
-            Transform t = upsell.transform;
-            upsell.m_titleText = MenuScene.At<Text>(t, "title");
-            upsell.m_watchText = MenuScene.At<Text>(t, "watch");
-            upsell.m_baseCoinsText = MenuScene.At<Text>(t, "base");
-            upsell.m_coinsImage = MenuScene.Node(t, "coins").gameObject;
-            upsell.m_diamondsImage = MenuScene.Node(t, "gems").gameObject;
-            MenuScene.At<Text>(t, "Main Panel/UpgradeNowText");
-            upsell.watchAdButton = MenuScene.ButtonAt(t, "Main Panel/UpgradeButton");
-            MenuScene.ButtonAt(t, "Main Panel/CancelButton");
-            TreasureZombieAdReturnPrompt reward = MenuScene.Screen<TreasureZombieAdReturnPrompt>("Screen_UpsellTreasureZombieResume");
-            reward.m_currencyBonusText = MenuScene.At<Text>(reward.transform, "text");
-            reward.m_okBtn = MenuScene.Node(reward.transform, "ok").gameObject;
+            UpsellTreasureZombiePromptScreen upsell = MenuScene.At<UpsellTreasureZombiePromptScreen>(OpenFrontEndScreen.Instance.transform, "Screen_UpsellTreasureZombiePrompt");
+            TreasureZombieAdReturnPrompt reward = MenuScene.At<TreasureZombieAdReturnPrompt>(OpenFrontEndScreen.Instance.transform, "Screen_UpsellTreasureZombieResume");
 
             OpenFrontEndScreen.Instance.OpenTreasureZombieUpsellPrompt(40);
             Assert.True(GameplayStateManager.Instance.Paused);

@@ -67,7 +67,7 @@ namespace UnityEngine
 
         internal void SetActiveSilently(bool value) { m_ActiveSelf = value; }
 
-        /// <summary>Awake (first time) and OnEnable for the scripts of an object that became active in the hierarchy, then its active children.</summary>
+        /// <summary>Awake (first time) and OnEnable for the scripts of an object that became active in the hierarchy (its particle systems play), then its active children.</summary>
         internal static void Activate(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
@@ -79,6 +79,10 @@ namespace UnityEngine
                     {
                         mb.DoEnable();
                     }
+                }
+                else if (c is ParticleSystem ps)
+                {
+                    ps.OnActivated();
                 }
             }
             foreach (Transform child in go.m_Transform.ChildrenSnapshot())
