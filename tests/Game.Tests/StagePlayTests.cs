@@ -40,7 +40,9 @@ namespace Game.Tests
             OpenFrontEndScreen.Instance.OpenDaily();
             daily.Challenge.claimButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Session.WaitFor(() => daily.Challenge.progressText.text == "COMPLETED!");
-            OpenFrontEndScreen.Instance.DismissScreen();
+            // The back key between days closes the popup.
+            PressBack();
+            Assert.False(OpenFrontEndScreen.Instance.HasActivePopup);
 
             s.Continue();
             Assert.True(s.Until(() => s.Walking.Count > 0, 60));
