@@ -90,7 +90,6 @@ namespace Game.Tests
                 canvas.AddComponent<Canvas>();
                 fe.Screens = canvas.AddComponent<OpenFrontEndScreen>();
             }
-            AndroidBackButton back = canvas.AddComponent<AndroidBackButton>();
             fe.Screens.m_crateHolder = Child(canvas, "CrateHolder", false);
 
             GameObject pause = Child(canvas, "Screen_Pause", false);
@@ -99,19 +98,11 @@ namespace Game.Tests
             fe.Pause.m_quitButton.AddComponent<Button>();
             fe.Pause.m_quitButton.AddComponent<ButtonDisable>();
             fe.Pause.m_confirmPrompt = Child(pause, "confirm_prompt", false);
-            back.m_confirmPrompt = fe.Pause.m_confirmPrompt;
 
             fe.ExitPrompt = Child(canvas, "Screen_ExitGamePrompt", false);
             fe.ExitPrompt.AddComponent<ExitGamePrompt>();
-            foreach (string name in new[] { "Screen_TutorialBackButton", "Screen_UpsellPrestigePrompt", "Screen_UpsellCratePrompt", "Screen_UpsellVanPrompt", "Screen_UpsellTreasureZombiePrompt" })
-            {
-                Child(canvas, name, false);
-            }
-            foreach (string path in new[] { "Screen_Prestige/TopPanel/back_button", "Screen_Ad_Timeout/background_panel/navigation_panel/Button",
-                "Screen_Prestige/BottomPanel/PrestigeOptions/PrestigeButton", "Screen_Prompt/background_panel/navigation_panel/right_button" })
-            {
-                Path(canvas, path).AddComponent<Button>();
-            }
+            FrontEndScene.BackKey(canvas.transform);
+            canvas.GetComponent<AndroidBackButton>().m_confirmPrompt = fe.Pause.m_confirmPrompt;
             canvas.SetActive(true);
             return fe;
         }
@@ -147,17 +138,6 @@ namespace Game.Tests
             go.transform.SetParent(parent.transform, false);
             go.SetActive(active);
             return go;
-        }
-
-        static GameObject Path(GameObject root, string path)
-        {
-            GameObject at = root;
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = at.transform.Find(name);
-                at = found != null ? found.gameObject : Child(at, name, true);
-            }
-            return at;
         }
     }
 }
