@@ -89,6 +89,12 @@ public class AIContinueRun : MonoBehaviour
 
         yield return new WaitForSeconds( delay );
 
+        // The stage has started meanwhile; nothing is left to continue.
+        if ( !StageManager.Instance.m_data.IsPreStage )
+        {
+            yield break;
+        }
+
         //bail out if the aicontoller is no longer active or we cancled the automode while waiting
         if ( m_aiController.IsAIActive
             && m_autoContinueRun
@@ -101,8 +107,8 @@ public class AIContinueRun : MonoBehaviour
         else
         {
             Debug.Log( "AI: Auto Progress was cancelled" );
-            // Retries with the same delay until the checks pass, so a blocked continue keeps being
-            // tried again.
+            // Retries with the same delay while the pre-stage lasts, so a continue blocked by a
+            // popup or by AI or auto progress being off goes ahead once they clear.
             StartCoroutine( DelayContinue( a_transitionTime ) );
         }
         
