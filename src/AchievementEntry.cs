@@ -64,8 +64,10 @@ public class AchievementEntry : MonoBehaviour {
 				RectTransform start = m_rewardIcon.GetComponent<RectTransform>();
 				CoinDisplayScript end = m_achievementsScreen.transform.parent.Find("TopPanel").GetComponent<CoinDisplayScript>();
 				dg.Spawn(start, end, m_achievementData.reward, perDiamond, true, Finished);
+				return;
 			}
 		}
+		Finished();
 	}
 
 	private void SetValues() {
