@@ -348,7 +348,9 @@ public class ActiveAbilitiesManager : MonoBehaviour {
             m_uiTargetArea.SetActive( false );
 
             // Set the update text
-            m_touchTargetTimer.text = a_data.TimeRemaining().ToString() + Environment.NewLine + a_data.TargetRemaining();
+            if( m_touchTargetTimer != null ) {
+                m_touchTargetTimer.text = a_data.TimeRemaining().ToString() + Environment.NewLine + a_data.TargetRemaining();
+            }
         }
 
         // Fire the local event
