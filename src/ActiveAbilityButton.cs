@@ -75,7 +75,7 @@ public class ActiveAbilityButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// Init can run after Awake and OnEnable, so SetLevel is called again here once data exists.
+    /// Init can run after Awake and OnEnable, so SetLevel and SetLockState are called again here once data exists.
     /// </summary>
     public void Init(ActiveAbilityData a_data) {
         m_data = a_data;
@@ -84,6 +84,7 @@ public class ActiveAbilityButton : MonoBehaviour {
         image.sprite = ItemIconFinder.Instance.GetActiveAbilityIconById(m_data.m_id);
 
         SetLevel();
+        SetLockState();
     }
 
     void OnEnable() {
