@@ -325,10 +325,9 @@ public class AndroidBackButton : MonoBehaviour {
 	/// Register_s the dismiss exit game prompt.
 	/// </summary>
 	public void Register_DismissExitGamePrompt () {
-		// team_select is absent here though Register_ShowExitGamePrompt treats it as a lobby
-		// scene, so there the dismiss handler goes on the between-days event while Update fires
-		// the base event.
-		if(SceneManager.GetActiveScene().name == "base_screen"||SceneManager.GetActiveScene().name =="tournaments_screen") {
+		// The lobby scenes match Register_ShowExitGamePrompt, so the dismiss handler goes on the
+		// same event Update fires for the current scene.
+		if(SceneManager.GetActiveScene().name == "base_screen"||SceneManager.GetActiveScene().name == "team_select"||SceneManager.GetActiveScene().name =="tournaments_screen") {
 			BackButtonClicked_BaseScreen = null;
 			BackButtonClicked_BaseScreen += BackButton_DismissExitGamePrompt;
 		}
