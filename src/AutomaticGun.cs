@@ -46,7 +46,7 @@ public class AutomaticGun : Gun
 		// Fires at most one round per call, so on a slow frame it catches up over later calls.
 		if (roundsToFire - m_shotsInRowCount > 0)
 		{
-			base.DoFireGun(a_aimLocation);
+			base.DoFireGun(a_aimLocation, a_consumeAmmo);
 		}
 	}
 
