@@ -62,6 +62,7 @@ public class CalendarScreen : MonoBehaviour {
             foreach (Transform child in contentRect) {
                 Destroy(child.gameObject);
             }
+            contentRect.DetachChildren();
         }
         calendarId = (string)calendarDict["id"];
         calendarProgress = Convert.ToInt32(calendarDict["prog"]);
@@ -69,8 +70,8 @@ public class CalendarScreen : MonoBehaviour {
 
         if (TuningManager.Instance.calendarTuning.ContainsKey(calendarId)) {
             calendar = TuningManager.Instance.calendarTuning[calendarId];
-            // Destroy is deferred to the end of the frame, so just after clearing childCount is
-            // still nonzero and no new entries are made on this pass.
+            // Old children are detached when cleared, so childCount is zero here and new entries
+            // are made on this pass.
             if (contentRect.transform.childCount == 0) {
                 for (int i = 0; i < calendar.items.Count; i++) {
                     GameObject obj = Instantiate(calendarEntryPrefab) as GameObject;
@@ -136,6 +137,7 @@ public class CalendarScreen : MonoBehaviour {
             if (response.GetData().IsDictionary) {
                 CrateScreen crateScreen = OpenFrontEndScreen.Instance.m_crateScreen;
                 if (crateScreen != null) {
+                    coinScript.SetShouldUpdateUI(true);
                     GameAppStateManager.Instance.m_input.SetInputEnabled(true);
                     GameAppStateManager.Instance.m_crate.LoadData(response.GetData(), "metal");
                     crateScreen.InitCrateWithItems(false, 0);
@@ -158,6 +160,7 @@ public class CalendarScreen : MonoBehaviour {
         else {
             OpenFrontEndScreen.Instance.OpenErrorScreen(TextTableManager.Instance.GetText("$error_heading"), TextTableManager.Instance.GetText("$reward_claim_failed"));
             Debug.LogWarning("Calendar reward claimed failed: " + response.GetResponse());
+            coinScript.SetShouldUpdateUI(true);
             GameAppStateManager.Instance.m_input.SetInputEnabled(true);
             claimButton.GetComponent<Button>().enabled = true;
         }
@@ -170,6 +173,7 @@ public class CalendarScreen : MonoBehaviour {
 
     private void RewardClaimedFailure(Playground.Error err) {
         waitingForResponse = false;
+        coinScript.SetShouldUpdateUI(true);
         GameAppStateManager.Instance.m_input.SetInputEnabled(true);
         claimButton.GetComponent<Button>().enabled = true;
         Debug.LogWarning("Calendar reward claim failed: " + err);
@@ -187,8 +191,10 @@ public class CalendarScreen : MonoBehaviour {
             if (gemsGiver) {
                 RectTransform rt = (RectTransform)claimButton.GetComponent<RectTransform>();
                 gemsGiver.Spawn(rt, this.coinScript, amount, pitchIncrease, true, Finished);
+                return;
             }
         }
+        Finished();
     }
 
     private void StartPrestigeAnimation() {
@@ -196,11 +202,14 @@ public class CalendarScreen : MonoBehaviour {
         int amount = calendar.items[calendarProgress].count;
         if (amount > 0) {
             prestigeGiver.Give(LocalPlayer.Instance.prestigeTokens, amount, true, FinishedPrestige);
+            return;
         }
+        Finished();
     }
 
     private void Finished() {
         coinScript.SetShouldUpdateUI(true);
+        GameAppStateManager.Instance.m_input.SetInputEnabled(true);
         SetValues();
         AndroidBackButton.Instance.Register_DismissScreen();
     }

@@ -129,6 +129,14 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return m_Children[index]; }
 
+        public void DetachChildren()
+        {
+            foreach (Transform child in ChildrenSnapshot())
+            {
+                child.SetParent(null);
+            }
+        }
+
         internal Transform[] ChildrenSnapshot() { return m_Children.ToArray(); }
 
         /// <summary>The descendant at the path ("child", "child/grandchild"), active or not.</summary>
