@@ -68,7 +68,7 @@ public class CameraManager : MonoBehaviour
 
     void Awake()
     {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
             Initialize();
