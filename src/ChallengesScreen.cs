@@ -70,7 +70,7 @@ public class ChallengesScreen : MonoBehaviour {
         rewardIcon.sprite = ItemIconFinder.Instance.GetSpriteByName(challenge.rewardImg);
 
         //Setup Progress Bar 
-        if (challengeProgress == challengeRequired && !challengeClaimed) {
+        if (challengeProgress >= challengeRequired && !challengeClaimed) {
             claimButton.SetActive(true);
             claimButton.GetComponent<Button>().enabled = true;
             claimButton.GetComponent<ButtonDisable>().SetEnabled(true);
@@ -80,7 +80,7 @@ public class ChallengesScreen : MonoBehaviour {
             Vector3 value = progressBarFill.rectTransform.localScale;
             // Fill width is the completed fraction, e.g. 250 of 1000 scales the bar to 0.25;
             // required must be nonzero.
-            value.x = ((float)challengeProgress / (float)challengeRequired);
+            value.x = Mathf.Min(1f, ((float)challengeProgress / (float)challengeRequired));
             progressBarFill.rectTransform.localScale = value;
 
             progressText.text = TuningManager.Instance.currencyTuning.Convert(challengeProgress) + "/" + formattedReqAmount;
@@ -136,6 +136,7 @@ public class ChallengesScreen : MonoBehaviour {
         else {
             OpenFrontEndScreen.Instance.OpenErrorScreen(TextTableManager.Instance.GetText("$error_heading"), TextTableManager.Instance.GetText("$reward_claim_failed"));
             Debug.LogWarning("Reward claimed failed: " + response.GetResponse());
+            coinScript.SetShouldUpdateUI(true);
             GameAppStateManager.Instance.m_input.SetInputEnabled(true);
             claimButton.GetComponent<Button>().enabled = true;
         }
@@ -151,6 +152,7 @@ public class ChallengesScreen : MonoBehaviour {
         GameAppStateManager.Instance.m_input.SetInputEnabled(true);
         claimButton.GetComponent<Button>().enabled = true;
         Debug.LogWarning("Daily challenge reward claim failed: " + err);
+        coinScript.SetShouldUpdateUI(true);
     }
 
     private void StartRewardAnimation() {
@@ -162,12 +164,15 @@ public class ChallengesScreen : MonoBehaviour {
                 // Coins fly out from the reward icon rather than from the claim button.
                 RectTransform rt = (RectTransform) rewardIcon.GetComponent<RectTransform>();
                 giver.Spawn(rt, this.coinScript, challenge.rewardAmt, pitchIncrease, true, Finished);
+                return;
             }
         }
+        Finished();
     }
 
     private void Finished() {
         coinScript.SetShouldUpdateUI(true);
+        GameAppStateManager.Instance.m_input.SetInputEnabled(true);
         SetValues();
         AndroidBackButton.Instance.Register_DismissScreen();
     }
