@@ -43,9 +43,9 @@ public class CoinScript : MonoBehaviour
         m_timeSpentWaiting = m_waitTime;
 
         float diff = arriveTime - currentTime;
-        // Capped at 1, so this can only slow the flight relative to normal; m_speedMod is not
-        // applied by the movement code shown.
-        m_speedMod = Mathf.Min(diff / a_time, 1.0f);
+        // Floored at 1, so this can only speed the flight up relative to normal; m_speedMod
+        // scales the flight clock in FixedUpdate.
+        m_speedMod = Mathf.Max(diff / a_time, 1.0f);
     }
 
     public void Init()
@@ -58,6 +58,7 @@ public class CoinScript : MonoBehaviour
         // delay.
         m_timeSpentWaiting = 0.2f;
         currentTime = 0f;
+        m_speedMod = 1f;
         m_coinSpawned = false;
 
         Transform trans = transform;
@@ -132,7 +133,7 @@ public class CoinScript : MonoBehaviour
 
             if (m_timeSpentWaiting > m_waitTime)
             {
-                currentTime += Time.fixedDeltaTime;
+                currentTime += Time.fixedDeltaTime * m_speedMod;
                 if (currentTime >= arriveTime)
                 {
                     // The value is credited only on arrival, and the coin is deactivated for
