@@ -31,10 +31,10 @@ public class CorrectPhysics2DRaycaster : Physics2DRaycaster
             Renderer renderer = result.gameObject.GetComponent<Renderer>();
             if (renderer)
             {
-                // Values are negated, and the sorter puts lower values first, so higher sorting
+                // The sorter puts higher values first, so higher sorting
                 // layers and orders on screen win.
-                result.sortingOrder = -renderer.sortingOrder;
-                result.sortingLayer = -renderer.sortingLayerID;
+                result.sortingOrder = renderer.sortingOrder;
+                result.sortingLayer = renderer.sortingLayerID;
             }
             result.worldNormal = Vector3.forward;
             result.module = this;
