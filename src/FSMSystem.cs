@@ -61,11 +61,14 @@ public class FSMSystem
     public void DoTransition(Transition trans)
     {
         StateID id = currentState.GetNextState(trans);
+        FSMState nextState = FindState(id);
+        if (nextState == null)
+            return;
         // The new ID is recorded first. Exit then runs on the old state and enter on the new one.
         currentStateID = id;
 
         currentState.DoOnExitState();
-        currentState = FindState(currentStateID);
+        currentState = nextState;
         currentState.DoOnEnterState();
     }
 
