@@ -18,6 +18,8 @@ public class BurnScript : MonoBehaviour {
     /// per tick.
     /// </summary>
     public void Init(float a_duration, float a_interval, float a_damage, Vector3 a_hitLocation) {
+        // A reused burn restarts its ticking instead of adding a second chain.
+        CancelInvoke("DealDamage");
         GameObject tempPfx = GunPfxManager.Instance.GetBurnPfx();
         m_pfx = tempPfx.GetComponent<GunPfx>();
         m_pfx.transform.parent = transform;

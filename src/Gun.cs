@@ -238,7 +238,7 @@ public class Gun
 		{
 			base.OnShot(a_gameObject);
 
-			BurnScript burn = a_gameObject.AddComponent<BurnScript>();
+			BurnScript burn = a_gameObject.GetComponent<BurnScript>();
 			if (burn == null)
 			{
 				burn = a_gameObject.AddComponent<BurnScript>();
