@@ -28,7 +28,7 @@ public class GunPfxManager : MonoBehaviour
     {
         // The first instance claims the singleton, builds the pools once and survives scene loads;
         // later copies destroy themselves, so the pools are never created twice.
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
             Initialize();
