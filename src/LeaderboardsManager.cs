@@ -164,8 +164,14 @@ public class LeaderboardsManager : MonoBehaviour
                 string pName = profile.ContainsKey(nameTag) ? profile[nameTag].AsString() : "Player #1";
                 string pTeam = profile.ContainsKey(teamTag) ? profile[teamTag].AsString() : ",,,,";
 
+                if (pTeam == null)
+                {
+                    pTeam = ",,,,";
+                }
                 Leaderboard leaderboard = new Leaderboard(pName, leaderboardEntity.Rank, leaderboardEntity.Score, pTeam);
-                // Requires rows cached for this id; throws if none were loaded first.
+                // Starts an empty list for this id when no rows were loaded first.
+                if (!dictLeaderboards.ContainsKey(leaderboardsID))
+                    dictLeaderboards[leaderboardsID] = new List<Leaderboard>();
                 dictLeaderboards[leaderboardsID].Add(leaderboard);     
             }
             // Cleared on both success and failure, otherwise paging would stay blocked.
