@@ -122,9 +122,10 @@ public class LeaderboardsScreen : MonoBehaviour
 		if( !LeaderboardsManager.Instance.GetLeaderboard().TryGetValue( activeKey, out leaderboard ))
 		{
 			Debug.LogWarning( "Cant find Leaderboard" );
+			return;
 		}
 
-		// If the key is missing, leaderboard is null here and Count throws.
+		// The key was found, so leaderboard is not null here.
 		AddNewEntries(leaderboard.Count);
 	}
 
