@@ -157,15 +157,20 @@ public class LootManager : MonoBehaviour {
 
         infoCanvas.GetComponent<Canvas>().worldCamera = Camera.main;
 
+        bool isNextCrate = GameAppStateManager.Instance.IsShowingCrate;
         GameAppStateManager.Instance.IsShowingCrate = true;
 
-        HideCurrentScreen();
+        if (!isNextCrate) {
+            HideCurrentScreen();
+        }
         
         // The balance is captured before any award so the prestige counter can animate from the
         // old value.
         m_currentPrestigeTokens = LocalPlayer.Instance.prestigeTokens;
         // The raycaster state is saved before disabling it so EndAnimation can restore it.
-        m_isRaycasterEnable = Camera.main.GetComponent<Physics2DRaycaster>().enabled;
+        if (!isNextCrate) {
+            m_isRaycasterEnable = Camera.main.GetComponent<Physics2DRaycaster>().enabled;
+        }
         Camera.main.GetComponent<Physics2DRaycaster>().enabled = false;
 
 		if(TransistionEditor.Instance.IsIPad && (ScreenUtils.IsScreen("base_screen") ||
@@ -363,7 +368,7 @@ public class LootManager : MonoBehaviour {
                     // With auto play plus active during a run, the crate is popped and the screen
                     // closes by itself after 2 seconds.
                     GameAppStateManager.Instance.m_crate.PopCrate();
-                    Invoke("DismissScreen", 2f);
+                    Invoke("AutoDismissScreen", 2f);
                 }
                 else
                     SetDismissEnable(true);
@@ -397,6 +402,12 @@ public class LootManager : MonoBehaviour {
         m_crateScreen.HideOpenCrate();
         SetDismissEnable(false);
         HideCurrentScreen();
+    }
+    // Auto play's close: ends the animation too, so the crate flag, input and raycaster come back.
+    // DismissScreen stays without it for Relaunch, as EndAnimation relaunches when offline.
+    private void AutoDismissScreen() {
+        DismissScreen();
+        EndAnimation();
     }
     private void ResetCrate() {
         foreach (var card in m_cards) {
@@ -481,6 +492,7 @@ public class LootManager : MonoBehaviour {
         }
         else {
             SetDismissEnable(false);
+            tournament_PrestigeGiver.Dismiss();
             tournament_GemGiver.Dismiss();
             EndAnimation();
         }
