@@ -54,7 +54,7 @@ public class OpenFrontEndScreen : MonoBehaviour
     {
         // The first instance survives scene loads and later copies destroy themselves, so only one
         // popup stack exists.
-        if(_instance == null)
+        if(_instance == null || _instance == this)
         {
             _instance = this;
             GameObject.DontDestroyOnLoad(this);
@@ -253,14 +253,17 @@ public class OpenFrontEndScreen : MonoBehaviour
                 if ( !GameAppStateManager.Instance.m_crate.HasSurvivors )
                     m_mainScreen.Show();
             }
+            else if ( CameraManager.Instance && blur )
+            {
+                CameraManager.Instance.BlurOff( 0 );
+            }
 
             // The back button is rebound only when the stack is empty and the crate holder is
             // inactive.
             if ( m_popups.Count == 0 && !m_crateHolder.activeInHierarchy )
             {
-                // TutorialManager.Instance is used here without a null check, unlike the one a few
-                // lines above.
-                if ( !TutorialManager.Instance.IsVanTutorialActive )
+                // A missing TutorialManager is treated as no van tutorial being active.
+                if ( TutorialManager.Instance == null || !TutorialManager.Instance.IsVanTutorialActive )
                 {
                     // Hack for tutorial android back
                     if ( StageManager.Instance && StageManager.Instance.m_data.IsStagePlaying )
@@ -292,9 +295,9 @@ public class OpenFrontEndScreen : MonoBehaviour
             m_popups[m_popups.Count - 1].m_popup.SetActive( false );
             m_popups.RemoveAt( m_popups.Count - 1 );
 
-            // Unlike DismissScreen, this calls SetupFrontEnd without checking
-            // TutorialManager.Instance for null.
-            if (m_popups.Count == 0)      
+            // As in DismissScreen, SetupFrontEnd is called only when TutorialManager.Instance
+            // exists.
+            if (m_popups.Count == 0 && TutorialManager.Instance != null)      
             {
                 TutorialManager.Instance.SetupFrontEnd();
             }
