@@ -73,7 +73,7 @@ namespace Playground.App.Account
 
             string action = string.Empty;
 
-            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass) + "\"}";
 
             if (Create)
             {
@@ -101,6 +101,21 @@ namespace Playground.App.Account
             });
         }
 
+        private static string JsonEscape(string s)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in s)
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < ' ')
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         public override AccountType GetAccountType () {
             return AccountType.PLAYGROUND;
         }
@@ -110,7 +125,7 @@ namespace Playground.App.Account
         }
 
         public override string GetLinkInfo () {
-            string output = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+            string output = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass) + "\"}";
             return output;
         }
 
@@ -122,7 +137,7 @@ namespace Playground.App.Account
         public void linkToken(string code, ReqDel d = null) {
             string action = LinkTokenEndpoint;
 
-            string input = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass  + "\", \"code\":\"" + code + "\"}";
+            string input = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass)  + "\", \"code\":\"" + code + "\"}";
 
             string server = "https://";
             int port = 443;
@@ -152,7 +167,7 @@ namespace Playground.App.Account
         /// </summary>
         public void genCode(ReqStringDel d = null) {
             string action = GenTokenEndpoint;
-            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + Name + "\",\"pass\":\"" + Pass + "\"}";
+            string input = "{\"type\":" + (int)AccountType.PLAYGROUND +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass) + "\"}";
             string server = "https://";
             int port = 443;
 
@@ -167,6 +182,11 @@ namespace Playground.App.Account
                     if (string.Equals("failed", split[0]))
                     {
                         Debug.Log("AccountMNet.getCode() Failed to auth on the server.");
+                        err = Error.PLAYER_LOGIN_FAILED;
+                    }
+                    else
+                    {
+                        code = split[1];
                     }
                 }
 
