@@ -545,7 +545,7 @@ namespace Playground.App
 				for(int i = 0, iEnd = idxs.Length; i < iEnd && obj != null; i++)
 				{
 					string idx = idxs[i];
-					obj = (obj as HybridDictionary)[idx];
+					obj = (obj is HybridDictionary) ? (obj as HybridDictionary)[idx] : null;
 				}
 			}
 			return obj;
@@ -559,7 +559,7 @@ namespace Playground.App
 				for(int i = 0, iEnd = idxs.Count; i < iEnd && obj != null; i++)
 				{
 					string idx = idxs[i];
-					obj = (obj as HybridDictionary)[idx];
+					obj = (obj is HybridDictionary) ? (obj as HybridDictionary)[idx] : null;
 				}
 			}
 			return obj;	
