@@ -72,15 +72,14 @@ namespace Playground.App
 						if(err == Error.NONE)
 						{
 							// The header comes from the locally cached list. If the key is not
-							// cached, header is null and reading Title throws before del is
-							// called.
+							// cached, header is null and the subject is left null.
 							InfoMailHead header = GetMail(mailKey);
 							mail = new Mail();
 							if(data != null)
 								mail.Data = Manager.Driver.Deserialize(Category.MAILBOX, "body_data", data);
 							else
 								mail.Data = null;
-							mail.Subject = header.Title;
+							mail.Subject = header != null ? header.Title : null;
 							mail.Message = message;
 							mail.Header = header;
 						}
