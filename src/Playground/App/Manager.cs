@@ -524,13 +524,13 @@ namespace Playground.App
                         var gcAcc = new GooglePlay();
                         gcAcc.Start(delegate (Error err2) {
                             acc.LinkAccount(gcAcc.GetLinkInfo(), true, delegate (Error err3) {
-                                del(err3);
+                                if (del != null) del(err3);
                             });
                         });
                     }
                     else
                     {
-                        del(err1);
+                        if (del != null) del(err1);
                     }
                 });
             } else if (del != null)
@@ -561,13 +561,13 @@ namespace Playground.App
 
                         acc.Start(delegate (Error err2) {
                             gcAcc.LinkAccount(acc.GetLinkInfo(), true, delegate (Error err3) {
-                                del(err3);
+                                if (del != null) del(err3);
                             });
                         });
                     }
                     else
                     {
-                        del(err1);
+                        if (del != null) del(err1);
                     }
                 });
             }
@@ -775,7 +775,7 @@ namespace Playground.App
 				} else {
 					d (Error.INVALID_STATE);
 				}
-			} else {
+			} else if (d != null) {
 				d (Error.INVALID_STATE);
 			}
 		}
@@ -1257,14 +1257,9 @@ namespace Playground.App
 			OnEvent (ManagerState.LOGIN, "Player Login Failed");
 			
 			OnEvent (ManagerState.LOGIN, "State exited");
+			// OnDisconnect has already called mStartDel with the error, through ProcessEvent here
+			// or through the disconnect that left the state OFFLINE.
 			ProcessEvent (Events.ERROR, err);
-
-			// mStartDel may already have been called with the same error by OnDisconnect through
-			// ProcessEvent above.
-			if (mStartDel != null) {
-				mStartDel (err);
-				mStartDel = null;
-			}
 		}
 
 		void DoReconnectTimer ()
