@@ -68,7 +68,7 @@ namespace Playground.App {
 				for (int idx = 0, cnt = idxs.Length; idx < cnt && obj != null; idx += 1) {
 					string k = idxs [idx];
 
-					obj = (obj as HybridDictionary) [k];
+					obj = (obj is HybridDictionary) ? (obj as HybridDictionary) [k] : null;
 				}
 			}
 
@@ -85,7 +85,7 @@ namespace Playground.App {
 				for (int idx = 0, cnt = idxs.Count; idx < cnt && obj != null; idx += 1) {
 					string k = idxs [idx];
 
-					obj = (obj as HybridDictionary)[k];
+					obj = (obj is HybridDictionary) ? (obj as HybridDictionary)[k] : null;
 				}
 			}
 
