@@ -220,7 +220,7 @@ namespace Playground.Extension
         /// </summary>
         public int rank { get { return isOwner ? 0 : Guild.roles[role].rank; } }
 
-        public bool CanKick(long pKey) { return isOwner || Guild.roles[role].canKick; }
+        public bool CanKick(long pKey) { return (isOwner || Guild.roles[role].canKick) && rank < GuildManager.Instance.guild.GetGuildMember(pKey).rank; }
 
         public bool CanEdit() { return isOwner || Guild.roles[role].canEdit; }
 
