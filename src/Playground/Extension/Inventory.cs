@@ -181,7 +181,7 @@ namespace Playground.Extension
                 // Only boost if the max is greater than 0
                 if (rechargeMax > 0 && recharges > 0)
                 {
-                    quantity = Math.Min(quantity + recharges, rechargeMax);
+                    quantity = Math.Max(quantity, Math.Min(quantity + recharges, rechargeMax));
                 }
 
                 // The minimum and maximum are applied after the recharge, so they win over it. A
