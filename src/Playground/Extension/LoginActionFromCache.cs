@@ -11,8 +11,8 @@ namespace Playground.Extension
         public LoginRecord Record { get; private set; }
 
         /// <summary>
-        /// The switch result is always overwritten by the last history record on the following
-        /// line.
+        /// When no record is built from the cached account type, the last history record is
+        /// used instead.
         /// </summary>
         public LoginActionFromCache() : base()
         {
@@ -35,7 +35,8 @@ namespace Playground.Extension
                     break;
             }
 
-            Record = LoginManager.Instance.History.Last;
+            if (Record == null)
+                Record = LoginManager.Instance.History.Last;
         }
 
         public override void Launch(ILoginHandler handler)
