@@ -136,7 +136,15 @@ namespace Playground.Transport
             var req = new HTTPRequest(url, new OnRequestFinishedDelegate(
                 (r, resp) =>
             {
-                if (resp != null)
+                if (resp != null && !resp.IsSuccess)
+                {
+                    // An error status is reported once, when the response has ended.
+                    if (resp.IsStreamingFinished && del != null)
+                    {
+                        del(null, Error.NET_DOWNLOAD_FAILED);
+                    }
+                }
+                else if (resp != null)
                 {
                     var fragments = resp.GetStreamedFragments();
                     if (fragments != null)
