@@ -210,7 +210,7 @@ namespace Playground.Transport {
 					int offset = 0;
 
 					if (compressed) {
-						dataOut = data;
+						dataOut = bufP.ReadBinary ();
 					} else {
 						dataOut = data;
 						// The offset points just past the header, at the compact-encoded body.
