@@ -52,6 +52,7 @@ namespace Playground.Transport
             if (this.mClientSocket != null)
             {
                 // Clearing the GameObject reference makes the next Open create a new pump object.
+                UnityEngine.Object.Destroy(this.mGo);
                 this.mGo = null;
                 try
                 {
@@ -66,6 +67,8 @@ namespace Playground.Transport
                     UnityEngine.Debug.Log("[TcpSocket.Close] Exception " + exception.Message + "\n" + exception.StackTrace);
                 }
                 this.mClientSocket = null;
+                this.mReceiverBuffer = null;
+                this.mReceiveAmount = 0;
                 this.Notify(del => del.OnClosed(this, error));
             }
         }
@@ -77,6 +80,11 @@ namespace Playground.Transport
         private void ConnectedCallback(IAsyncResult ar)
         {
             TcpSocket self = this;
+            if (this.mClientSocket == null)
+            {
+                // Close has already cleared the socket, so this completion is dropped.
+                return;
+            }
             if (this.mClientSocket.Connected)
             {
                 this.mClientSocket.EndConnect(ar);
@@ -173,15 +181,17 @@ namespace Playground.Transport
                 {
                     // Only one header byte has arrived, so this reads the second byte into place
                     // at index 1.
-                    if (num < 2)
+                    this.mReceiveAmount += num;
+                    if (this.mReceiveAmount < 2)
                     {
-                        this.mClientSocket.BeginReceive(this.mHeaderBuffer, num, this.mHeaderBuffer.Length - num, SocketFlags.None, new AsyncCallback(this.ReceiveCallback), null);
+                        this.mClientSocket.BeginReceive(this.mHeaderBuffer, this.mReceiveAmount, this.mHeaderBuffer.Length - this.mReceiveAmount, SocketFlags.None, new AsyncCallback(this.ReceiveCallback), null);
                         return;
                     }
                     ushort size = Playground.Utils.Convert.ToUInt16(this.mHeaderBuffer, 0);
                     // A zero length is a ping frame. It carries no body and is not queued.
                     if (size == 0)
                     {
+                        this.mReceiveAmount = 0;
                         this.mClientSocket.BeginReceive(this.mHeaderBuffer, 0, this.mHeaderBuffer.Length, SocketFlags.None, new AsyncCallback(this.ReceiveCallback), null);
                     }
                     else
@@ -203,6 +213,7 @@ namespace Playground.Transport
                             this._dataQueue.Enqueue(this.mReceiverBuffer);
                         }
                         this.mReceiverBuffer = null;
+                        this.mReceiveAmount = 0;
                         this.mClientSocket.BeginReceive(this.mHeaderBuffer, 0, this.mHeaderBuffer.Length, SocketFlags.None, new AsyncCallback(this.ReceiveCallback), null);
                     }
                     else
@@ -214,21 +225,21 @@ namespace Playground.Transport
         }
 
         /// <summary>
-        /// Creates the main-thread pump on the first open. Any live socket is closed first, which
-        /// raises OnClosed, before a new one connects.
+        /// Any live socket is closed first, which raises OnClosed and destroys its main-thread
+        /// pump, then a new pump is created before a new socket connects.
         /// </summary>
         public override void Open()
         {
+            if (this.mClientSocket != null)
+            {
+                this.Close();
+            }
             if (null == this.mGo)
             {
                 this.mGo = new GameObject("TcpSocketConnection");
                 this.mGo.AddComponent<TcpSocketSGO>();
                 TcpSocketSGO component = this.mGo.GetComponent<TcpSocketSGO>();
                 component._socket = this;
-            }
-            if (this.mClientSocket != null)
-            {
-                this.Close();
             }
             this.mClientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             // Reset so the heartbeat does not fire during the connect.
@@ -241,9 +252,7 @@ namespace Playground.Transport
         /// </summary>
         public void Ping()
         {
-            byte[] data = new byte[2];
-            data[0] = 0;
-            data[1] = 0;
+            byte[] data = new byte[0];
             this.Send(data, null);
         }
 
