@@ -13,6 +13,7 @@ public class PrestigeCrate : MonoBehaviour
 	Vector2    m_target;
 	float      m_counter;
 	float      m_duration;
+	bool       m_arrived;
 
 	Text m_inventory;
 	Text m_label;
@@ -38,6 +39,7 @@ public class PrestigeCrate : MonoBehaviour
 
 		m_duration = 1.0f;
 		m_counter = 0.0f;
+		m_arrived = false;
 
 		m_inventory = inventory;
 		m_label = label;
@@ -51,12 +53,16 @@ public class PrestigeCrate : MonoBehaviour
 	void FixedUpdate()
 	{
 		m_counter += Time.fixedDeltaTime;
-		// This branch runs every fixed step after arrival, so the texts are rewritten each step
-		// until the object is disabled.
+		// This branch runs every fixed step after arrival, but the texts are written only on the
+		// first step after arrival.
 		if ( m_counter >= m_duration )
 		{
-            m_inventory.text = TuningManager.Instance.currencyTuning.Convert(m_previous + m_current);
-			m_label.text = TextTableManager.Instance.GetText( "$crate_prestige", string.Empty ) + " x" + m_current;
+			if ( !m_arrived )
+			{
+				m_arrived = true;
+	            m_inventory.text = TuningManager.Instance.currencyTuning.Convert(m_previous + m_current);
+				m_label.text = TextTableManager.Instance.GetText( "$crate_prestige", string.Empty ) + " x" + m_current;
+			}
 
 			transform.GetComponent<RectTransform>().position = m_target;
 		}
