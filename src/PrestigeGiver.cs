@@ -103,11 +103,15 @@ public class PrestigeGiver : MonoBehaviour
 		long spawnCount = tokens < m_holder.childCount ? tokens : m_holder.childCount;
 		float spawnRate = duration / spawnCount;
 		long current = 0;
-		// Each token carries an equal share and the remainder is dropped, e.g. 12 tokens over 5
-		// gives 2 each, so the last label reads 10.
+		// Each token carries an equal share and the last one also carries the remainder, e.g. 12
+		// tokens over 5 gives 2, 2, 2, 2 and 4, so the last label reads 12.
 		long step = tokens / spawnCount;
 		for ( int i = 0; i < spawnCount; ++i )
 		{
+			if ( i == spawnCount - 1 )
+			{
+				step = tokens;
+			}
 			tokens -= step;
 			current += step;
 
@@ -124,7 +128,7 @@ public class PrestigeGiver : MonoBehaviour
 			yield return new WaitForSeconds( spawnRate );
 		}
 
-		// These values are not read after this point, so the remainder never reaches the display.
+		// These values are not read after this point; the last token already carried the remainder.
 		current += tokens;
 		tokens = 0;
 
