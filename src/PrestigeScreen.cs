@@ -137,11 +137,11 @@ public class PrestigeScreen : MonoBehaviour
 		int adjustedBossVal = (LocalPlayer.Instance.prestigeBossReward * VanArtifactManager.GetPrestigeBossBonus()).RoundAwayFromZeroToInt();
 		m_bossValueText.text = GetPrestigeRewardText ( LocalPlayer.Instance.prestigeBossReward, adjustedBossVal );
 
-		// Survivor bonus is truncated to a whole multiplier before multiplying: with a base of 300
-		// and m_bonusValue 1.5, the cast gives 1, so it adds 300 rather than 450.
+		// Survivor bonus multiplies the combined base before rounding: with a base of 300
+		// and m_bonusValue 1.5, it adds 450.
 		m_totalText.text = GetPrestigeRewardText ( 
 			(LocalPlayer.Instance.prestigeLevelReward + LocalPlayer.Instance.prestigeBossReward), 
-			adjustedSurvivalVal + adjustedBossVal + (long)m_bonusValue * (LocalPlayer.Instance.prestigeLevelReward + LocalPlayer.Instance.prestigeBossReward));
+			adjustedSurvivalVal + adjustedBossVal + (m_bonusValue * (LocalPlayer.Instance.prestigeLevelReward + LocalPlayer.Instance.prestigeBossReward)).RoundAwayFromZeroToInt());
 
 		//We don't want the completed prestige panel to show for the player until they complete the tutorial
 		if (TournamentsManager.Instance.Exiting) {
