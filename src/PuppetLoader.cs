@@ -144,11 +144,14 @@ public class PuppetLoader : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Passing null returns at once, so this queues no load.
+	/// Queues a load with no callback unless the puppet is already loaded, pending or in flight.
 	/// </summary>
 	public void AddPuppet(string id)
 	{
-		GetPuppet(id, null);
+		if(!m_puppets.ContainsKey(id) && !m_pending.Contains(id) && !m_current.Contains(id))
+		{
+			m_pending.Push(id);
+		}
 	}
 
 	void LoadPuppet(string id)
