@@ -11,6 +11,7 @@ namespace StageFSM
   {
     private StageData m_data;
     private bool m_requestSent = false;
+    private Camera[] m_disabledCameras;
     public bool m_shouldPrestige = false;
 
     /**
@@ -47,6 +48,7 @@ namespace StageFSM
       {
         // FindObjectsOfType returns only active cameras.
         Camera[] cameras = GameObject.FindObjectsOfType<Camera>();
+        m_disabledCameras = cameras;
 
         foreach( var camera in cameras )
         {
@@ -93,6 +95,17 @@ namespace StageFSM
     private void RunCompleteServerFailure( Playground.Error error )
     {
       // Clears both flags, so a retry needs another StartPrestige call.
+      if( m_disabledCameras != null )
+      {
+        foreach( var camera in m_disabledCameras )
+        {
+          if( camera != null )
+          {
+            camera.enabled = true;
+          }
+        }
+        m_disabledCameras = null;
+      }
       m_requestSent = false;
       m_shouldPrestige = false;
     }
