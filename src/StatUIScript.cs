@@ -56,15 +56,18 @@ public class StatUIScript : MonoBehaviour
 
         // Keeps only the child named after this survivor's id, so a previously shown survivor's
         // puppet is removed; the id doubles as the puppet's object name, set in Puppet.
+        bool hasPuppet = false;
         foreach (Transform child in m_anchor)
         {
             if (child.name != m_survivor.m_data.m_Id)
                 Destroy(child.gameObject);
+            else
+                hasPuppet = true;
         }
 
         // A puppet is requested only when no matching one survived the cleanup, so reassigning the
         // same survivor does not load a duplicate.
-        if (m_anchor.childCount == 0)
+        if (!hasPuppet)
         {
             if (m_portraitViewer != null)
             {
@@ -183,8 +186,8 @@ public class StatUIScript : MonoBehaviour
 
         puppet.SetActive(true);
 
-        // Without a player entry the gun is not equipped, but the unlocked lookup below indexes
-        // the dictionary directly and would throw.
+        // Without a player entry the gun is not equipped, and the unlocked lookup below treats
+        // the survivor as locked.
         if (LocalPlayer.Instance.survivors.ContainsKey(id))
         {
             SurvivorInfo survivor = LocalPlayer.Instance.survivors[id];
@@ -202,7 +205,7 @@ public class StatUIScript : MonoBehaviour
             renderer.sortingLayerName = "ui_puppets";
         }
 
-        bool unlocked = LocalPlayer.Instance.survivors[id].unlocked; 
+        bool unlocked = LocalPlayer.Instance.survivors.ContainsKey(id) && LocalPlayer.Instance.survivors[id].unlocked; 
         RevealSurvivor settings = puppet.AddComponent<RevealSurvivor>();
         settings.Init();
         settings.SetUnlocked(unlocked);
