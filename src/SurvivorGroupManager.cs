@@ -112,10 +112,11 @@ public class SurvivorGroupManager : MonoBehaviour {
 
 	public void CheckTeam() {
 		int teamSize = LocalPlayer.Instance.GetTeamSize();
-		// TeamSize counts load requests and is never reset, so loading runs again only when the
-		// counts differ.
+		// TeamSize is synced to the team size after each check, so loading runs again only when
+		// the counts differ.
 		if (teamSize != TeamSize) {
 			LoadSurvivors();
+			TeamSize = teamSize;
 		}
 	}
 
