@@ -79,6 +79,7 @@ public class SurvivorSFX : MonoBehaviour
         if(m_survivorTemplate == null)
         {
             Debug.Log("prefab is null");
+            return;
         }
 
         GunFireSFX m_noveSfx = Instantiate(m_survivorTemplate) as GunFireSFX;
