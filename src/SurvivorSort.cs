@@ -301,11 +301,11 @@ public class SurvivorSort : MonoBehaviour
             return;
         }
 
-        // Shifts the content so the child's world x becomes negative. This assumes the content
-        // starts at the origin.
+        // Shifts the content so the child's world x becomes negative. The child's offset is
+        // measured from the content's current position.
         RectTransform contentTransform = m_survivorList.GetComponent<RectTransform>();
         Vector3 pos = contentTransform.position;
-        pos.x = -child.GetComponent<RectTransform>().position.x;
+        pos.x = pos.x - child.GetComponent<RectTransform>().position.x;
         contentTransform.position = pos;
     }
 
