@@ -587,7 +587,8 @@ public class SurvivorStatManager : MonoBehaviour {
 				TutorialManager.Instance.UpgradePurchased(this);
 				MessengerManager.OnSurvivorLevelUpgraded(m_currentID);
 				GameAppStateManager.Instance.m_gameEvent.SurvivorUpgraded(GameEvent.SurvivorUpgradeType.Level, m_currentID);
-				m_upgradePFX.SetActive(true);
+				if (m_upgradePFX)
+					m_upgradePFX.SetActive(true);
 			}
 			m_waitingForLevelResponse = false;
 			UpdateUI();
@@ -676,7 +677,8 @@ public class SurvivorStatManager : MonoBehaviour {
 				SoundManager.Instance.PlaySfxUI(SfxUIEvent.Upgrade_Screen_Upgrade_Levelup);
 				MessengerManager.OnSurvivorPassiveUpgraded(m_currentID);
 				GameAppStateManager.Instance.m_gameEvent.SurvivorUpgraded(GameEvent.SurvivorUpgradeType.Passive, m_currentID);
-				m_upgradePFX.SetActive(true);
+				if (m_upgradePFX)
+					m_upgradePFX.SetActive(true);
 			}
 			m_waitingForPassiveResponse = false;
 			UpdateUI();
@@ -699,7 +701,8 @@ public class SurvivorStatManager : MonoBehaviour {
 				SoundManager.Instance.PlaySfxUI(SfxUIEvent.Upgrade_Screen_Upgrade_Levelup);
 				MessengerManager.OnSurvivorActiveUpgraded(m_currentID);
 				GameAppStateManager.Instance.m_gameEvent.SurvivorUpgraded(GameEvent.SurvivorUpgradeType.Active, m_currentID);
-				m_upgradePFX.SetActive(true);
+				if (m_upgradePFX)
+					m_upgradePFX.SetActive(true);
 			}
 			m_waitingForActiveResponse = false;
 			UpdateUI();
