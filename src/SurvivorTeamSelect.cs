@@ -137,6 +137,7 @@ public class SurvivorTeamSelect : MonoBehaviour
         if (m_leaderOutline != null)
             m_leaderOutline.gameObject.SetActive(false);
         m_survivorID = string.Empty;
+        m_shouldUpdate = false;
         m_teamSelectViewer.HidePortrait(m_anchor);
     }
 
