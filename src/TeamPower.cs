@@ -79,9 +79,12 @@ public class TeamPower : MonoBehaviour
         }
         else
         {
-            // First throws if the survivor is not on a non-empty team.
-            var team = LocalPlayer.Instance.team.First(x => x.Value.id == a_survivorID);
-            damage = (!string.IsNullOrEmpty(team.Value.id) && team.Value.id == a_survivorID) ? team.Value.currentDamage + team.Value.gunLevel.currentValue : damage;
+            // A survivor not on a non-empty team keeps zero damage.
+            if (LocalPlayer.Instance.team.Any(x => x.Value.id == a_survivorID))
+            {
+                var team = LocalPlayer.Instance.team.First(x => x.Value.id == a_survivorID);
+                damage = (!string.IsNullOrEmpty(team.Value.id) && team.Value.id == a_survivorID) ? team.Value.currentDamage + team.Value.gunLevel.currentValue : damage;
+            }
         }
 
         // Determine Damage Modifiers
