@@ -45,9 +45,13 @@ public class TeamSelectViewer : MonoBehaviour
             cvp.m_anchor = a_anchor;
             cvp.m_scale = a_scale;
             cvp.m_layer = a_layer;
-            // Add throws if the same survivor is requested again before its puppet loads.
-            m_pending.Add(a_survivorID, cvp);
-            GameAppStateManager.Instance.m_puppetLoader.GetPuppet(a_survivorID, CheckPuppetReady);
+            // A repeat request before the puppet loads replaces the pending placement.
+            bool alreadyRequested = m_pending.ContainsKey(a_survivorID);
+            m_pending[a_survivorID] = cvp;
+            if (!alreadyRequested)
+            {
+                GameAppStateManager.Instance.m_puppetLoader.GetPuppet(a_survivorID, CheckPuppetReady);
+            }
             return;
         }
     }
