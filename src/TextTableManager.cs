@@ -56,9 +56,10 @@ public class TextTableManager : MonoBehaviour
     {
         // The first instance loads the table and survives scene loads; any later one destroys its
         // whole GameObject.
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
+            SetLanguage();
             Initialize();
             DontDestroyOnLoad(this);
         }
