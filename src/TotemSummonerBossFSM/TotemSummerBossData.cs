@@ -324,13 +324,13 @@ namespace TotemSummonerBossFSM
 			m_currIndex = m_nextIndex == -1 ? 0 : m_nextIndex;
 			m_nextIndex = -1;
 			
-			//pick a next spot that is neither the current nor the last one
+			//pick a next spot that is neither the current nor the last one, when the list has enough spots
 			while (m_nextIndex == -1)
 			{
 				int newIndex = UnityEngine.Random.Range(0, m_data.m_warpList.Count);
-				if (m_currIndex == -1 || newIndex != m_currIndex)
+				if (m_currIndex == -1 || newIndex != m_currIndex || m_data.m_warpList.Count < 2)
 				{
-					if (newIndex != m_lastIndex)
+					if (newIndex != m_lastIndex || m_data.m_warpList.Count < 3)
 					{
 						m_nextIndex = newIndex;
 					}
