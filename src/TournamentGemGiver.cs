@@ -91,8 +91,8 @@ public class TournamentGemGiver : MonoBehaviour
     }
 
     /// <summary>
-    /// The counter starts at end - tokens; each token adds tokens / spawnCount. Example: tokens 12
-    /// and 5 children give step 2, so the tokens show 2, 4, 6, 8, 10.
+    /// The counter starts at end - tokens; each token adds tokens / spawnCount and the last also adds
+    /// the remainder. Example: tokens 12 and 5 children give step 2, so the tokens show 2, 4, 6, 8, 12.
     /// </summary>
     private IEnumerator TickTokens(long end, long tokens, float duration, Finished callback)
     {
@@ -125,6 +125,11 @@ public class TournamentGemGiver : MonoBehaviour
         {
             tokens -= step;
             current += step;
+            if (i == spawnCount - 1)
+            {
+                current += tokens;
+                tokens = 0;
+            }
 
             Transform go = m_holder.GetChild(i);
             TournamentResultGem prestigeCrate = go.GetComponent<TournamentResultGem>();
@@ -136,8 +141,8 @@ public class TournamentGemGiver : MonoBehaviour
             yield return new WaitForSeconds(spawnRate);
         }
 
-        // The remainder from the integer division is added here, but current is not passed on
-        // after this point.
+        // Any remainder from the integer division was already given to the last token, so nothing
+        // is left to add here.
         current += tokens;
         tokens = 0;
 
