@@ -25,11 +25,15 @@ public class TournamentJoinPrompt : MonoBehaviour
 	    yesButton.GetComponentInChildren<Text>().text = TextTableManager.Instance.GetText("$YES");
 	    noButton.GetComponentInChildren<Text>().text = TextTableManager.Instance.GetText("$NO");
 
-		// Only disables Yes; it is never re-enabled here, even if the player later has enough
-		// tokens.
+		// Disables Yes while the player lacks tokens; re-enables it each time the prompt opens
+		// with enough tokens.
 		if (TuningManager.Instance.tournamentTuning.stats.joinCost > LocalPlayer.Instance.prestigeTokens)
         {
 	        yesButton.GetComponent<ButtonDisable>().SetEnabled(false);
+        }
+        else
+        {
+	        yesButton.GetComponent<ButtonDisable>().SetEnabled(true);
         }
         
 		StartCoroutine(CheckStatus());
