@@ -82,7 +82,7 @@ public class TournamentPrestigeGiver : MonoBehaviour
 
     /// <summary>
     /// The counter starts at end - tokens and each token adds tokens / spawnCount. Example: 7
-    /// tokens and 5 children give step 1, so the last token shows 5.
+    /// tokens and 5 children give step 1, and the last token adds the rest, so it shows 7.
     /// </summary>
     private IEnumerator TickTokens(long end, long tokens, float duration, Finished callback)
     {
@@ -109,6 +109,10 @@ public class TournamentPrestigeGiver : MonoBehaviour
         long step = tokens / spawnCount;
         for (int i = 0; i < spawnCount; i++)
         {
+            if (i == spawnCount - 1)
+            {
+                step = tokens;
+            }
             tokens -= step;
             current += step;
 
@@ -122,7 +126,7 @@ public class TournamentPrestigeGiver : MonoBehaviour
             yield return new WaitForSeconds(spawnRate);
         }
 
-        // This remainder is not shown anywhere.
+        // The last token has already taken the remainder, so this adds nothing.
         current += tokens;
         tokens = 0;
 
