@@ -93,11 +93,11 @@ public class TournamentRewardsScreen : MonoBehaviour
 
         tournament = TuningManager.Instance.tournamentTuning;
 
-        // Rows are created only when the content is empty. If the reward count later grows,
-        // GetChild below throws for the missing indices.
-        if (contentRect.transform.childCount == 0)
+        // Rows are created until there is one per reward tier. Rows beyond the reward count are
+        // hidden below.
+        if (contentRect.transform.childCount < tournament.rewards.Count)
         {
-            for (int i = 0; i < tournament.rewards.Count; ++i)
+            for (int i = contentRect.transform.childCount; i < tournament.rewards.Count; ++i)
             {
                 var go = Instantiate(tounamentRewardEntryPrefab);
                 go.transform.SetParent(contentRect, false);
@@ -109,9 +109,15 @@ public class TournamentRewardsScreen : MonoBehaviour
             TournamentReward _reward = tournament.rewards[i];
 
             var go = contentRect.transform.GetChild(i).gameObject;
+            go.SetActive(true);
             var comp = go.GetComponent<TournamentRewardsEntry>();
             comp.DiactivateIcons();
             comp.PopulateData(_reward);
+        }
+
+        for (int i = tournament.rewards.Count; i < contentRect.transform.childCount; ++i)
+        {
+            contentRect.transform.GetChild(i).gameObject.SetActive(false);
         }
 
     }
