@@ -441,6 +441,7 @@ public class SurvivorTuning
 	public int passiveAbilityUnlockLevel;
 
 	public SurvivorTuning(string id, MessagePackObjectDictionary raw) {
+		this.id = id;
 		this.name = raw ["name"].AsString ();
 		tag = raw ["survivorTag"].AsString ();
 		// The rarity text is lower-cased before parsing. Both "super rare" and "superrare" map to
@@ -725,7 +726,7 @@ public class CurrencyTuningInfo {
 
 public class CurrencyTuning {
 	private string m_maxDisplayMessage;
-	private int m_maxDigits;
+	private int m_maxDigits = 99;
 	private int m_minDigits;
 	private Dictionary<int, CurrencyTuningInfo> m_values = new Dictionary<int, CurrencyTuningInfo> ();
 	public CurrencyTuning(MessagePackObjectDictionary raw) {
