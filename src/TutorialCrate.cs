@@ -104,8 +104,8 @@ public class TutorialCrate : MonoBehaviour
 	
 	public void ShowCard()
 	{
-		// Found once, choosing the iPhone or iPad variant; CrateOpen and OnFrontEndMenu use
-		// m_tapCard directly, so ShowCard has to have run first.
+		// Found once, choosing the iPhone or iPad variant; CrateOpen uses m_tapCard directly, so
+		// ShowCard has to have run first.
 		if (m_tapCard == null)
 		{
 			m_tapCard = transform.Find("InfoCanvas/Screen_CrateOpen").gameObject;
@@ -165,7 +165,10 @@ public class TutorialCrate : MonoBehaviour
 		if (open && screen == GameEvent.FEScreen.SurvivorBook)
 		{
 			m_tutorialScreen.SetActive(false);
-			m_tapCard.SetActive(false);
+			if (m_tapCard)
+			{
+				m_tapCard.SetActive(false);
+			}
 		}
 		else if (!open && screen == GameEvent.FEScreen.SurvivorBook)
 		{
