@@ -37,7 +37,7 @@ public class TutorialManager : MonoBehaviour {
     {
         // The first instance survives scene loads and subscribes once; any later copy destroys its
         // whole GameObject so only one front-end subscription exists.
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
             Initialize();
