@@ -32,6 +32,8 @@ public class UpgradableGun : MonoBehaviour {
     {
         if (GameAppStateManager.Instance)
             GameAppStateManager.Instance.m_gameEvent.OnSurvivorUpgraded -= SurvivorUpgraded;
+        if (LocalPlayer.Instance != null)
+            LocalPlayer.Instance.OnLocalPlayerUpdated -= PlayerUpdated;
     }
 
     public void SetOwner(string a_survivorID)
