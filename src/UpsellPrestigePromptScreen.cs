@@ -163,8 +163,7 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
             prepAdPopup.ShowPopup(heading, message);
             prepAdPopup.SetOverlay(true);
 
-            m_curWaitTime = 0f;
-            // Polls once a second; the count kept by CheckForAd is curWait, not m_curWaitTime.
+            curWait = 0f;
             StartCoroutine(CheckForAd(1.0f));
         }
         else
