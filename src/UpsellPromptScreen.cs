@@ -62,6 +62,7 @@ public class UpsellPromptScreen : MonoBehaviour
     /// </summary>
     public void DeclineUpsell()
     {
+        GameAppStateManager.Instance.m_data.UserWatchedCrateAd = false;
         CancelUpsell();
         OpenFrontEndScreen.Instance.DismissScreen();
     }
@@ -180,6 +181,7 @@ public class UpsellPromptScreen : MonoBehaviour
 
     private void AdCompletedCheck(bool success)
     {
+        m_isActive = false;
         Spinner.Hide(k_spinnerID);
 
         // Stops the timeout before the reward is granted so the timeout popup cannot also redeem.
