@@ -80,7 +80,7 @@ public class VanZombieSpawner : MonoBehaviour
 	private IEnumerator InitialSpawnZombies( float a_count )
 	{
 		Debug.Log( "m_initialZombies: " + a_count );
-		while( --a_count > 0f ) {
+		while( a_count-- > 0f ) {
 			SpawnZombie( LocationSystem.Instance.GetVanInitialSpawnPosition() );
 		}
 
