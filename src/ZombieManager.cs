@@ -232,7 +232,7 @@ public class ZombieManager : MonoBehaviour
                                 GameObject container = new GameObject(id);
                                 container.transform.parent = transform;
                                 m_pools.Add(container);
-                                ObjectPoolManager.Instance.CreatePool(go, container.transform, 1, 1);
+                                ObjectPoolManager.Instance.CreatePool(go, container.transform, poolSize, poolSize);
                             }
                         }
 
