@@ -33,7 +33,7 @@ public class BackgroundSceneManager : MonoBehaviour, ISceneManager {
 
     void Awake()
     {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
             Initialize();

@@ -130,7 +130,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
     {
         // Only the first instance survives a scene reload; later copies destroy themselves so
         // callbacks and coroutines run once.
-        if (mInstance != null)
+        if (mInstance != null && mInstance != this)
         {
             Destroy(gameObject);
             return;

@@ -29,7 +29,7 @@ public class GameplayStateManager : MonoBehaviour
 
 	void Awake () 
 	{
-		if (_instance == null)
+		if (_instance == null || _instance == this)
 		{
 			_instance = this;
 			this.Initialize ();

@@ -25,7 +25,7 @@ public class ItemIconFinder : MonoBehaviour {
     /// The first instance is kept across scene loads; any later copy destroys its own GameObject.
     /// </summary>
     void Awake() {
-        if (_instance == null) {
+        if (_instance == null || _instance == this) {
             _instance = this;
 
             if(m_icons == null || m_icons.Count == 0) {

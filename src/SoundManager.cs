@@ -73,7 +73,7 @@ public class SoundManager : MonoBehaviour {
     void Awake() {
 	    // The BGMManager and audio sources are built only here, so a duplicate never creates a
 	    // second set.
-	    if (_instance == null) {
+	    if (_instance == null || _instance == this) {
 		    //If I am the first instance, make me the Singleton
 		    _instance = this;
 

@@ -74,7 +74,7 @@ public class TransistionEditor : MonoBehaviour
 	{ 
 		// The first instance wins; later copies destroy their whole GameObject, so nothing else
 		// should share that object.
-		if(_instance == null)
+		if(_instance == null || _instance == this)
 		{
 			_instance = this;
 			UpdateUI();
