@@ -160,14 +160,16 @@ namespace Playground.Extension
                 case Error.EXCEPTION:
                 case Error.SCRIPT_EXCEPTION:
                 case Error.NET_GENERIC:
-                // This branch and GAME_SERVER_UNAVAILABLE call the handler without a null check,
-                // unlike the cases above.
+                // This branch and GAME_SERVER_UNAVAILABLE check the handler for null,
+                // like the cases above.
                 default:
-                    handler.OnLoginServerError(this.State, err);
+                    if (handler != null)
+                        handler.OnLoginServerError(this.State, err);
                     break;
 
                 case Error.GAME_SERVER_UNAVAILABLE:
-                    handler.OnLoginServerDown(this.State, "Game Server is Down", err);
+                    if (handler != null)
+                        handler.OnLoginServerDown(this.State, "Game Server is Down", err);
                     break;
             }
         }
