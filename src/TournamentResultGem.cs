@@ -18,6 +18,7 @@ public class TournamentResultGem : MonoBehaviour
     private float m_counter;
 
     private float m_duration;
+    private bool m_arrived;
 
     private Text m_inventory;
     private Text m_label;
@@ -44,6 +45,7 @@ public class TournamentResultGem : MonoBehaviour
         m_target = target;
         m_duration = 1.0f;
         m_counter = 0.0f;
+        m_arrived = false;
         m_inventory = inventory;
         m_label = label;
         m_previous = previous;
@@ -54,8 +56,8 @@ public class TournamentResultGem : MonoBehaviour
     }
 
     /// <summary>
-    /// After arrival the counter and label are rewritten every fixed step until the gem is
-    /// disabled.
+    /// On arrival the counter and label are written once, so a gem that arrived earlier does not
+    /// rewrite its smaller total over a later one.
     /// </summary>
     private void FixedUpdate()
     {
@@ -63,8 +65,12 @@ public class TournamentResultGem : MonoBehaviour
 
         if (m_counter >= m_duration)
         {
-            m_inventory.text = TuningManager.Instance.currencyTuning.Convert(m_previous+m_current);
-            m_label.text = "GEMS" + " x" + m_current;
+            if (!m_arrived)
+            {
+                m_arrived = true;
+                m_inventory.text = TuningManager.Instance.currencyTuning.Convert(m_previous+m_current);
+                m_label.text = "GEMS" + " x" + m_current;
+            }
             transform.GetComponent<RectTransform>().position = m_target;
         }
         else
