@@ -188,6 +188,7 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
     private void AdCompletedCheck(bool success)
     {
         Debug.Log("AdsDebug - Upsell completed: awarding bonus pretige tokens: " + success);
+        m_isActive = false;
         Spinner.Hide(k_spinnerID);
 
         // Stops the timeout first, otherwise the timeout popup could open after the reward has

@@ -160,6 +160,7 @@ public class UpsellVanPromptScreen : MonoBehaviour
     private void AdCompletedCheck(bool success)
     {
         Debug.Log("AdsDebug - Upsell completed on van start: awarding bonus coins?: " + success);
+        m_isActive = false;
 
         // Deactivating this object also stops its coroutines, including a pending DelayedCancelAd.
         gameObject.SetActive(false);
