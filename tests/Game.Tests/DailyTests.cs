@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,6 +45,33 @@ namespace Game.Tests
             Assert.True(days.GetChild(1).GetComponent<CalendarEntry>().overlay.activeSelf);
             Assert.True(days.GetChild(2).GetComponent<Image>().enabled);
             Assert.True(GameAppStateManager.Instance.m_input.m_inputEnabled);
+        }
+
+        [Fact]
+        public void FinishedCalendarGivesWayToTheNextCalendarsEntriesTheNextDay()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Data", "tuning", "calendars.json");
+            string tuned = File.ReadAllText(file);
+            string day = "{ \"item\": \"premium_currency\", \"icon\": \"premium_currency\", \"count\": 5 }";
+            File.WriteAllText(file, tuned.TrimEnd().TrimEnd('}') + ", \"login_6\": [ " + string.Join(", ", new string[6].Select(_ => day)) + " ] }");
+            try
+            {
+                DailyTabs daily = OpenDaily(p => p.Props["dc_cal"] = Map(("id", "login_4"), ("prog", 4), ("st", Today - 3)));
+                Assert.Equal(4, daily.Calendar.contentRect.childCount);
+
+                // The next day the server gives the next calendar, which has six days.
+                PlaygroundServer.Store.ClockAhead = 86400000;
+                Request("timeTillTomorrow");
+                m_screens.DismissScreen();
+                m_screens.OpenDaily();
+                EngineLoop.Step();
+                Assert.Equal(6, daily.Calendar.contentRect.childCount);
+            }
+            finally
+            {
+                PlaygroundServer.Store.ClockAhead = 0;
+                File.WriteAllText(file, tuned);
+            }
         }
 
         [Fact]
