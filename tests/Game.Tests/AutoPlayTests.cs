@@ -88,7 +88,10 @@ namespace Game.Tests
         {
             RunScene.Returning(p => Unlocked(p, true));
             PlayerPrefs.SetInt(AutoPlayButton.k_aiMode, (int)AIMode.AutoPlus);
+            // The front end's crate screen, there before the run.
+            LootManager loot = FrontEndScene.Loot(OpenFrontEndScreen.Instance);
             StagePlayScene run = RunScene.StartRun(100, "ann", "bob");
+            Change(p => p.Props["next_crate"] = 0);
             Assert.Equal(AIMode.AutoPlus, AIManager.Instance.CurrentMode);
 
             WaitFor(() => LocalPlayer.Instance.team.Values.All(m => m.gunLevel.currentLvl > 0));
@@ -99,6 +102,14 @@ namespace Game.Tests
 
             EngineLoop.Run((int)(5.5f / EngineLoop.FrameTime));
             WaitFor(() => !run.Stage.m_data.IsPreStage);
+
+            // The day won brings a crate: once tapped its cards turn by themselves, and 2 s after the
+            // last one is revealed the crate closes, so the crate flag is down again.
+            Assert.True(run.Until(() => GameAppStateManager.Instance.IsShowingCrate, 3000));
+            FrontEndScene.Tap(loot.transform.Find("Crate/crate_controller/crate").gameObject);
+            Assert.True(run.Until(() => GameAppStateManager.Instance.m_crate.CrateList.Count == 0, 1200));
+            EngineLoop.Run((int)(2.5f / EngineLoop.FrameTime));
+            Assert.False(GameAppStateManager.Instance.IsShowingCrate);
         }
 
         [Fact]
