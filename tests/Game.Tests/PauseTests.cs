@@ -86,6 +86,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InTeamSelectTheBackKeyClosesTheExitPromptItOpened()
+        {
+            RunScene.Returning();
+            PauseScene.LoadEmpty("team_select");
+            PauseScene.FrontEnd fe = PauseScene.BuildFrontEnd();
+            EngineLoop.Step();
+
+            PressBack();
+            Assert.True(fe.ExitPrompt.activeSelf);
+            PressBack();
+            Assert.False(fe.ExitPrompt.activeSelf);
+        }
+
+        [Fact]
         public void BetweenDaysTheBackKeyOpensAndClosesTheExitPrompt()
         {
             PauseScene.FrontEnd fe = InGame();
