@@ -125,7 +125,7 @@ public class CharacterSelectButton : SurvivorButtonIcon, IPointerClickHandler, I
         _Icon_Canvas.overrideSorting = true;
         _Icon_Canvas.sortingLayerName = "ui_front_end";
         
-        //NT-2607: Tag on Team Select screen isn't aligned with user's finger after re-arranging team order. (happened after NT-1762)
+        // Keeps the Team Select tag aligned with the finger after the team order is re-arranged.
         Vector2 screenpos;
         // The screen point is converted through the canvas camera so the copy sits under the
         // finger whatever the canvas scale or render mode.

@@ -56,7 +56,7 @@ public class FrontEndButton : MonoBehaviour
             return;
         }
 
-        // NT-5967: When tourney is expiring, the player is kicked out of the tourney, and into the main menu. Premium currency button pops open after that and throws the game out of main menu
+        // When tourney is expiring, the player is kicked out of the tourney, and into the main menu. Premium currency button pops open after that and throws the game out of main menu
         if ( TournamentsManager.Instance.Exiting == true )
         {
             return;

@@ -468,7 +468,7 @@ public class GameAppStateManager : MonoBehaviour
             OpenFrontEndScreen.Instance.DismissAllScreens();
         }
 
-        //NET-3867 - close doodad cards
+        // close doodad cards
         if (null == m_tutorialCrate)
         {
             m_tutorialCrate = FindObjectOfType<TutorialCrate>();
@@ -478,7 +478,7 @@ public class GameAppStateManager : MonoBehaviour
             m_tutorialCrate.HideCard();
         }
 
-        //NET-3867 - close welcome panel
+        // close welcome panel
         if (null == m_frontEndModal)
         {
             m_frontEndModal = FindObjectOfType<FrontEndModal>();
@@ -488,7 +488,7 @@ public class GameAppStateManager : MonoBehaviour
             m_frontEndModal.DismissTutorialPopups();
         }
 
-        //NET-3867 - close daily reward panel
+        // close daily reward panel
         if (null == m_diamondGiver)
         {
             m_diamondGiver = FindObjectOfType<DiamondGiver>();
@@ -498,7 +498,7 @@ public class GameAppStateManager : MonoBehaviour
             m_diamondGiver.DismissScreen();
         }
 
-        //NET-3867 - close loot drop panel
+        // close loot drop panel
         if (null == m_lootManager)
         {
             m_lootManager = FindObjectOfType<LootManager>();
@@ -508,7 +508,7 @@ public class GameAppStateManager : MonoBehaviour
             m_lootManager.DismissScreen();
         }
 
-        //NET-3867 - close coin discount panel
+        // close coin discount panel
         if (null == m_tutorialStore)
         {
             m_tutorialStore = FindObjectOfType<TutorialStore>();

@@ -214,7 +214,7 @@ public class TournamentLeaderboardScreen : MonoBehaviour
 
         // Rank and score come straight from the response dictionary; a missing key throws here.
         m_personalPosText.text = string.Format(TextTableManager.Instance.GetText("$lb_player_position"), dic["rank"].ToString());
-        // TS-35367: UI team has decided to display the leaderboard's score instead of member_score
+        // Displays the leaderboard's score instead of member_score
         m_personalRankText.text = string.Format(TextTableManager.Instance.GetText("$lb_score"), string.Format(TuningManager.Instance.tournamentTuning.stats.scoreFormat, dic["score"]));
        
     }

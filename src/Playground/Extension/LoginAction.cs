@@ -39,17 +39,17 @@ namespace Playground.Extension
                     loginAction = new LoginActionNew3rdParty(cachedType);
                 }
 
-                loginAction.State = LoginState.NEW; // case 1
+                loginAction.State = LoginState.NEW;
             }
             else if (cached && !history)
             {
                 loginAction = new LoginActionFromCache();
-                loginAction.State = LoginState.NO_HISTORY_WITH_CACHE; // //case 4
+                loginAction.State = LoginState.NO_HISTORY_WITH_CACHE;
             }
             else if (!cached && history)
             {
                 loginAction = new LoginActionRecord();
-                loginAction.State = LoginState.HISTORY_WITH_NO_CACHE; // case 2
+                loginAction.State = LoginState.HISTORY_WITH_NO_CACHE;
             }
             else if (cached && history)
             {
@@ -60,12 +60,12 @@ namespace Playground.Extension
                 if (last.CheckEqual(cache))
                 {
                     loginAction = new LoginActionRecord(last);
-                    loginAction.State = LoginState.HISTORY_WITH_CACHE_MATCH; // case 3
+                    loginAction.State = LoginState.HISTORY_WITH_CACHE_MATCH;
                 }
                 else
                 {
                     loginAction = new LoginActionMismatch(last, cache);
-                    loginAction.State = LoginState.HISTORY_WITH_CACHE_MISMATCH; // case 5
+                    loginAction.State = LoginState.HISTORY_WITH_CACHE_MISMATCH;
                 }
             }
             return loginAction;
