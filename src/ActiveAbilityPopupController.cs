@@ -64,7 +64,7 @@ public class ActiveAbilityPopupController : MonoBehaviour
         m_currentState = AbilityPopupState.Intro;
         
         // Instantiate the popup and show it.
-        m_currentPopup = Instantiate(a_popup) as GameObject;
+        m_currentPopup = Instantiate(a_popup);
         m_currentPopup.SetActive(true);
             
         // The popup is destroyed after m_maxTime seconds even if nothing else closes it.

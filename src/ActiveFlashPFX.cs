@@ -27,7 +27,7 @@ public class ActiveFlashPFX : ActivePFX {
     {
         if (m_flashbangPfxPrefab)
         {
-            GameObject tempPfx = Instantiate(m_flashbangPfxPrefab) as GameObject;
+            GameObject tempPfx = Instantiate(m_flashbangPfxPrefab);
             Destroy(tempPfx, 10f);
 
             BackgroundSceneManager.Instance.AttachNodeToRoad(tempPfx.transform);

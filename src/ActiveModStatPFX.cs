@@ -85,7 +85,7 @@ public class ActiveModStatPFX : ActivePFX {
 
         SurvivorControl[] survivors = SurvivorGroupManager.Instance.gameObject.GetComponentsInChildren<SurvivorControl>();
         foreach (SurvivorControl survivor in survivors) {
-            GameObject tempPfx = GameObject.Instantiate(a_pfx) as GameObject;
+            GameObject tempPfx = GameObject.Instantiate(a_pfx);
             tempPfx.transform.parent = survivor.gameObject.transform;
             tempPfx.transform.localPosition = Vector3.zero;
 

@@ -30,7 +30,7 @@ public class ActiveTargetablePFX : ActivePFX {
     {
         if (m_airplanePfx != null)
         {
-            GameObject tempPfx = Instantiate(m_airplanePfx) as GameObject;
+            GameObject tempPfx = Instantiate(m_airplanePfx);
             Destroy(tempPfx, 10f);
         }
     }
@@ -60,7 +60,7 @@ public class ActiveTargetablePFX : ActivePFX {
     private void Fire(Vector3 a_point, float a_delay = 0.0f) {
         m_explosion.Damage = Damage;
         m_explosion.GroundZeroLocation = a_point;
-        GameObject tempPfx = Instantiate(m_bombPfx) as GameObject;
+        GameObject tempPfx = Instantiate(m_bombPfx);
         Destroy(tempPfx, 10f);
 
         BackgroundSceneManager.Instance.AttachNodeToRoad(tempPfx.transform);

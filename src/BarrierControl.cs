@@ -76,7 +76,7 @@ public class BarrierControl : MonoBehaviour
         }
         else if (showExplosion && m_pfxPrefab != null)
         {
-            GameObject pfx = Instantiate(m_pfxPrefab) as GameObject;
+            GameObject pfx = Instantiate(m_pfxPrefab);
             ParticleSystem pfx_sys = pfx.GetComponent<ParticleSystem>();
 
             // The effect object lives only as long as its particle system's duration.
@@ -109,7 +109,7 @@ public class BarrierControl : MonoBehaviour
 
         if (m_pfxPrefab != null)
         {
-            GameObject pfx = Instantiate(m_pfxPrefab) as GameObject;
+            GameObject pfx = Instantiate(m_pfxPrefab);
             ParticleSystem pfx_sys = pfx.GetComponent<ParticleSystem>();
 
             Destroy(pfx, pfx_sys.duration);

@@ -17,7 +17,7 @@ public class BaseBGSObject : MonoBehaviour
 
     public virtual float SpawnObject(Transform parent, Vector3 position)
     {
-        GameObject objectInstance = Instantiate(gameObject) as GameObject;
+        GameObject objectInstance = Instantiate(gameObject);
 
         objectInstance.transform.parent = parent;
 

@@ -77,7 +77,7 @@ public class BaseScreen : MonoBehaviour {
 				// one per bullet; with 3 bullets that is 1 original plus 2 clones.
 				for(int i = 0 ; i < m_bullets_per_shot - 1; i++)
 				{
-					GameObject go = (GameObject) GameObject.Instantiate(m_damage.gameObject);
+					GameObject go = GameObject.Instantiate(m_damage.gameObject);
 					go.transform.SetParent(uiRoot.transform, false);
 					go.transform.SetAsFirstSibling();
 					m_dummy_hit.Add(go);

@@ -7,7 +7,7 @@ public class BookOpenAnimFinished : StateMachineBehaviour {
 	/// </summary>
 	override public void OnStateExit (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-        SurvivorStatManager survivorStatManager = FindObjectOfType<SurvivorStatManager> () as SurvivorStatManager;
+        SurvivorStatManager survivorStatManager = FindObjectOfType<SurvivorStatManager> ();
         if (survivorStatManager != null)
 		    survivorStatManager.OnBookOpened (animator);
 	}

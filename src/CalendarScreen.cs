@@ -74,7 +74,7 @@ public class CalendarScreen : MonoBehaviour {
             // are made on this pass.
             if (contentRect.transform.childCount == 0) {
                 for (int i = 0; i < calendar.items.Count; i++) {
-                    GameObject obj = Instantiate(calendarEntryPrefab) as GameObject;
+                    GameObject obj = Instantiate(calendarEntryPrefab);
                     obj.transform.SetParent(contentRect, false);
                 }
             }
@@ -189,7 +189,7 @@ public class CalendarScreen : MonoBehaviour {
             // 0.1.
             float pitchIncrease = 0.25f / amount + 0.05f;
             if (gemsGiver) {
-                RectTransform rt = (RectTransform)claimButton.GetComponent<RectTransform>();
+                RectTransform rt = claimButton.GetComponent<RectTransform>();
                 gemsGiver.Spawn(rt, this.coinScript, amount, pitchIncrease, true, Finished);
                 return;
             }

@@ -162,7 +162,7 @@ public class ChallengesScreen : MonoBehaviour {
             float pitchIncrease = 0.25f / challenge.rewardAmt + 0.05f;
             if (giver) {
                 // Coins fly out from the reward icon rather than from the claim button.
-                RectTransform rt = (RectTransform) rewardIcon.GetComponent<RectTransform>();
+                RectTransform rt = rewardIcon.GetComponent<RectTransform>();
                 giver.Spawn(rt, this.coinScript, challenge.rewardAmt, pitchIncrease, true, Finished);
                 return;
             }

@@ -114,7 +114,7 @@ public class CharacterSelectButton : SurvivorButtonIcon, IPointerClickHandler, I
     public void CreateTeamIcon(Vector2 a_pos)
     {
         Canvas canvas = this.gameObject.GetComponentInParent<Canvas>();
-        DragIcon = (GameObject)GameObject.Instantiate(this.gameObject);
+        DragIcon = GameObject.Instantiate(this.gameObject);
 
         DragIcon.GetComponent<RectTransform>().SetParent(gameObject.transform.parent, false);
         DragIcon.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.5f);

@@ -170,7 +170,7 @@ public class Cheater : MonoBehaviour
 			// Starts at -1 and pre-increments, so it visits indices 0 to Count - 1.
 			for (int i = -1; ++i < list.Count; )
 			{
-				long IKey = (long)list [i].IKey;
+				long IKey = list [i].IKey;
 				int rank  = list [i].Rank;
 				int score = list [i].Score;
 				// The profile is packed data; its "high_team" entry is printed as the team.

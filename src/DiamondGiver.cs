@@ -70,7 +70,7 @@ public class DiamondGiver : MonoBehaviour
 					yield break;
 				}
 
-				Transform reward = (Transform)Instantiate( prefab );
+				Transform reward = Instantiate( prefab );
 				reward.transform.SetParent( m_holder );
 				m_reward.Add( reward.GetComponent<CurrencyObject>() );
 			}

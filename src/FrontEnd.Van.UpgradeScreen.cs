@@ -181,7 +181,7 @@ public class VanUpgradeScreen : MonoBehaviour
             ModuleTuning tuning = TuningManager.Instance.moduleTuning[id];
 
             //instantiate from prefab reference
-            GameObject vanModule = Instantiate(m_modulePrefab) as GameObject;
+            GameObject vanModule = Instantiate(m_modulePrefab);
             vanModule.transform.SetParent(m_contentRect, false);
             this.m_modules.Add(vanModule.GetComponent<VanModule>());
 

@@ -322,11 +322,11 @@ namespace BoomerKingBossFSM
 			
 			// This is checked before IsDead, so every pending damage step plays its hit state
 			// before death is taken.
-			if (((BoomerKingBossData)m_data).HitRemaining != ((BoomerKingBossData)m_data).CurrentHits)
+			if (m_data.HitRemaining != m_data.CurrentHits)
 			{
 				m_gameObject.GetComponent<BoomerKingBossControl>().SetTransition(BoomerKingBossTransition.K_BOOMER_KING_HIT);
 			}
-			else if (((BoomerKingBossData)m_data).IsDead)
+			else if (m_data.IsDead)
 			{
 				m_gameObject.GetComponent<BoomerKingBossControl>().SetTransition(BoomerKingBossTransition.K_BOOMER_KING_DEATH);
 			}
@@ -348,7 +348,7 @@ namespace BoomerKingBossFSM
 
 				// When x reaches or passes the target x, the boss goes to the attack state and the
 				// stage is lost.
-				if (a_gameObject.transform.position.x <= ((BoomerKingBossData)m_data).m_targetPoint.x)
+				if (a_gameObject.transform.position.x <= m_data.m_targetPoint.x)
 				{
 					m_gameObject.GetComponent<BoomerKingBossControl>().SetTransition(BoomerKingBossTransition.K_BOOMER_KING_ATTACK);
 				}
