@@ -303,10 +303,8 @@ public class ActiveAbilitiesManager : MonoBehaviour {
 
         // Set up the world particles
 
-        string id2 = "active_" + data.m_id;
-
         // Get the ability
-        Transform ability2Transform = transform.Find( "active_ability_data" ).transform.Find( id2 );
+        Transform ability2Transform = transform.Find( "active_ability_data" ).transform.Find( "active_" + data.m_id );
 
         // Copy the data
         Transform abilityTransform = GameObject.Instantiate( ability2Transform );

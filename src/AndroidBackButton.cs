@@ -265,8 +265,7 @@ public class AndroidBackButton : MonoBehaviour {
 		// Looked up on every press; pressing the cancel button reuses its own onClick handling
 		// instead of duplicating it.
 		m_treasureZombieRewardButton = transform.Find("Screen_UpsellTreasureZombieResume/Main Panel/CancelButton").gameObject;
-		Button TreasureZombieRewardButton	= m_treasureZombieRewardButton.GetComponent<Button>();
-		TreasureZombieRewardButton.onClick.Invoke();
+		m_treasureZombieRewardButton.GetComponent<Button>().onClick.Invoke();
 	}
 
 	/// <summary>
@@ -412,8 +411,7 @@ public class AndroidBackButton : MonoBehaviour {
 	}
 
 	private void Ad_TimeOut_OK_Button_Prestige () {
-		Button ad_ok_button = ads_timeout_button.GetComponent<Button> ();
-		ad_ok_button.onClick.Invoke();
+		ads_timeout_button.GetComponent<Button> ().onClick.Invoke();
 	}
 
 	public void Register_Ad_TimeOut_OK_Button_Prestige() {
@@ -426,8 +424,7 @@ public class AndroidBackButton : MonoBehaviour {
 
 
 	public void BackButton_TournamentsEndsPrestige () {
-		Button pretstige_lowe_ok_button = prestige_button.GetComponent<Button> ();
-		pretstige_lowe_ok_button.onClick.Invoke();
+		prestige_button.GetComponent<Button> ().onClick.Invoke();
 	}
 
 	public void Register_TournamentsEndsPrestige() {
@@ -438,8 +435,7 @@ public class AndroidBackButton : MonoBehaviour {
 	}
 
 	void BackButton_PrestigeWarningNoBtn () {
-		Button pretstige_warning_no_btn = prestige_warning_no_button.GetComponent<Button> ();
-		pretstige_warning_no_btn.onClick.Invoke();
+		prestige_warning_no_button.GetComponent<Button> ().onClick.Invoke();
 		// After the warning's No button, the next press goes back out of the prestige screen.
 		Register_Cancel_Prestige ();
 	}
@@ -458,8 +454,7 @@ public class AndroidBackButton : MonoBehaviour {
 		if (SceneManager.GetActiveScene ().name == "team_select") {
 			// Searched scene-wide, not under this object, because the team select canvas belongs
 			// to that scene.
-			Button team_select_back_btn = GameObject.Find ("Canvas/TopPanel/back_button").gameObject.GetComponent<Button> ();
-			team_select_back_btn.onClick.Invoke ();
+			GameObject.Find ("Canvas/TopPanel/back_button").GetComponent<Button> ().onClick.Invoke ();
 		}
 
 	}
@@ -498,8 +493,7 @@ public class AndroidBackButton : MonoBehaviour {
 		// Unity's overloaded bool is false for a destroyed object; the Find result is dereferenced
 		// above this check.
 		if(m_ratePromptNoButton) {
-			Button RatePromptNoButton	= m_ratePromptNoButton.GetComponent<Button>();
-			RatePromptNoButton.onClick.Invoke();
+			m_ratePromptNoButton.GetComponent<Button>().onClick.Invoke();
 		}
 	}
 
@@ -510,8 +504,7 @@ public class AndroidBackButton : MonoBehaviour {
 
 
 	public void BackButton_Cancel_Prestige () {
-		Button prestige_backbutton_btn = prestige_backbutton.GetComponent<Button> ();
-		prestige_backbutton_btn.onClick.Invoke();
+		prestige_backbutton.GetComponent<Button> ().onClick.Invoke();
 	}
 	public void Register_Cancel_Prestige () {
 		BackButtonClicked_BetweenDays = null;

@@ -39,8 +39,7 @@ public class AutoFireSFX : GunFireSFX
     System.Collections.IEnumerator LoopSFX (AudioClip a_audioClip  )
     {
        
-        AudioClip clip = a_audioClip;
-        m_audioSource.clip = clip;
+        m_audioSource.clip = a_audioClip;
         m_audioSource.Play();
         
         yield return new WaitForSeconds(m_delayDuration);
@@ -53,8 +52,7 @@ public class AutoFireSFX : GunFireSFX
         // the shared source.
         m_audioSource.Stop();
         int r = Random.Range(0, m_tail.Count);
-        clip = m_tail[r];
-        m_audioSource.clip = clip;
+        m_audioSource.clip = m_tail[r];
         m_audioSource.Play();
     }
     

@@ -114,8 +114,7 @@ public class CoinDisplayScript : MonoBehaviour {
     {
         if (m_premiumCoinCount != null)
         {
-            string convertedCurrency = TuningManager.Instance.currencyTuning.Convert(currency);
-            m_premiumCoinCount.text = convertedCurrency;
+            m_premiumCoinCount.text = TuningManager.Instance.currencyTuning.Convert(currency);
         }
     }
 
@@ -123,8 +122,7 @@ public class CoinDisplayScript : MonoBehaviour {
     {
         if(m_presitageTokenCount != null)
         {
-            string convertedCurrency = TuningManager.Instance.currencyTuning.Convert(currency);
-            m_presitageTokenCount.text = convertedCurrency;
+            m_presitageTokenCount.text = TuningManager.Instance.currencyTuning.Convert(currency);
         }
     }
 

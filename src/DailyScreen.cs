@@ -78,8 +78,7 @@ public class DailyScreen : MonoBehaviour
                 // The calendar advances each hour when altRewardsTimer is set and each day
                 // otherwise. "st" is in the same unit.
                 int currentProgress = TuningManager.Instance.playerTuning.general.altRewardsTimer ? (int)elapsed.TotalHours : (int)elapsed.TotalDays;
-                int startProgress = st;
-                int dayDelta = currentProgress - startProgress;
+                int dayDelta = currentProgress - st;
                 // With st 100, now 103 and prog 3: delta 3, expected 3 - 2 = 1, so the next item
                 // is due. A missed period gives 2 and no badge.
                 int expected = (dayDelta - (prog - 1));

@@ -85,8 +85,7 @@ public class DiamondManager : MonoBehaviour
 
 	public void CreateDiamond(Vector3 a_pos, int a_numDiamonds)
 	{
-		int numDiamonds = a_numDiamonds;
-		for (int i = 0; i < numDiamonds; i++)
+		for (int i = 0; i < a_numDiamonds; i++)
 		{
 		    GameObject diamondObject = ObjectPoolManager.Instance.GetObject(m_diamondPrefab.name);
 			

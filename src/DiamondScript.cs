@@ -109,9 +109,7 @@ public class DiamondScript : MonoBehaviour
 				else
 				{
 					float t = currentTime / arriveTime;
-					Vector2 target = walletTarget;
-
-					Vector2 pos = t.CalculateBezierPoint( p1, p2, target, target );
+					Vector2 pos = t.CalculateBezierPoint( p1, p2, walletTarget, walletTarget );
 
 					transform.position = new Vector3( pos.x, pos.y, transform.position.z );
 				}

@@ -8,11 +8,9 @@ public class ErrorPopup : MonoBehaviour
     /// </summary>
     public void ShowPopup(string a_heading, string a_message)
     {
-        Text Text_Heading = transform.Find("background_panel/info_panel/text_heading").GetComponent<Text>();
-        Text_Heading.text = a_heading;
+        transform.Find("background_panel/info_panel/text_heading").GetComponent<Text>().text = a_heading;
 
-        Text Text_Message = transform.Find("background_panel/info_panel/text_message").GetComponent<Text>();
-        Text_Message.text = a_message;
+        transform.Find("background_panel/info_panel/text_message").GetComponent<Text>().text = a_message;
     }
 
     // Note: this is called when the GameObject is removed, so don't try
