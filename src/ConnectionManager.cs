@@ -518,7 +518,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
 		}
         Dictionary<string, object> data = new Dictionary<string, object>();
         data.Add("cached_account", false);
-        data.Add("account_type",0);
+        data.Add("account_type",(int)AccountType.GUEST);
         AnalyticsManager.Instance.CustomEvent("startPlayground", data);
 		string username = Manager.GenerateGuestUserName();
 		string password = Manager.GenerateGuestPassword();
@@ -533,7 +533,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
 		Manager.StartPlayground(GenerateUniqueUserName(), "pass", true, LoginCallback);
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("cached_account", true);
-		data.Add("account_type",0);
+		data.Add("account_type",(int)AccountType.PLAYGROUND);
 		AnalyticsManager.Instance.CustomEvent("startPlayground", data);
 	}
 
@@ -1259,7 +1259,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
         Manager.StartGooglePlay(LoginCallback); // cached = false, account_type = google
         Dictionary<string, object> data = new Dictionary<string, object>();
         data.Add("cached_account", false);
-        data.Add("account_type", 2);
+        data.Add("account_type", (int)AccountType.GOOGLE);
         AnalyticsManager.Instance.CustomEvent("startPlayground", data);
     }
 
