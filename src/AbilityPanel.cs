@@ -66,15 +66,15 @@ public class AbilityPanel
 
 
 	/// <summary>
-	/// p_value is the required rank, shown in place of the cost while locked.
+	/// a_unlockRank is the required rank, shown in place of the cost while locked.
 	/// </summary>
-	public void SetLock(bool a_locked, int p_value)
+	public void SetLock(bool a_locked, int a_unlockRank)
 	{
 		m_skillUnlock.gameObject.SetActive(a_locked);
 		m_currencyIcon.gameObject.SetActive(!a_locked);
 		m_upgradeCost.gameObject.SetActive(!a_locked);
 
-		m_skillUnlock.text = "UNLOCKED AT \nSURVIVOR RANK " + p_value;
+		m_skillUnlock.text = "UNLOCKED AT \nSURVIVOR RANK " + a_unlockRank;
 
 		// Unlocking does not re-enable the button; the caller must call SetInteractable itself.
 		if(a_locked)

@@ -54,13 +54,13 @@ public class AchievementsScreen : MonoBehaviour {
 			Destroy(t.gameObject);
 		}
 		// Set once any row is created. The empty-list text shows only if no row was created.
-		bool showNoAchievements = false;
+		bool hasAchievements = false;
 		foreach(KeyValuePair<AchievementIds, Achievement> pair in AchievementsManager.Instance.achievements) {
 			AchievementIds type = pair.Key;
 			Achievement data = pair.Value;
 			// Entries keyed Unknown never get a row.
 			if(type != AchievementIds.Unknown) {
-				showNoAchievements = true;
+				hasAchievements = true;
 				GameObject newEntry = Instantiate(m_achievementPrefab);
 				newEntry.transform.SetParent(m_contentRect, false);
 				m_achievementEntries.Add(newEntry.GetComponent<AchievementEntry>());
@@ -69,7 +69,7 @@ public class AchievementsScreen : MonoBehaviour {
 			}
 		}
 
-		m_noAchievementsText.gameObject.SetActive(!showNoAchievements);
+		m_noAchievementsText.gameObject.SetActive(!hasAchievements);
 	}
 
 	/// <summary>

@@ -304,24 +304,24 @@ public class ActiveAbilitiesManager : MonoBehaviour {
         // Set up the world particles
 
         // Get the ability
-        Transform ability2Transform = transform.Find( "active_ability_data" ).transform.Find( "active_" + data.m_id );
+        Transform abilityTemplate = transform.Find( "active_ability_data" ).transform.Find( "active_" + data.m_id );
 
         // Copy the data
-        Transform abilityTransform = GameObject.Instantiate( ability2Transform );
+        Transform abilityTransform = GameObject.Instantiate( abilityTemplate );
 
         // Get world information, copy ...
         ActivePFX abilityPFX = abilityTransform.GetComponent<ActivePFX>();
 
         // Only effects that carry an ActiveModStatPFX are tracked for clean-up in
         // StopActiveAbilities.
-        ActiveModStatPFX amstfx = abilityPFX.GetComponent<ActiveModStatPFX>();
+        ActiveModStatPFX modStatPfx = abilityPFX.GetComponent<ActiveModStatPFX>();
 
         if (m_amsPfx == null) {
             m_amsPfx = new List<ActiveModStatPFX>();
         }
 
-        if (amstfx != null) {
-            m_amsPfx.Add(amstfx);
+        if (modStatPfx != null) {
+            m_amsPfx.Add(modStatPfx);
         }
 
         // Set the data for the world items
@@ -387,7 +387,7 @@ public class ActiveAbilitiesManager : MonoBehaviour {
         {
             
             // Check the ability id against any current active ids with the same time
-            bool isDuplicate = true;
+            bool noDuplicateActive = true;
             // The popup is shown unless another slot already has the same ability id in the Active
             // state.
             foreach (ActiveAbilityData data in m_actives)
@@ -395,11 +395,11 @@ public class ActiveAbilitiesManager : MonoBehaviour {
                 // Looking for the same ability, by id and not already used by the same slot
                 if (data.GetStatus() == ActiveStatus.Active && data.m_slot != a_data.m_slot && data.m_id == a_data.m_id)
                 {
-                    isDuplicate = false;
+                    noDuplicateActive = false;
                     break;
                 }
             }
-            if (isDuplicate)
+            if (noDuplicateActive)
             {
                 StartCoroutine(ShowPopup(a_data));
             }

@@ -12,7 +12,7 @@ public class ActiveModStatPFX : ActivePFX {
     public GameObject m_startPfxPrefab;
     public GameObject m_idlePfxPrefab;
     public GameObject m_finishPfxPrefab;
-    List<GameObject> m_currentPfxPrefabs = new List<GameObject>();
+    List<GameObject> m_spawnedPfxRoots = new List<GameObject>();
 
     #region Public Internals
     public string StatName {
@@ -95,7 +95,7 @@ public class ActiveModStatPFX : ActivePFX {
             pfxRoot.transform.parent = survivor.transform;
             tempPfx.transform.parent = pfxRoot.transform;
 
-            m_currentPfxPrefabs.Add(pfxRoot);
+            m_spawnedPfxRoots.Add(pfxRoot);
 
             Destroy(pfxRoot, a_duration > 0 ? a_duration : 1f);
         }
@@ -106,9 +106,9 @@ public class ActiveModStatPFX : ActivePFX {
     /// removal.
     /// </summary>
     void CleanParticleEffectList() {
-        for(int i = m_currentPfxPrefabs.Count, j = 0; j < i; j++) {
-            if(m_currentPfxPrefabs[j] == null) {
-                m_currentPfxPrefabs.RemoveAt(j);
+        for(int i = m_spawnedPfxRoots.Count, j = 0; j < i; j++) {
+            if(m_spawnedPfxRoots[j] == null) {
+                m_spawnedPfxRoots.RemoveAt(j);
                 --i;
                 --j;
             }
@@ -116,11 +116,11 @@ public class ActiveModStatPFX : ActivePFX {
     }
 
     public void RemoveCurrentParticles() {
-        for(int i = m_currentPfxPrefabs.Count, j = 0; j < i; --i, --j, ++j) {
-            if(m_currentPfxPrefabs[j] != null) {
-                Destroy(m_currentPfxPrefabs[j].gameObject);
+        for(int i = m_spawnedPfxRoots.Count, j = 0; j < i; --i, --j, ++j) {
+            if(m_spawnedPfxRoots[j] != null) {
+                Destroy(m_spawnedPfxRoots[j].gameObject);
             }
-            m_currentPfxPrefabs.RemoveAt(j);
+            m_spawnedPfxRoots.RemoveAt(j);
         }
     }
 }
