@@ -87,7 +87,7 @@ public class CalendarScreen : MonoBehaviour {
                 Sprite sprite = ItemIconFinder.Instance.GetSpriteByName(image);
 
                 GameObject obj = contentRect.transform.GetChild(i).gameObject;
-                // Days above calendarProgress get the overlay; index calendarProgress is the next
+                // Days up to calendarProgress get the overlay; index calendarProgress is the next
                 // day to claim, e.g. progress 3 highlights the fourth entry.
                 obj.GetComponent<CalendarEntry>().Init(this, i + 1, sprite, (i + 1 > calendarProgress), (i == (calendarProgress)));
             }
@@ -185,12 +185,12 @@ public class CalendarScreen : MonoBehaviour {
         // just claimed.
         int amount = calendar.items[calendarProgress].count;
         if (amount > 0) {
-            // Smaller rewards raise pitch faster per coin, e.g. amount 5 gives 0.25/5 + 0.05 =
-            // 0.1.
-            float pitchIncrease = 0.25f / amount + 0.05f;
+            // Smaller rewards space their icons further apart, e.g. amount 5 gives 0.25/5 + 0.05 =
+            // 0.1 seconds between icons before DiamondGiver's speed factor.
+            float spawnInterval = 0.25f / amount + 0.05f;
             if (gemsGiver) {
                 RectTransform rt = claimButton.GetComponent<RectTransform>();
-                gemsGiver.Spawn(rt, this.coinScript, amount, pitchIncrease, true, Finished);
+                gemsGiver.Spawn(rt, this.coinScript, amount, spawnInterval, true, Finished);
                 return;
             }
         }

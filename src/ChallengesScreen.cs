@@ -158,12 +158,12 @@ public class ChallengesScreen : MonoBehaviour {
     private void StartRewardAnimation() {
         AndroidBackButton.Instance.Register_Flashing_Prompt_Unavailable();
         if (challenge.rewardAmt > 0) {
-            // Same pitch ramp as the calendar: fewer coins give a larger step per coin.
-            float pitchIncrease = 0.25f / challenge.rewardAmt + 0.05f;
+            // Same spacing as the calendar: fewer coins give a longer gap between icons.
+            float spawnInterval = 0.25f / challenge.rewardAmt + 0.05f;
             if (giver) {
                 // Coins fly out from the reward icon rather than from the claim button.
                 RectTransform rt = rewardIcon.GetComponent<RectTransform>();
-                giver.Spawn(rt, this.coinScript, challenge.rewardAmt, pitchIncrease, true, Finished);
+                giver.Spawn(rt, this.coinScript, challenge.rewardAmt, spawnInterval, true, Finished);
                 return;
             }
         }
