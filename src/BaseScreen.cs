@@ -82,9 +82,9 @@ public class BaseScreen : MonoBehaviour {
 					go.transform.SetAsFirstSibling();
 					m_dummy_hit.Add(go);
 				}
-				foreach (GameObject gofalse in m_dummy_hit)
+				foreach (GameObject hitText in m_dummy_hit)
 				{
-					gofalse.SetActive (false);
+					hitText.SetActive (false);
 				}
 			}
 		}
@@ -98,15 +98,15 @@ public class BaseScreen : MonoBehaviour {
 			{
 				// randomY is shared by all texts in one volley; only x and direction vary per
 				// bullet.
-				float randomMintX = UnityEngine.Random.Range (0.1f, 0.6f);
+				float randomX = UnityEngine.Random.Range (0.1f, 0.6f);
 				float randomY = UnityEngine.Random.Range (-0.5f, -0.2f);
 				//gun type
 
 				if (m_gunType == GunType.Burst)
 				{
-					foreach (GameObject gof in m_dummy_hit) 
+					foreach (GameObject hitText in m_dummy_hit) 
 					{
-						gof.SetActive (false);
+						hitText.SetActive (false);
 					}
 					for (int i = 0; i < m_bullets_per_shot ; i++) 
 					{
@@ -116,16 +116,16 @@ public class BaseScreen : MonoBehaviour {
 						if (i % 2 == 0)
 						{
 							m_randomDirections [i] = new Vector3 (UnityEngine.Random.Range(-0.6f, 0f),1,0);
-							randomMintX = UnityEngine.Random.Range (0.1f, 0.3f);
+							randomX = UnityEngine.Random.Range (0.1f, 0.3f);
 						}
 						else
 						{
 							m_randomDirections [i] = new Vector3 (UnityEngine.Random.Range(0f, 0.7f),1,0);
-							randomMintX = UnityEngine.Random.Range (0.3f, 0.6f);
+							randomX = UnityEngine.Random.Range (0.3f, 0.6f);
 						}
 
 						m_damage_hit_text = m_dummy_hit [i].GetComponent<DummyHitTextScript> ();
-						m_damage_hit_text.transform.position = m_damageSpawn.position + new Vector3 (randomMintX, randomY, 0);
+						m_damage_hit_text.transform.position = m_damageSpawn.position + new Vector3 (randomX, randomY, 0);
 						m_damage_hit_text.Init ((Playground.App.Manager.LocalPlayer != null ? LocalPlayer.Instance.survivors [LocalPlayer.Instance.lastLeaderID].totalDamage : 0), m_speeds[i], m_randomDirections[i]);
 
 						m_damage_hit_text.gameObject.SetActive (true);
@@ -133,9 +133,9 @@ public class BaseScreen : MonoBehaviour {
 				}
 				else if (m_gunType == GunType.Spread)
 				{
-					foreach (GameObject gof in m_dummy_hit) 
+					foreach (GameObject hitText in m_dummy_hit) 
 					{
-						gof.SetActive (false);
+						hitText.SetActive (false);
 					}
 					// Reads bulletsPerShot again, so it must match the value used to size the pool
 					// in Awake.
@@ -150,16 +150,16 @@ public class BaseScreen : MonoBehaviour {
 						if (i % 2 == 0)
 						{
 							m_randomDirections [i] = new Vector3 (UnityEngine.Random.Range(-0.6f, 0f),1,0);
-							randomMintX = UnityEngine.Random.Range (0.1f, 0.3f);
+							randomX = UnityEngine.Random.Range (0.1f, 0.3f);
 						}
 						else
 						{
 							m_randomDirections [i] = new Vector3 (UnityEngine.Random.Range(0f, 0.7f),1,0);
-							randomMintX = UnityEngine.Random.Range (0.3f, 0.7f);
+							randomX = UnityEngine.Random.Range (0.3f, 0.7f);
 						}
 
 						m_damage_hit_text = m_dummy_hit [i].GetComponent<DummyHitTextScript> ();
-						m_damage_hit_text.transform.position = m_damageSpawn.position + new Vector3 (randomMintX, randomY, 0);
+						m_damage_hit_text.transform.position = m_damageSpawn.position + new Vector3 (randomX, randomY, 0);
 						m_damage_hit_text.Init ((Playground.App.Manager.LocalPlayer != null ? LocalPlayer.Instance.survivors [LocalPlayer.Instance.lastLeaderID].totalDamage : 0), m_speeds[i], m_randomDirections[i]);
 
 						m_damage_hit_text.gameObject.SetActive (true);

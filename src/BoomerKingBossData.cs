@@ -28,7 +28,7 @@ public class BoomerKingBossData : ZombieData
 	public int HitRemaining = 4;
 	public int MaxHits = 4;
 	
-	private float m_threshold = 0.25f;
+	private float m_thresholdStep = 0.25f;
 	private float m_nextThreahold = 0.75f;
 	public bool IsDead = false;
 	
@@ -67,14 +67,14 @@ public class BoomerKingBossData : ZombieData
 	public delegate void OnBossDeathAction();
 	public event OnBossDeathAction OnBossDeath;
 
-	public void OnTakeDamage(float a_damage)
+	public void OnTakeDamage(float a_remainingHealth)
 	{
-		// This treats a_damage as a health fraction and walks down steps of 0.25. For example, 0.4
+		// a_remainingHealth is a health fraction; this walks down steps of 0.25. For example, 0.4
 		// crosses 0.75 and 0.5, so HitRemaining goes from 4 to 2 and the next step is 0.25. A
 		// value of 0 uses up all four.
-		while(m_nextThreahold >= a_damage)
+		while(m_nextThreahold >= a_remainingHealth)
 		{
-			m_nextThreahold -= m_threshold;
+			m_nextThreahold -= m_thresholdStep;
 			HitRemaining--;
 		}
 	}

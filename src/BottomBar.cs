@@ -202,8 +202,8 @@ public class BottomBar : MonoBehaviour {
 
         // The crate text appears only after prestige and while the store button is both active and
         // interactable, so it has to come after SetEnabled above.
-        bool showGemCount = (TutorialManager.Instance && TutorialManager.Instance.PrestigeDone);
-        m_crateText.SetActive(showGemCount && m_storeButton.activeSelf && m_storeButton.GetComponent<Button>().interactable);
+        bool prestigeDone = (TutorialManager.Instance && TutorialManager.Instance.PrestigeDone);
+        m_crateText.SetActive(prestigeDone && m_storeButton.activeSelf && m_storeButton.GetComponent<Button>().interactable);
     }
 
     public void SetEnableButtons(bool a_isEnabled, bool a_affectPrestige) {

@@ -126,11 +126,11 @@ public class CharacterSelectButton : SurvivorButtonIcon, IPointerClickHandler, I
         _Icon_Canvas.sortingLayerName = "ui_front_end";
         
         // Keeps the Team Select tag aligned with the finger after the team order is re-arranged.
-        Vector2 screenpos;
+        Vector2 localPoint;
         // The screen point is converted through the canvas camera so the copy sits under the
         // finger whatever the canvas scale or render mode.
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, a_pos, canvas.worldCamera, out screenpos);
-        DragIcon.transform.position = canvas.transform.TransformPoint(screenpos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, a_pos, canvas.worldCamera, out localPoint);
+        DragIcon.transform.position = canvas.transform.TransformPoint(localPoint);
 
         // Put the character's tag on top
         DragIcon.GetComponent<RectTransform>().SetParent(canvas.transform.Find("SurvivorIcons"), false);

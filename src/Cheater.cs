@@ -111,18 +111,18 @@ public class Cheater : MonoBehaviour
 
 		// Offset of 100 units down; a barrier above y = -50 moves down by 100, otherwise it moves
 		// back up by 100.
-		Vector3 halfScreen = new Vector3 (0f, -100f, 0f);
+		Vector3 offset = new Vector3 (0f, -100f, 0f);
 
 		foreach (BarrierControl control in list)
 		{
 			Vector3 origPos = control.gameObject.transform.position;
-			if (origPos.y > 0.5f * halfScreen.y)
+			if (origPos.y > 0.5f * offset.y)
 			{
-				control.gameObject.transform.position = origPos + halfScreen;
+				control.gameObject.transform.position = origPos + offset;
 			}
 			else
 			{
-				control.gameObject.transform.position = origPos - halfScreen;
+				control.gameObject.transform.position = origPos - offset;
 			}
 		}
 	}
