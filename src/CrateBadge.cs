@@ -56,8 +56,8 @@ public class CrateBadge : MonoBehaviour
 
         // Nothing shows until the prestige tutorial is done or while the button is not
         // interactable.
-        bool enabled = TutorialManager.Instance && TutorialManager.Instance.PrestigeDone;
-        bool visible = enabled && gameObject.activeSelf && GetComponent<Button>().interactable;
+        bool prestigeDone = TutorialManager.Instance && TutorialManager.Instance.PrestigeDone;
+        bool visible = prestigeDone && gameObject.activeSelf && GetComponent<Button>().interactable;
         if(m_badge != null)
         {
             m_badge.gameObject.SetActive(visible && GameAppStateManager.Instance.m_freeCrate.m_status == FreeCrateStatus.Available);

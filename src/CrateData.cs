@@ -94,7 +94,7 @@ public class CrateData : MonoBehaviour
 
     private void ParseDataIntoCrate(List<SurvivorItem> _survivors)
     {
-        Crate item = new Crate();
+        Crate crate = new Crate();
         List<CrateItemData> list = new List<CrateItemData>(k_max);
         for (int i = 0; i < _survivors.Count; i++)
         {
@@ -107,11 +107,11 @@ public class CrateData : MonoBehaviour
                     UnityEngine.Debug.LogError("Crate contains too many items!");
             }
         }
-        item.itemList = list;
+        crate.itemList = list;
         // Fake crates always get this animation and zero prestige tokens, so HasCrateData is false
         // for them.
-        item.anim = "TournyReward";
-        m_crateList.Add(item);
+        crate.anim = "TournyReward";
+        m_crateList.Add(crate);
     }
 
     private void ParseCrate(MessagePackObjectDictionary data)
@@ -127,14 +127,14 @@ public class CrateData : MonoBehaviour
             UnityEngine.Debug.LogError("Crate data not formatted correctly!");
             return;
         }
-        Crate item = new Crate();
+        Crate crate = new Crate();
         List<CrateItemData> list = new List<CrateItemData>(k_max);
         long tokens = 0;
-        foreach (MessagePackObject subItemList in itemList)
+        foreach (MessagePackObject entry in itemList)
         {
-            if (subItemList.IsDictionary)
+            if (entry.IsDictionary)
             {
-                MessagePackObjectDictionary itemDictionary = subItemList.AsDictionary();
+                MessagePackObjectDictionary itemDictionary = entry.AsDictionary();
                 CrateItemData itemData = ParseItem(itemDictionary, ref tokens);
                 if (itemData != null)
                 {
@@ -144,11 +144,11 @@ public class CrateData : MonoBehaviour
                 }
             }
         }
-        item.itemList = list;
-        item.prestigeTokens = tokens;
+        crate.itemList = list;
+        crate.prestigeTokens = tokens;
         // Falls back to k_crateName when the server sends no animation.
-        item.anim = data.ContainsKey("anim") ? data["anim"].AsString() : k_crateName;
-        m_crateList.Add(item);
+        crate.anim = data.ContainsKey("anim") ? data["anim"].AsString() : k_crateName;
+        m_crateList.Add(crate);
     }
 
     private CrateItemData ParseItem(MessagePackObjectDictionary item, ref long tokens)

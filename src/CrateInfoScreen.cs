@@ -91,30 +91,30 @@ public class CrateInfoScreen : MonoBehaviour
             m_cardRight.SetActive(false);
 
             // pull center sprite
-            for (int eid = 0; eid < skuInfo.promotedSurvivors.Count; eid++)
+            for (int index = 0; index < skuInfo.promotedSurvivors.Count; index++)
             {
-                string sid = skuInfo.promotedSurvivors[eid];
+                string survivorId = skuInfo.promotedSurvivors[index];
                 // A survivor the player does not own is shown at Uncommon rarity.
-                Rarity erarity = LocalPlayer.Instance.survivors.ContainsKey(sid) ? LocalPlayer.Instance.survivors[sid].rarity : Rarity.Uncommon;
+                Rarity rarity = LocalPlayer.Instance.survivors.ContainsKey(survivorId) ? LocalPlayer.Instance.survivors[survivorId].rarity : Rarity.Uncommon;
                 // Only the first three promoted survivors are shown. Index 0 is the centre card, 1
                 // is left and 2 is right, and only the centre gets art.
-                if (eid > 2)
+                if (index > 2)
                 {
                     break;
                 }
 
-                if (eid == 0)
+                if (index == 0)
                 {
                     m_cardCenter.SetActive(true);
                     // The rarity card sprite is looked up by the lower-case enum name.
-                    m_cardCenter.GetComponent<UnityEngine.UI.Image>().sprite = loot.GetVanModuleIconById(erarity.ToString().ToLower());
-                    m_heroshot.sprite = loot.GetVanModuleIconById(sid);
+                    m_cardCenter.GetComponent<UnityEngine.UI.Image>().sprite = loot.GetVanModuleIconById(rarity.ToString().ToLower());
+                    m_heroshot.sprite = loot.GetVanModuleIconById(survivorId);
                 }
-                else if (eid == 1)
+                else if (index == 1)
                 {
                     m_cardLeft.SetActive(true);
                 }
-                else if (eid == 2)
+                else if (index == 2)
                 {
                     m_cardRight.SetActive(true);
                 }

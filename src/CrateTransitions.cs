@@ -14,13 +14,13 @@ public class CrateTransitions : MonoBehaviour {
 	void Awake() {
 		float height = Camera.main.orthographicSize * 1.3f;
 		BoxCollider2D collider = this.gameObject.GetComponentInChildren<BoxCollider2D>();
-		float originalHeight = collider.bounds.size.y / 2f;
-		float scale = height / originalHeight * 0.55f;
+		float halfHeight = collider.bounds.size.y / 2f;
+		float scale = height / halfHeight * 0.55f;
 		
 		// Start offset is the camera half-height scaled by 1.3 plus the scaled half-height of the
 		// collider, so the crate begins fully off screen. With orthographicSize 5 and half-height
 		// 1, height is 6.5, scale about 3.58 and the offset about 10.1.
-		aboveFinalLocation = height + originalHeight * scale;
+		aboveFinalLocation = height + halfHeight * scale;
 		
 		m_Trans = this.gameObject.AddComponent<Vector3Transition>();
 		// The resting position is read once here. Keyframes are offsets from it, so moving the
