@@ -53,11 +53,11 @@ public class DiamondGiver : MonoBehaviour
 	{
 		// The first child of the holder is the template; it is hidden and also used as pool entry
 		// zero.
-		Transform prefab = m_holder.GetChild( 0 );
-		prefab.gameObject.SetActive( false );
+		Transform template = m_holder.GetChild( 0 );
+		template.gameObject.SetActive( false );
 
 		m_reward = new List<CurrencyObject>( k_max );
-		m_reward.Add( prefab.GetComponent<CurrencyObject>() );
+		m_reward.Add( template.GetComponent<CurrencyObject>() );
 		// Instantiates clones for at most maxFrameTime of real time per frame, so the pool of
 		// k_max entries fills over several frames instead of stalling one.
 		while ( m_holder.childCount < k_max )
@@ -70,7 +70,7 @@ public class DiamondGiver : MonoBehaviour
 					yield break;
 				}
 
-				Transform reward = Instantiate( prefab );
+				Transform reward = Instantiate( template );
 				reward.transform.SetParent( m_holder );
 				m_reward.Add( reward.GetComponent<CurrencyObject>() );
 			}
