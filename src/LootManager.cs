@@ -629,7 +629,7 @@ public class LootManager : MonoBehaviour {
         }
 
         CancelInvoke("DestroyRarityAnim");
-        rarityAnim = GameObject.Instantiate(rarityPrefab) as GameObject;
+        rarityAnim = GameObject.Instantiate(rarityPrefab);
         rarityAnim.transform.Find("ability_title").GetComponent<Text>().text = TextTableManager.Instance.GetText(
             "$"+TuningManager.Instance.rarityTuning.ids[LocalPlayer.Instance.survivors[survivorId].rarity], string.Empty
             );

@@ -66,7 +66,7 @@ namespace LeaderFSM
 			// Fires immediately on entry, before IsShooting is set.
 			m_data.m_gun.DoFireGun( m_data.CurrentAimLocation, true );
 			m_data.IsShooting = true;
-			m_animator.GetComponent<Animator>().SetFloat ("shoot_multiplier", m_data.AnimatorShotSpeed);
+			m_animator.SetFloat ("shoot_multiplier", m_data.AnimatorShotSpeed);
 		}
 
 		/// <summary>
