@@ -368,8 +368,7 @@ public class GameAppStateManager : MonoBehaviour
         }
         else
         {
-            bool IsInitialized = LocalPlayer.Instance.hasUnlockedSurvivors;
-            if (IsInitialized)
+            if (LocalPlayer.Instance.hasUnlockedSurvivors)
             {
                 if (LocalPlayer.Instance.isOnRun)
                 {

@@ -138,9 +138,8 @@ public class GameplayDiamondScript : MonoBehaviour
 				else
 				{
 					float t = currentTime / arriveTime;
-					Vector2 target = walletTarget;
 					
-					Vector2 pos = t.CalculateBezierPoint( p1, p2, target, target );
+					Vector2 pos = t.CalculateBezierPoint( p1, p2, walletTarget, walletTarget );
 					
 					transform.position = pos;
 				}

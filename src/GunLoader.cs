@@ -109,8 +109,7 @@ public class GunLoader : MonoBehaviour
 
 	private GunEquipData GetGun(GunType a_type)
 	{
-		GunEquipData gun = m_guns.Where(x => x.m_gunType == a_type).First();
-		return gun;
+		return m_guns.Where(x => x.m_gunType == a_type).First();
 	}
 
 	/// <summary>

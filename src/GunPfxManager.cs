@@ -51,22 +51,18 @@ public class GunPfxManager : MonoBehaviour
     public GameObject GetBurnPfx()
     {
         // Pools are fetched by the prefab's name, so it must match the prefab given to CreatePool.
-        GameObject bossAlert = ObjectPoolManager.Instance.GetObject(m_burnPfx.name);
-        return bossAlert;
+        return ObjectPoolManager.Instance.GetObject(m_burnPfx.name);
     }
     public GameObject GetWeakenPfx()
     {
-        GameObject lowPower = ObjectPoolManager.Instance.GetObject(m_weakenPfx.name);
-        return lowPower;
+        return ObjectPoolManager.Instance.GetObject(m_weakenPfx.name);
     }
     public GameObject GetExplosivePfx()
     {
-        GameObject lowPower = ObjectPoolManager.Instance.GetObject(m_explosivePfx.name);
-        return lowPower;
+        return ObjectPoolManager.Instance.GetObject(m_explosivePfx.name);
     }
     public GameObject GetSlowPfx()
     {
-        GameObject lowPower = ObjectPoolManager.Instance.GetObject(m_slowPfx.name);
-        return lowPower;
+        return ObjectPoolManager.Instance.GetObject(m_slowPfx.name);
     }
 }

@@ -32,8 +32,6 @@ public class HatAssets : MonoBehaviour
     /// </summary>
     public void UpdateHatPool(int p_currentStage, Level p_level)
     {
-        int _currentStage = p_currentStage;
-        Level _level = p_level;
         m_iconsPool.Clear();
         foreach (Sprite hat in m_icons)
         {
@@ -42,9 +40,9 @@ public class HatAssets : MonoBehaviour
             HatTuning curHat;
             if (hatTuning.TryGetValue(hat.name, out curHat))
             {
-                if (_currentStage >= curHat.dayMin && _currentStage <= curHat.dayMax)
+                if (p_currentStage >= curHat.dayMin && p_currentStage <= curHat.dayMax)
                 {
-                    if (_level.ToString() == curHat.Level.ToString() || curHat.Level == HatLevelOption.All)
+                    if (p_level.ToString() == curHat.Level.ToString() || curHat.Level == HatLevelOption.All)
                     {
                         m_iconsPool.Add(hat);
                     }

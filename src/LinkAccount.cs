@@ -58,8 +58,7 @@ public class LinkAccount : MonoBehaviour
 
 		if(m_text)
 		{
-			string text = TextTableManager.Instance.GetText("$auth_use_link_button", string.Empty);
-			m_text.text = text;
+			m_text.text = TextTableManager.Instance.GetText("$auth_use_link_button", string.Empty);
 		}
 
 		if(m_buttonDisable)

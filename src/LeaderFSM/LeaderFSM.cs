@@ -54,8 +54,7 @@ namespace LeaderFSM
 
 			// Gun type is read once, when the state is built, from the local player's survivor
 			// entry.
-			SurvivorInfo Leaderinfo = LocalPlayer.Instance.survivors[m_data.m_Id];
-			m_gunType = Leaderinfo.gunType;
+			m_gunType = LocalPlayer.Instance.survivors[m_data.m_Id].gunType;
 
 			m_animator = a_gameObject.GetComponentInChildren<Animator>();
 			m_animator.SetFloat("shoot_multiplier", 1);
