@@ -49,8 +49,8 @@ public class GameplayDiamondScript : MonoBehaviour
 		// Wanted this to be smoother for the player, trying different values to eyeball it supposed to be 1.0 / (2.0 / speedFactor) for normal speed.
 		// Speed factor is roughly 3.5 for hammer, and 5.0 for when clubstompy smash is available.  I am assuming that the speed factor will never be less
 		// than 1.0, because that would make it slower than the normal speed.
-		float distanceRemaining = arriveTime - currentTime;
-		m_speedMod = Mathf.Min( distanceRemaining / a_time, 1.0f );
+		float timeRemaining = arriveTime - currentTime;
+		m_speedMod = Mathf.Min( timeRemaining / a_time, 1.0f );
 	}
 
 	public void Init( Vector3 walletPos, CoinDisplayScript coinDisplay, long currency )

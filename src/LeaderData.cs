@@ -32,8 +32,8 @@ public class LeaderData : SurvivorData
 			float missingAmmoReload = 1.0f - m_reloadTime.Value;
 			float reloadTime_mod = 1.0f - ( missingAmmoReload + ReloadManager.Instance.GetReloadModifier() );
 			// While AI is active the leader reloads at the ordinary survivor rate.
-			float defaultReloadPerSec = (m_aiController.IsAIActive) ? survivorProperties.reloadTime : survivorProperties.leaderReloadTime;
-			float missingAmmoReloadTime = reloadTime_mod * defaultReloadPerSec;
+			float baseReloadTime = (m_aiController.IsAIActive) ? survivorProperties.reloadTime : survivorProperties.leaderReloadTime;
+			float missingAmmoReloadTime = reloadTime_mod * baseReloadTime;
 
 			return Mathf.Max( missingAmmoReloadTime, ReloadManager.Instance.InstantReloadSpeed );
 		}

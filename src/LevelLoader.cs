@@ -65,7 +65,7 @@ public class LevelLoader : MonoBehaviour
         }, 3);
     }
 
-    public delegate void OnLevelBackgroundLoaded(Level level, GameObject bossPrefab);
+    public delegate void OnLevelBackgroundLoaded(Level level, GameObject backgroundPrefab);
 
     static string BackgroundKey(Level level)
     {

@@ -265,8 +265,8 @@ public class LootManager : MonoBehaviour {
         Crate crate = GameAppStateManager.Instance.m_crate.CrateList[0];
         for (int i = 0; i < m_cards.Length; i++) {
             // Only as many cards as the crate has items are shown. The rest stay hidden.
-            bool effectiveSize = i < crate.itemList.Count;
-            m_cards[i].gameObject.SetActive(effectiveSize);
+            bool hasItem = i < crate.itemList.Count;
+            m_cards[i].gameObject.SetActive(hasItem);
         }
 
         m_crateAnimator.SetTrigger("tap");
