@@ -180,13 +180,13 @@ public class GunLoader : MonoBehaviour
 		
 		if (a_gunType == GunType.Spread && gun.m_clip)
 		{
-			Transform s = a_puppet.transform.Find("uncommon_shotgun_shell");
-			if (s)
+			Transform shell = a_puppet.transform.Find("uncommon_shotgun_shell");
+			if (shell)
 			{
-				SpriteRenderer b = s.GetComponent<SpriteRenderer>();
-				if (b)
+				SpriteRenderer shellSprite = shell.GetComponent<SpriteRenderer>();
+				if (shellSprite)
 				{
-					b.sprite = gun.m_clip;
+					shellSprite.sprite = gun.m_clip;
 				}
 			}
 		}

@@ -24,10 +24,10 @@ public class Leaderboard
         this.rank = rank;
         this.score = score;
         // ",,,," yields five empty ids, the default team size used by the manager.
-        string[] temp = team.Split(new char[] { ',' });
-        foreach (string num in temp)
+        string[] ids = team.Split(new char[] { ',' });
+        foreach (string memberId in ids)
         {
-            spriteId.Add(num);
+            spriteId.Add(memberId);
         }
     }
 }

@@ -50,32 +50,32 @@ public class LeaderboardsScreen : MonoBehaviour
 	
 	private void Awake()
 	{
-		Transform pos =  transform.Find("DisplayHeader/position");
-		if (pos) 
+		Transform header =  transform.Find("DisplayHeader/position");
+		if (header) 
 		{
-			Text pos_text = pos.GetComponent<Text> ();
+			Text headerText = header.GetComponent<Text> ();
 
-			if (pos_text) 
+			if (headerText) 
 			{
-				pos_text.text = TextTableManager.Instance.GetText("$lb_position_heading", string.Empty);
+				headerText.text = TextTableManager.Instance.GetText("$lb_position_heading", string.Empty);
 			}
 		}
 
-		pos = transform.Find("DisplayHeader/player name");
-		if (pos ) {
-			Text pos_text = pos.GetComponent<Text> ();
-			if (pos_text) 
+		header = transform.Find("DisplayHeader/player name");
+		if (header ) {
+			Text headerText = header.GetComponent<Text> ();
+			if (headerText) 
 			{
-				pos_text.text = TextTableManager.Instance.GetText ("$lb_player_heading", string.Empty);
+				headerText.text = TextTableManager.Instance.GetText ("$lb_player_heading", string.Empty);
 			}
 		}
 
-		pos = transform.Find("DisplayHeader/team");
-		if (pos ) {
-			Text pos_text = pos.GetComponent<Text> ();
-			if (pos_text) 
+		header = transform.Find("DisplayHeader/team");
+		if (header ) {
+			Text headerText = header.GetComponent<Text> ();
+			if (headerText) 
 			{
-				pos_text.text = TextTableManager.Instance.GetText ("$lb_team_heading", string.Empty);
+				headerText.text = TextTableManager.Instance.GetText ("$lb_team_heading", string.Empty);
 			}
 		}
 	}

@@ -188,14 +188,14 @@ public class LinkAccount : MonoBehaviour
 
 		string header = TextTableManager.Instance.GetText("$auth_prompt_link_heading", string.Empty);
 		string text = TextTableManager.Instance.GetText("$auth_prompt_link_message", string.Empty);
-		string buttonOne = TextTableManager.Instance.GetText("$auth_prompt_link_override_button", string.Empty);
-		string buttonZero = TextTableManager.Instance.GetText("$auth_prompt_link_continue_button", string.Empty);
+		string overrideButton = TextTableManager.Instance.GetText("$auth_prompt_link_override_button", string.Empty);
+		string continueButton = TextTableManager.Instance.GetText("$auth_prompt_link_continue_button", string.Empty);
 
 		OpenFrontEndScreen.Instance.OpenPromptScreen(
 			header, 
 			text, 
-			buttonZero, ContinueAsGuest, 
-			buttonOne, UseGameCenter);
+			continueButton, ContinueAsGuest, 
+			overrideButton, UseGameCenter);
 	}
 
 	void UseGameCenter()
