@@ -96,13 +96,13 @@ public class LevelLoader : MonoBehaviour
 
                 if (prefab == null) 
                 {
-                    PlayerPrefs.DeleteKey("bg_" + level.ToString().ToLower());
+                    PlayerPrefs.DeleteKey(BackgroundKey(level));
                     PlayerPrefs.Save();
                     Debug.LogError("ERROR: " + bundleName + "Prefab is null");
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("bg_" + level.ToString().ToLower(), 1);
+                    PlayerPrefs.SetInt(BackgroundKey(level), 1);
                     PlayerPrefs.Save();
                     Debug.Log("LoadLevelBackgroundAssets: " + bundleName);
                     if (callback != null)
