@@ -231,9 +231,9 @@ public class OpenFrontEndScreen : MonoBehaviour
                 TutorialManager.Instance.SetupFrontEnd();
             }
 
-            // Despite its name, this is true when no popups remain, or when only
+            // True when no popups remain, or when only
             // Screen_TutorialEnd remains.
-            bool anyPopupsLeft = this.m_popups.Count == 0 || (this.m_popups.Count == 1 && this.m_popups[ 0 ].m_popup.name == "Screen_TutorialEnd");
+            bool noPopupsLeft = this.m_popups.Count == 0 || (this.m_popups.Count == 1 && this.m_popups[ 0 ].m_popup.name == "Screen_TutorialEnd");
 
             // During play, blur is cleared but the main screen is never shown again.
             if ( StageManager.Instance != null && StageManager.Instance.m_data.IsStagePlaying )
@@ -243,7 +243,7 @@ public class OpenFrontEndScreen : MonoBehaviour
                     CameraManager.Instance.BlurOff( 0 );
                 }
             }
-            else if ( anyPopupsLeft && m_mainScreen && hideMain )
+            else if ( noPopupsLeft && m_mainScreen && hideMain )
             {
                 if ( CameraManager.Instance && blur )
                 {
@@ -302,9 +302,9 @@ public class OpenFrontEndScreen : MonoBehaviour
                 TutorialManager.Instance.SetupFrontEnd();
             }
 
-            bool anyPopupsLeft = this.m_popups.Count == 0 || (this.m_popups.Count == 1 && this.m_popups[0].m_popup.name == "Screen_TutorialEnd");
+            bool noPopupsLeft = this.m_popups.Count == 0 || (this.m_popups.Count == 1 && this.m_popups[0].m_popup.name == "Screen_TutorialEnd");
 
-            if ( anyPopupsLeft && m_mainScreen && hideMain )
+            if ( noPopupsLeft && m_mainScreen && hideMain )
             {
                 m_mainScreen.GameplayShow();
             }

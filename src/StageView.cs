@@ -544,13 +544,12 @@ public class StageView : MonoBehaviour
   private void UpdateFleeButton()
   {
     bool canPrestige = TutorialManager.Instance.EnablePrestigeButton;
-    // autoPlus is true when auto play plus is not active.
-    bool autoPlus = ! AIManager.Instance.AutoPlayPlusActive;
+    bool autoPlusInactive = ! AIManager.Instance.AutoPlayPlusActive;
 
-    m_fleeButton.interactable = canPrestige && autoPlus;
-    m_fleeButton.GetComponent<ButtonDisable>().SetEnabled( canPrestige && autoPlus );
+    m_fleeButton.interactable = canPrestige && autoPlusInactive;
+    m_fleeButton.GetComponent<ButtonDisable>().SetEnabled( canPrestige && autoPlusInactive );
     // The glow is a sibling found by name.
-    m_fleeButton.transform.parent.Find( "FleeButton_glow" ).gameObject.SetActive( canPrestige && autoPlus );
+    m_fleeButton.transform.parent.Find( "FleeButton_glow" ).gameObject.SetActive( canPrestige && autoPlusInactive );
 
     // The availability text shows while prestige is locked.
     m_fleeButtonOverlayText.gameObject.SetActive( !canPrestige );
@@ -580,24 +579,24 @@ public class StageView : MonoBehaviour
     m_fleeButton.transform.Find( "Arrow" ).gameObject.SetActive( a_show );
   }
 
-  private void SetEnableContinueButton( bool a_enabled )
+  private void SetEnableContinueButton( bool a_disable )
   {
-    // The flag is inverted, so true disables the buttons.
-    m_controlHUD.GetComponent<BottomBar>().SetEnableButtons( !a_enabled, TutorialManager.Instance.EnablePrestigeButton );
+    // True disables the buttons.
+    m_controlHUD.GetComponent<BottomBar>().SetEnableButtons( !a_disable, TutorialManager.Instance.EnablePrestigeButton );
 
     // The continue button is changed only while it is active.
     if ( m_continueButton && m_continueButton.activeSelf )
     {
-      m_continueButton.GetComponent<Button>().interactable = !a_enabled;
+      m_continueButton.GetComponent<Button>().interactable = !a_disable;
 
       if( m_continueButton.GetComponent< ButtonDisable >() )
       {
-        m_continueButton.GetComponent< ButtonDisable >().SetEnabled( !a_enabled );
+        m_continueButton.GetComponent< ButtonDisable >().SetEnabled( !a_disable );
       }
 
       if( m_continueButtonGlow )
       {
-        m_continueButtonGlow.SetActive( !a_enabled );
+        m_continueButtonGlow.SetActive( !a_disable );
       }
     }
   }

@@ -528,7 +528,7 @@ public class ZombieManager : MonoBehaviour
         return false;
     }
 
-    public bool IsActiveListEmpty()
+    public bool HasActiveZombies()
     {
         return IsReady && (m_listOfActiveZombies.Count > 0);	
     }

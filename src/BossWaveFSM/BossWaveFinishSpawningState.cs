@@ -20,11 +20,11 @@ namespace BossWaveFSM
 		}
 		
 		/// <summary>
-		/// Moves to the end state based on the active list in the zombie manager.
+		/// Moves to the end state once the zombie manager has no active zombies (or is not ready).
 		/// </summary>
 		public override void DoUpdateState(GameObject a_gameObject)
 		{	
-			if(!ZombieManager.Instance.IsActiveListEmpty())
+			if(!ZombieManager.Instance.HasActiveZombies())
 			{
 				a_gameObject.GetComponent<BossWaveControl>().SetTransition(BossWaveTransition.K_BOSS_WAVE_END);	
 			}	

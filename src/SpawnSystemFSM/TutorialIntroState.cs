@@ -42,9 +42,9 @@ namespace SpawnSystemFSM
                 }
             }
 
-            // This runs every frame once any zombie is active, so StartSpawnSystem and the panel
-            // call repeat each update.
-            if (m_zombiesSpawned && !ZombieManager.Instance.IsActiveListEmpty())
+            // Once no zombie is active (or the zombie manager is not ready), the panels are shown
+            // and the regular spawn system starts.
+            if (m_zombiesSpawned && !ZombieManager.Instance.HasActiveZombies())
             {
                 TutorialManager.Instance.ShowCurrencyAndProgressPanels();
                 a_gameObject.GetComponent<SpawnSystemControl>().StartSpawnSystem();
