@@ -115,7 +115,7 @@ public class OpenFrontEndScreen : MonoBehaviour
                a_name == "Screen_TournamentResults";
     }
 
-    private bool ContinueScreen(string a_name)
+    private bool IsContinueScreen(string a_name)
     {
         // Unlike IsSubMenu, this list includes Screen_Prestige and excludes the tournament
         // screens.
@@ -133,7 +133,7 @@ public class OpenFrontEndScreen : MonoBehaviour
     {
         foreach ( PopupStatus i in m_popups )
         {
-            if ( ContinueScreen( i.m_popup.name ) )
+            if ( IsContinueScreen( i.m_popup.name ) )
                 return true;
         }
 

@@ -38,10 +38,10 @@ public class PrefCleanupHandler : MonoBehaviour
         {
 
             // Sent as the enum name string.
-            AIMode unset = (AIMode)PlayerPrefs.GetInt("ai_mode");
+            AIMode aiMode = (AIMode)PlayerPrefs.GetInt("ai_mode");
 
             MessagePackObjectDictionary autoPlayToggle = new MessagePackObjectDictionary();
-            autoPlayToggle.Add((MessagePackObject)"gp_aiMode", (MessagePackObject)unset.ToString() );
+            autoPlayToggle.Add((MessagePackObject)"gp_aiMode", (MessagePackObject)aiMode.ToString() );
             ConnectionManager.Instance.Request("toggleAIMode", autoPlayToggle, (MessagePackObjectDictionary Response) =>
             {
                 if (Response.GetSuccess())
@@ -67,10 +67,10 @@ public class PrefCleanupHandler : MonoBehaviour
             string sfxVolume = ((SoundManager.VolumeLevel)PlayerPrefs.GetInt("sfx_volume")).ToString();
             string musicVolume = ((SoundManager.VolumeLevel)PlayerPrefs.GetInt("music_volume")).ToString();
 
-            MessagePackObjectDictionary autoPlayToggle = new MessagePackObjectDictionary();
-            autoPlayToggle.Add((MessagePackObject)"cfg_sfx_volume", (MessagePackObject)sfxVolume);
-            autoPlayToggle.Add((MessagePackObject)"cfg_bgm_volume", (MessagePackObject)musicVolume);
-            ConnectionManager.Instance.Request("set_config", autoPlayToggle, (MessagePackObjectDictionary Response) =>
+            MessagePackObjectDictionary volumeConfig = new MessagePackObjectDictionary();
+            volumeConfig.Add((MessagePackObject)"cfg_sfx_volume", (MessagePackObject)sfxVolume);
+            volumeConfig.Add((MessagePackObject)"cfg_bgm_volume", (MessagePackObject)musicVolume);
+            ConnectionManager.Instance.Request("set_config", volumeConfig, (MessagePackObjectDictionary Response) =>
             {
                 if (Response.GetSuccess())
                 {

@@ -44,7 +44,7 @@ public class ReloadManager : MonoBehaviour
 
     void Initialize()
     {
-        m_instantReloadChance = VanArtifactManager.GetInstantReloadChange();
+        m_instantReloadChance = VanArtifactManager.GetInstantReloadChance();
         m_reloadSpeedModifier = VanArtifactManager.GetReloadSpeedBonus();
         m_critReductionBonus = VanArtifactManager.GetActiveCooldownBonus();
         m_critCoinChance = VanArtifactManager.GetCriticalCoinBonus();

@@ -119,7 +119,7 @@ public class SurvivorInfo
         /// <summary>
         /// Only currentLevel affects the result; the rank and gun level arguments are not read.
         /// </summary>
-        public float CurrentValue(int currentLevel, int rankankLevel = 0, int gunLevel = 0)
+        public float CurrentValue(int currentLevel, int rankLevel = 0, int gunLevel = 0)
         {
             if (tuning.UseTouch)
                 return tuning.damage+tuning.damage * tuning.activeScalar * currentLevel;

@@ -132,8 +132,8 @@ public class TournamentGemGiver : MonoBehaviour
             }
 
             Transform go = m_holder.GetChild(i);
-            TournamentResultGem prestigeCrate = go.GetComponent<TournamentResultGem>();
-            prestigeCrate.Initialize(vSource, vTarget, m_inventory, m_label, previous, current);
+            TournamentResultGem gem = go.GetComponent<TournamentResultGem>();
+            gem.Initialize(vSource, vTarget, m_inventory, m_label, previous, current);
             go.gameObject.SetActive(true);
 
             PlaySpawnSfx();

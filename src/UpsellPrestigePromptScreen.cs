@@ -56,8 +56,8 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
         int bossBonus = MathExtensions.RoundAwayFromZeroToInt((float)LocalPlayer.Instance.prestigeBossReward * VanArtifactManager.GetPrestigeBossBonus());
         // Example: level reward 10, boss reward 4, level bonus 3, boss bonus 1 gives 18 medals,
         // shown as 36 total.
-        int axieMedals = LocalPlayer.Instance.prestigeBossReward + LocalPlayer.Instance.prestigeLevelReward + levelBonus + bossBonus;
-        m_prestigeText.text = string.Format("{0} FREE MEDALS\n({1} TOTAL)", axieMedals, axieMedals * 2);
+        int prestigeTokens = LocalPlayer.Instance.prestigeBossReward + LocalPlayer.Instance.prestigeLevelReward + levelBonus + bossBonus;
+        m_prestigeText.text = string.Format("{0} FREE MEDALS\n({1} TOTAL)", prestigeTokens, prestigeTokens * 2);
 
         // Opens the gate for exactly one choice; WatchAd and CancelUpsell both clear it before
         // doing anything.

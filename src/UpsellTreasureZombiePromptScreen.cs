@@ -277,8 +277,8 @@ public class UpsellTreasureZombiePromptScreen : MonoBehaviour
 
         if (AdsManager.Instance.IsAdPrepared("treasure_zombie"))
         {
-            Transform canvas = frontEndModal.transform.Find("Screen_Popup2");
-            canvas.gameObject.SetActive(false);
+            Transform prepAdPop = frontEndModal.transform.Find("Screen_Popup2");
+            prepAdPop.gameObject.SetActive(false);
             // WatchAd returns early unless m_isActive is set, and the first call cleared it.
             m_isActive = true;
             WatchAd();
@@ -297,8 +297,8 @@ public class UpsellTreasureZombiePromptScreen : MonoBehaviour
             {
                 Debug.Log("AdsDebug - Waited too long ... ad not available");
 
-                Transform modal = frontEndModal.transform.Find("Screen_Popup2");
-                modal.gameObject.SetActive(false);
+                Transform prepAdPop = frontEndModal.transform.Find("Screen_Popup2");
+                prepAdPop.gameObject.SetActive(false);
                 // Restores m_isActive and treats the ad as watched, so play moves on to the return
                 // prompt rather than staying stuck.
                 m_isActive = true;

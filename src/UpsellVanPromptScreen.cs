@@ -135,9 +135,9 @@ public class UpsellVanPromptScreen : MonoBehaviour
             string AdPrepHeading = TextTableManager.Instance.GetText("$popup_prep_ad_heading", "");
             string AdPrepMessage = TextTableManager.Instance.GetText("$popup_prep_ad_message", "");
             frontEndModal.DismissOnReconnect = false;
-            FrontEndPopup2 txt = frontEndModal.transform.Find("Screen_Popup2").GetComponent<FrontEndPopup2>();
-            txt.ShowPopup(AdPrepHeading, AdPrepMessage);
-            txt.SetOverlay(true);
+            FrontEndPopup2 prepAdPopup = frontEndModal.transform.Find("Screen_Popup2").GetComponent<FrontEndPopup2>();
+            prepAdPopup.ShowPopup(AdPrepHeading, AdPrepMessage);
+            prepAdPopup.SetOverlay(true);
 			m_curWaitTime = 0;
             StartCoroutine(CheckForAd(1.0f));
             return;
@@ -237,8 +237,8 @@ public class UpsellVanPromptScreen : MonoBehaviour
 
 		if( AdsManager.Instance.IsAdPrepared("van_sequence") )
         {
-            Transform txt = frontEndModal.transform.Find("Screen_Popup2");
-            txt.gameObject.SetActive(false);
+            Transform prepAdPop = frontEndModal.transform.Find("Screen_Popup2");
+            prepAdPop.gameObject.SetActive(false);
 
             m_isActive = true;
 			WatchAd();
@@ -257,8 +257,8 @@ public class UpsellVanPromptScreen : MonoBehaviour
 			else 
 			{
                 Debug.Log("Waited too long ... ad not available");
-                Transform txt = frontEndModal.transform.Find("Screen_Popup2");
-                txt.gameObject.SetActive(false);
+                Transform prepAdPop = frontEndModal.transform.Find("Screen_Popup2");
+                prepAdPop.gameObject.SetActive(false);
                 // Giving up still grants the bonus through the timeout popup.
                 OnProgressClicked();
             }

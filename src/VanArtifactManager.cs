@@ -36,7 +36,7 @@ public class VanArtifactManager : MonoBehaviour
         return GetStats( l_weaponTypes );
     }
 
-    public static float GetInstantReloadChange()
+    public static float GetInstantReloadChance()
     {
         return Mathf.Clamp01( GetStat( "reload_instant" ) );
     }

@@ -29,28 +29,28 @@ public class VanZombieData
     /// </summary>
     public bool HasCrawlAnimations(GameObject a_puppet)
     {
-        bool walkTriggerFound = false;
-        bool deadTriggerFound = false;
+        bool crawlTriggerFound = false;
+        bool crawlDeadTriggerFound = false;
 
         if (a_puppet != null)
         {
             // Assumes an Animator exists in the puppet; a missing one throws.
-            Animator a = a_puppet.GetComponentInChildren<Animator>();
-            foreach (AnimatorControllerParameter _param in a.parameters)
+            Animator animator = a_puppet.GetComponentInChildren<Animator>();
+            foreach (AnimatorControllerParameter _param in animator.parameters)
             {
                 if (_param.name == k_crawlTrigger)
                 {
-                    walkTriggerFound = true;
+                    crawlTriggerFound = true;
                 }
 
                 if (_param.name == k_crawlDeadTrigger)
                 {
-                    deadTriggerFound = true;
+                    crawlDeadTriggerFound = true;
                 }
             }
         }
 
-        m_hasCrawlAnimations = walkTriggerFound && deadTriggerFound;
+        m_hasCrawlAnimations = crawlTriggerFound && crawlDeadTriggerFound;
 
         return m_hasCrawlAnimations;
     }

@@ -10,7 +10,7 @@ namespace StageFSM
   public class AwardCratesState : FSMState
   {
     private StageData m_data;
-    private List< string > m_requestSent;
+    private List< string > m_pendingRequests;
     private List< MessagePackObject > m_awards;
     private CrateScreen m_crateScreen;
     private SurvivorStatManager m_book;
@@ -35,7 +35,7 @@ namespace StageFSM
     {
       // The lists are rebuilt and the reset flag cleared on every entry, so nothing carries over
       // from an earlier award.
-      m_requestSent = new List<string>();
+      m_pendingRequests = new List<string>();
       m_awards = new List<MessagePackObject>();
       didResetSurvivors = false;
 
@@ -77,7 +77,7 @@ namespace StageFSM
 
       // The state leaves only when the queue is empty and the crate screen has been found and is
       // closed.
-      if( m_awards.Count <= 0 && m_requestSent.Count <= 0 && ( m_crateScreen && !m_crateScreen.IsOpen ) )
+      if( m_awards.Count <= 0 && m_pendingRequests.Count <= 0 && ( m_crateScreen && !m_crateScreen.IsOpen ) )
       {
         if( m_book == null )
         {
