@@ -70,29 +70,29 @@ public class PromptScreen : MonoBehaviour
 		);
 	}
 
-	public void SetButtonEnabled(Buttons m_button, bool m_enabled)
+	public void SetButtonEnabled(Buttons a_button, bool a_enabled)
 	{
-		Transform m_current = null;
-		switch(m_button)
+		Transform current = null;
+		switch(a_button)
 		{
 			case Buttons.LEFT:
-				m_current = transform.Find("background_panel/navigation_panel/left_button");
+				current = transform.Find("background_panel/navigation_panel/left_button");
 				break;
 			
 			case Buttons.RIGHT:
-				m_current = transform.Find("background_panel/navigation_panel/right_button");
+				current = transform.Find("background_panel/navigation_panel/right_button");
 				break;
 			
 			case Buttons.CENTER:
-				m_current = transform.Find("background_panel/navigation_panel/center_button");
+				current = transform.Find("background_panel/navigation_panel/center_button");
 				break;
 		}
 
 		// A value outside the three listed buttons leaves the transform null and is ignored.
-		if(m_current != null)
+		if(current != null)
 		{		
-	        m_current.GetComponent<ButtonDisable>().SetEnabled(m_enabled);
-	        m_current.GetComponent<Button>().interactable = m_enabled;
+	        current.GetComponent<ButtonDisable>().SetEnabled(a_enabled);
+	        current.GetComponent<Button>().interactable = a_enabled;
 		}
 	}
 

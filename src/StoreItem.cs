@@ -340,18 +340,18 @@ public class StoreItem : MonoBehaviour {
     public void OnClickPurchase()
     {
         AndroidBackButton.Instance.Register_Flashing_Prompt_Unavailable();
-        StoreScreen m_storeScript = OpenFrontEndScreen.Instance.m_crateStore;
+        StoreScreen store = OpenFrontEndScreen.Instance.m_crateStore;
 
         // m_canClaimFree is set only by UpdateUI, so a free claim goes ahead only after the status
         // was last seen as Available.
         if (m_canClaimFree)
         {
-            m_storeScript.StartFree(this);
+            store.StartFree(this);
         }
         else
         {
             Transform currencyIcon = this.transform.Find("DisplayButton/item_icon");
-            m_storeScript.TryBuy(m_data, currencyIcon);
+            store.TryBuy(m_data, currencyIcon);
         }
     }
 
@@ -365,10 +365,10 @@ public class StoreItem : MonoBehaviour {
 
         if (TutorialManager.Instance && TutorialManager.Instance.CrateDone)
         {
-            CrateInfoScreen m_infoScript = OpenFrontEndScreen.Instance.m_crateInfo;                        
-            m_infoScript.SetupForCrate(m_data, this);
+            CrateInfoScreen infoScreen = OpenFrontEndScreen.Instance.m_crateInfo;                        
+            infoScreen.SetupForCrate(m_data, this);
             // Remembered so later UpdateUI calls can push the free-claim state to this screen.
-            crateInfoScript = m_infoScript;
+            crateInfoScript = infoScreen;
             OpenFrontEndScreen.Instance.OpenCrateInfoScreen();
             SubscribeDismissScreen();
         }

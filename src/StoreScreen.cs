@@ -522,13 +522,13 @@ public class StoreScreen : MonoBehaviour
 		messagePackObjectDictionary.Add("skuId", a_id);
 		messagePackObjectDictionary.Add("upsell", a_adWatched);
 		// The tutorial crate uses its own server command.
-		string a_cmd = (!(a_id == "crate_tutorial")) ? "purchase_crate_by_sku" : "tutorial_purchase_crate_by_sku";
+		string command = (!(a_id == "crate_tutorial")) ? "purchase_crate_by_sku" : "tutorial_purchase_crate_by_sku";
 		if (LocalPlayer.Instance.isOnRun)
 		{
 			int num = Mathf.Max(5 - LocalPlayer.Instance.team.Count, 0);
 			messagePackObjectDictionary.Add("team", num);
 		}
-		ConnectionManager.Instance.Request(a_cmd, messagePackObjectDictionary, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
+		ConnectionManager.Instance.Request(command, messagePackObjectDictionary, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
 	}
 
 	private void OnPurchaseSuccess(MessagePackObjectDictionary response)
@@ -584,9 +584,9 @@ public class StoreScreen : MonoBehaviour
 	{
 		this.m_waitingForResponse = false;
 		GameAppStateManager.Instance.m_input.SetInputEnabled(true);
-		string a_headerText = TextTableManager.Instance.GetText("$error_heading", string.Empty);
-		string a_bodyText = TextTableManager.Instance.GetText("$error_purchase_offline", "You must be online to make in-app purchases.");
-		OpenFrontEndScreen.Instance.OpenErrorScreen(a_headerText, a_bodyText);
+		string errorHeader = TextTableManager.Instance.GetText("$error_heading", string.Empty);
+		string message = TextTableManager.Instance.GetText("$error_purchase_offline", "You must be online to make in-app purchases.");
+		OpenFrontEndScreen.Instance.OpenErrorScreen(errorHeader, message);
 	}
 
 	public void OnInAppPurchaseSuccess(Product product)
@@ -654,8 +654,8 @@ public class StoreScreen : MonoBehaviour
 			this.m_premiumButton.interactable = false;
 			this.m_premiumTab.GetComponent<ScrollRect>().enabled = false;
 			// m_diamondSource must be set by TryBuy before this runs.
-			RectTransform a_source = this.m_diamondSource.GetComponent<RectTransform>();
-			diamondGiver.Spawn(a_source, this.m_coinDisplayScript, a_amount, 0.025f, false, new DiamondGiver.Finished(this.Finished));
+			RectTransform sourceRect = this.m_diamondSource.GetComponent<RectTransform>();
+			diamondGiver.Spawn(sourceRect, this.m_coinDisplayScript, a_amount, 0.025f, false, new DiamondGiver.Finished(this.Finished));
 		}
 	}
 

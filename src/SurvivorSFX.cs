@@ -60,7 +60,7 @@ public class SurvivorSFX : MonoBehaviour
 
     public void LoadSurvivor(GameObject a_survivorObject, string a_survivorId)
     {
-        int m_survivorId = a_survivorObject.GetInstanceID();
+        int survivorId = a_survivorObject.GetInstanceID();
 
         if(m_survivorSoundContext == null)
         {
@@ -69,28 +69,28 @@ public class SurvivorSFX : MonoBehaviour
 
         // An object that is already loaded keeps its existing copy and leader flag, and a repeat
         // call adds nothing.
-        if(m_survivorSoundContext.ContainsKey(m_survivorId))
+        if(m_survivorSoundContext.ContainsKey(survivorId))
         {
             return;
         }
         
-        GunFireSFX m_survivorTemplate = LoadSound(LocalPlayer.Instance.survivors[a_survivorId].gunType);
+        GunFireSFX template = LoadSound(LocalPlayer.Instance.survivors[a_survivorId].gunType);
 
-        if(m_survivorTemplate == null)
+        if(template == null)
         {
             Debug.Log("prefab is null");
             return;
         }
 
-        GunFireSFX m_noveSfx = Instantiate(m_survivorTemplate) as GunFireSFX;
-        if(m_noveSfx == null)
+        GunFireSFX newSfx = Instantiate(template) as GunFireSFX;
+        if(newSfx == null)
         {
             Debug.Log("sfx is null");
         }
 
-        m_survivorSoundContext.Add(m_survivorId, m_noveSfx);
-        m_noveSfx.Initialize(m_survivorId == m_leaderId);
-        m_noveSfx.transform.parent = transform;
+        m_survivorSoundContext.Add(survivorId, newSfx);
+        newSfx.Initialize(survivorId == m_leaderId);
+        newSfx.transform.parent = transform;
     }
 
     GunFireSFX LoadSound(GunType a_gunType)

@@ -16,19 +16,19 @@ public class VanZombieCollision : MonoBehaviour
 
     public void Initialize()
     {
-        Vector3 a_position = transform.position;
+        Vector3 position = transform.position;
         // Depth is derived from y so sorting and the smash test below use the same z scale.
-        a_position.z = LocationSystem.Instance.GetDepthPosition(m_vanBottom.position.y);
+        position.z = LocationSystem.Instance.GetDepthPosition(m_vanBottom.position.y);
 
-        transform.position = a_position;
+        transform.position = position;
 
-        a_position = m_vanTransformPassenger.position;
-        a_position.z = LocationSystem.Instance.GetDepthPosition(m_vanTransformPassenger.position.y);
-        m_vanTransformPassenger.position = a_position;
+        position = m_vanTransformPassenger.position;
+        position.z = LocationSystem.Instance.GetDepthPosition(m_vanTransformPassenger.position.y);
+        m_vanTransformPassenger.position = position;
 
-        a_position = m_vanTransformDriver.position;
-        a_position.z = LocationSystem.Instance.GetDepthPosition(m_vanTransformDriver.position.y);
-        m_vanTransformDriver.position = a_position;
+        position = m_vanTransformDriver.position;
+        position.z = LocationSystem.Instance.GetDepthPosition(m_vanTransformDriver.position.y);
+        m_vanTransformDriver.position = position;
 
         if (m_zombieSpawner == null)
         {

@@ -476,7 +476,7 @@ public class ZombieManager : MonoBehaviour
     /// <summary>
     /// This function affects all living zombies that are not attacking the barricade, and the boss.
     /// </summary>
-    public void FlashBangZombies(float m_speedMod, float a_duration)
+    public void FlashBangZombies(float a_speedMod, float a_duration)
     {
         // Revived zombies are also put in the attacking list, so they are skipped here. Except
         // also drops repeated entries.
@@ -484,7 +484,7 @@ public class ZombieManager : MonoBehaviour
         for (int i = 0; i < filteredList.Count; i++)
         {
             GameObject zombie = filteredList[i];
-            zombie.GetComponent<ZombieControl>().DoConfuse(m_speedMod, a_duration);
+            zombie.GetComponent<ZombieControl>().DoConfuse(a_speedMod, a_duration);
         }
 
         if (m_boss != null)
@@ -492,7 +492,7 @@ public class ZombieManager : MonoBehaviour
             BoomerKingBossControl bossControl = m_boss.GetComponent<BoomerKingBossControl>();
             if (bossControl != null)
             {
-                bossControl.DoConfuse(m_speedMod, a_duration);
+                bossControl.DoConfuse(a_speedMod, a_duration);
             }
         }
     }
