@@ -36,9 +36,9 @@ public class MainScreen : MonoBehaviour
 			// for the show animation.
 			foreach(Transform trans in transform.Find("InfoPanel/SurvivorUpgradePanel/Layout").transform)
 			{	
-				BounceIn bob = trans.GetComponentInChildren<BounceIn>();
-				m_survivors.Add(bob);
-				m_survivorShow.Add(bob.gameObject.AddComponent<ScaleIn>());
+				BounceIn bounceIn = trans.GetComponentInChildren<BounceIn>();
+				m_survivors.Add(bounceIn);
+				m_survivorShow.Add(bounceIn.gameObject.AddComponent<ScaleIn>());
 			}
 			
 			runPanel = transform.Find("InfoPanel/RunPanelFrame/RunPanel").gameObject;

@@ -448,10 +448,10 @@ public class OpenFrontEndScreen : MonoBehaviour
     {
         SoundManager.Instance.PlaySfxUI( SfxUIEvent.Main_Menu_Buttonpress);
         GameObject go = OpenPopup( "Screen_UpsellCratePrompt" );
-        UpsellPromptScreen ups = go.GetComponent<UpsellPromptScreen>();
+        UpsellPromptScreen upsellScreen = go.GetComponent<UpsellPromptScreen>();
 
         // OpenPopup never returns null here; if the child is missing, it throws before this point.
-        ups.m_upsellItem = item;
+        upsellScreen.m_upsellItem = item;
     }
 
 

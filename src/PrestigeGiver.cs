@@ -180,9 +180,9 @@ public class PrestigeGiver : MonoBehaviour
 	{
 		StopAllCoroutines();
 
-		foreach ( Transform tri in m_holder )
+		foreach ( Transform child in m_holder )
 		{
-			tri.gameObject.SetActive( false );
+			child.gameObject.SetActive( false );
 		}
 
 		if ( m_showOverlay )

@@ -15,21 +15,21 @@ public class RatePromptController : MonoBehaviour
 	{
         Debug.Log("Rate prompt controller starting...");
 		
-        HybridDictionary info = (HybridDictionary)Playground.App.Manager.LocalPlayer.Property("rate");
+        HybridDictionary rateInfo = (HybridDictionary)Playground.App.Manager.LocalPlayer.Property("rate");
 		
         // The older prompt counts as shown only when both the stored profile flag and the local
         // preference agree.
-        bool presentedOld = (info != null) && (bool)info["presented"]
+        bool presentedOld = (rateInfo != null) && (bool)rateInfo["presented"]
             && PlayerPrefs.GetInt(presentedPref) == 1;
 
-        HybridDictionary info2 = (HybridDictionary)Playground.App.Manager.LocalPlayer.Property("rate_new");
+        HybridDictionary rateNewInfo = (HybridDictionary)Playground.App.Manager.LocalPlayer.Property("rate_new");
 
         // Missing profile data defaults to values that fail the checks below, so no prompt
         // appears.
-        int timesShown = (info2 != null) ? (int)(long)info2["timesShown"] : 100;
-        bool didReview = (info2 != null) ? (bool)info2["didReview"] : true;
-        bool didFeedback = (info2 != null) ? (bool)info2["didFeedback"] : true;
-        int timesScoreBeaten = (info2 != null) ? (int)(long)info2["timesScoreBeaten"] : 100;
+        int timesShown = (rateNewInfo != null) ? (int)(long)rateNewInfo["timesShown"] : 100;
+        bool didReview = (rateNewInfo != null) ? (bool)rateNewInfo["didReview"] : true;
+        bool didFeedback = (rateNewInfo != null) ? (bool)rateNewInfo["didFeedback"] : true;
+        int timesScoreBeaten = (rateNewInfo != null) ? (int)(long)rateNewInfo["timesScoreBeaten"] : 100;
 
         bool didCompleteTutorial = requireTutorialCompletion ? LocalPlayer.Instance.autoUnlocked : true;
 

@@ -206,9 +206,9 @@ public class StatUIScript : MonoBehaviour
         }
 
         bool unlocked = LocalPlayer.Instance.survivors.ContainsKey(id) && LocalPlayer.Instance.survivors[id].unlocked; 
-        RevealSurvivor settings = puppet.AddComponent<RevealSurvivor>();
-        settings.Init();
-        settings.SetUnlocked(unlocked);
+        RevealSurvivor reveal = puppet.AddComponent<RevealSurvivor>();
+        reveal.Init();
+        reveal.SetUnlocked(unlocked);
     }
 
     public string GetSurvivorIdInFrame()

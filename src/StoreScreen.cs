@@ -83,8 +83,8 @@ public class StoreScreen : MonoBehaviour
 		if (TutorialManager.Instance && !TutorialManager.Instance.CrateDone)
 		{
 			this.m_backButton.SetActive(false);
-			StoreItem[] componentsInChildren = this.m_crateScrollViewContent.GetComponentsInChildren<StoreItem>(true);
-			foreach (StoreItem storeItem in componentsInChildren)
+			StoreItem[] storeItems = this.m_crateScrollViewContent.GetComponentsInChildren<StoreItem>(true);
+			foreach (StoreItem storeItem in storeItems)
 			{
 				if (storeItem != this.m_tutorialItem)
 				{
@@ -95,16 +95,16 @@ public class StoreScreen : MonoBehaviour
 		else
 		{
 			this.m_backButton.transform.Find("Arrow").gameObject.SetActive(false);
-			StoreItem[] componentsInChildren = this.m_crateScrollViewContent.GetComponentsInChildren<StoreItem>(true);
-			foreach (StoreItem storeItem2 in componentsInChildren)
+			StoreItem[] storeItems = this.m_crateScrollViewContent.GetComponentsInChildren<StoreItem>(true);
+			foreach (StoreItem storeItem in storeItems)
 			{
 				// Until prestige is done, only crates flagged for the tutorial are shown.
-				storeItem2.gameObject.SetActive((!TutorialManager.Instance.PrestigeDone) ? storeItem2.ActiveInTutorial : true);
+				storeItem.gameObject.SetActive((!TutorialManager.Instance.PrestigeDone) ? storeItem.ActiveInTutorial : true);
 			}
-			componentsInChildren = this.m_premiumScrollViewContent.GetComponentsInChildren<StoreItem>(true);
-			foreach (StoreItem storeItem3 in componentsInChildren)
+			storeItems = this.m_premiumScrollViewContent.GetComponentsInChildren<StoreItem>(true);
+			foreach (StoreItem storeItem in storeItems)
 			{
-				storeItem3.gameObject.SetActive(true);
+				storeItem.gameObject.SetActive(true);
 			}
 			if (this.m_tutorialItem != null)
 			{
@@ -119,9 +119,9 @@ public class StoreScreen : MonoBehaviour
 			else
 			{
 				StoreItem[] crateItems = this.m_crateScrollViewContent.GetComponentsInChildren<StoreItem>(true);
-				foreach (StoreItem storeItem4 in crateItems)
+				foreach (StoreItem storeItem in crateItems)
 				{
-					storeItem4.EnableButton();
+					storeItem.EnableButton();
 				}
 			}
 			this.m_crateTab.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0f;
@@ -130,14 +130,14 @@ public class StoreScreen : MonoBehaviour
 		if (TutorialManager.Instance.PrestigeDone && !NotificationManager.Instance.HasRequestedPermission)
 		{
 			FrontEndModal frontEndModal = UnityEngine.Object.FindObjectOfType<FrontEndModal>();
-			bool flag = false;
+			bool anyModalScreenOpen = false;
 			// The notification request is shown only when no child of the modal is active, so it
 			// never stacks on another popup.
 			foreach (Transform transform in frontEndModal.transform)
 			{
-				flag |= transform.gameObject.activeInHierarchy;
+				anyModalScreenOpen |= transform.gameObject.activeInHierarchy;
 			}
-			if (!flag)
+			if (!anyModalScreenOpen)
 			{
 				TutorialManager.Instance.ShowNotificationRequest();
 			}
@@ -339,31 +339,31 @@ public class StoreScreen : MonoBehaviour
 
 	private void AddItem(Transform a_content, global::StoreItemData a_data)
 	{
-		GameObject gameObject = null;
+		GameObject itemObject = null;
 		if (a_data.m_sku.billboard != null)
 		{
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_billboardPrefab);
+			itemObject = UnityEngine.Object.Instantiate<GameObject>(this.m_billboardPrefab);
 		}
 		else
 		{
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_itemPrefab);
+			itemObject = UnityEngine.Object.Instantiate<GameObject>(this.m_itemPrefab);
 		}
-		StoreItem component = gameObject.GetComponent<StoreItem>();
-		component.InitData(a_data);
+		StoreItem storeItem = itemObject.GetComponent<StoreItem>();
+		storeItem.InitData(a_data);
 		// Items not flagged for the tutorial stay hidden until the crate tutorial is done.
-		gameObject.SetActive((!TutorialManager.Instance.CrateDone) ? a_data.m_showInTutorial : true);
+		itemObject.SetActive((!TutorialManager.Instance.CrateDone) ? a_data.m_showInTutorial : true);
 		if (a_data.m_skuId == "crate_tutorial")
 		{
-			this.m_tutorialItem = component;
+			this.m_tutorialItem = storeItem;
 			this.m_tutorialItem.m_tutorialArrow.SetActive(true);
 		}
 		else if (a_data.m_skuId == "crate_premium_currency")
 		{
-			this.m_regularItem = component;
+			this.m_regularItem = storeItem;
 		}
 		// worldPositionStays is false so the item keeps its prefab layout under the scroll
 		// content.
-		gameObject.transform.SetParent(a_content, false);
+		itemObject.transform.SetParent(a_content, false);
 	}
 
 	private bool BallisticPackExpires(long time_ends)
@@ -400,9 +400,9 @@ public class StoreScreen : MonoBehaviour
 			}
 			else
 			{
-				string text = TextTableManager.Instance.GetText("$error_heading", string.Empty);
-				string text2 = TextTableManager.Instance.GetText("$error_purchase_offline", "You must be online to make in-app purchases.");
-				OpenFrontEndScreen.Instance.OpenErrorScreen(text, text2);
+				string errorHeader = TextTableManager.Instance.GetText("$error_heading", string.Empty);
+				string message = TextTableManager.Instance.GetText("$error_purchase_offline", "You must be online to make in-app purchases.");
+				OpenFrontEndScreen.Instance.OpenErrorScreen(errorHeader, message);
 			}
 		}
 		else
@@ -489,16 +489,16 @@ public class StoreScreen : MonoBehaviour
 		}
 		this.m_waitingForResponse = true;
 		GameAppStateManager.Instance.m_input.SetInputEnabled(false);
-		MessagePackObjectDictionary messagePackObjectDictionary = new MessagePackObjectDictionary();
-		messagePackObjectDictionary.Add("id", a_id);
-		messagePackObjectDictionary.Add("upsell", a_adWatched);
+		MessagePackObjectDictionary request = new MessagePackObjectDictionary();
+		request.Add("id", a_id);
+		request.Add("upsell", a_adWatched);
 		if (LocalPlayer.Instance.isOnRun)
 		{
 			// Sends how many team slots are free out of 5, never below zero.
-			int num = Mathf.Max(5 - LocalPlayer.Instance.team.Count, 0);
-			messagePackObjectDictionary.Add("team", num);
+			int emptyTeamSlots = Mathf.Max(5 - LocalPlayer.Instance.team.Count, 0);
+			request.Add("team", emptyTeamSlots);
 		}
-		ConnectionManager.Instance.Request("claimTimeBasedCrate", messagePackObjectDictionary, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
+		ConnectionManager.Instance.Request("claimTimeBasedCrate", request, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
 	}
 
 	public void TryPaid(string a_id, bool a_adWatched)
@@ -518,17 +518,17 @@ public class StoreScreen : MonoBehaviour
 		}
 		this.m_waitingForResponse = true;
 		GameAppStateManager.Instance.m_input.SetInputEnabled(false);
-		MessagePackObjectDictionary messagePackObjectDictionary = new MessagePackObjectDictionary();
-		messagePackObjectDictionary.Add("skuId", a_id);
-		messagePackObjectDictionary.Add("upsell", a_adWatched);
+		MessagePackObjectDictionary request = new MessagePackObjectDictionary();
+		request.Add("skuId", a_id);
+		request.Add("upsell", a_adWatched);
 		// The tutorial crate uses its own server command.
 		string command = (!(a_id == "crate_tutorial")) ? "purchase_crate_by_sku" : "tutorial_purchase_crate_by_sku";
 		if (LocalPlayer.Instance.isOnRun)
 		{
-			int num = Mathf.Max(5 - LocalPlayer.Instance.team.Count, 0);
-			messagePackObjectDictionary.Add("team", num);
+			int emptyTeamSlots = Mathf.Max(5 - LocalPlayer.Instance.team.Count, 0);
+			request.Add("team", emptyTeamSlots);
 		}
-		ConnectionManager.Instance.Request(command, messagePackObjectDictionary, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
+		ConnectionManager.Instance.Request(command, request, new ConnectionManager.RequestSuccess(this.OnPurchaseSuccess), new ConnectionManager.RequestFailure(this.OnPurchaseFailed));
 	}
 
 	private void OnPurchaseSuccess(MessagePackObjectDictionary response)
@@ -561,22 +561,22 @@ public class StoreScreen : MonoBehaviour
 			if (data.IsDictionary && data.AsDictionary().ContainsKey("free"))
 			{
 				NotificationManager.Instance.ClearBadgeNumber();
-				string a = data.AsDictionary()["free"].AsString();
-				Dictionary<string, DailyRewardTuning> dictionary = TuningManager.Instance.dailyRewardTuning;
-				foreach (KeyValuePair<string, DailyRewardTuning> keyValuePair in dictionary)
+				string freeCrateId = data.AsDictionary()["free"].AsString();
+				Dictionary<string, DailyRewardTuning> dailyRewards = TuningManager.Instance.dailyRewardTuning;
+				foreach (KeyValuePair<string, DailyRewardTuning> keyValuePair in dailyRewards)
 				{
 					// A free-crate reminder is scheduled only while today's claim count for that
 					// reward is below its daily maximum.
 					long num = Playground.App.Manager.LocalPlayer.Property(keyValuePair.Key + "_cc", 0L);
-					if (keyValuePair.Key == a && num < keyValuePair.Value.maxPerDay)
+					if (keyValuePair.Key == freeCrateId && num < keyValuePair.Value.maxPerDay)
 					{
 						NotificationManager.Instance.ScheduleFreeCrateMessage(keyValuePair.Value.timer);
 					}
 				}
 			}
-			Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-			dictionary2.Add("adWatched", adWatched);
-			AnalyticsManager.Instance.CustomEvent("crate_redeem", dictionary2);
+			Dictionary<string, object> analyticsData = new Dictionary<string, object>();
+			analyticsData.Add("adWatched", adWatched);
+			AnalyticsManager.Instance.CustomEvent("crate_redeem", analyticsData);
 		}
 	}
 
@@ -594,25 +594,25 @@ public class StoreScreen : MonoBehaviour
 		this.m_iapPending = false;
 		Spinner.Hide("iap");
 		GameAppStateManager.Instance.m_input.SetInputEnabled(true);
-		int num = 0;
+		int gemCount = 0;
 		if (this.m_item.sale_quantity > 0)
 		{
-			num = this.m_item.sale_quantity;
-			UnityEngine.Debug.Log("Playground IAP sale: " + num + "gems");
+			gemCount = this.m_item.sale_quantity;
+			UnityEngine.Debug.Log("Playground IAP sale: " + gemCount + "gems");
 		}
 		else
 		{
-			num = Playground.Extension.Bank.GetAmount(product.definition.id);
-			UnityEngine.Debug.Log("Playground IAP not sale: " + num + "gems");
+			gemCount = Playground.Extension.Bank.GetAmount(product.definition.id);
+			UnityEngine.Debug.Log("Playground IAP not sale: " + gemCount + "gems");
 		}
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("count", num);
-		AnalyticsManager.Instance.CustomEvent("purchaseHardCurrency", dictionary);
+		Dictionary<string, object> analyticsData = new Dictionary<string, object>();
+		analyticsData.Add("count", gemCount);
+		AnalyticsManager.Instance.CustomEvent("purchaseHardCurrency", analyticsData);
 		// The animation runs only for a positive amount, so input and the gem counter are released
 		// by the earlier lines, not by Finished.
-		if (num > 0)
+		if (gemCount > 0)
 		{
-			this.ShowDiamondPurchaseAnim(num);
+			this.ShowDiamondPurchaseAnim(gemCount);
 		}
 	}
 
@@ -631,9 +631,9 @@ public class StoreScreen : MonoBehaviour
 			string buttonText = TextTableManager.Instance.GetText("$idle_timeout_button", string.Empty);
 			FrontEndModal frontEndModal = UnityEngine.Object.FindObjectOfType<FrontEndModal>();
 			frontEndModal.DismissOnReconnect = false;
-			FrontEndPopup component = frontEndModal.transform.Find("Screen_Popup").GetComponent<FrontEndPopup>();
-			component.SetOverlay(true);
-			component.ShowPopup(errorHeader, message, buttonText, null);
+			FrontEndPopup popup = frontEndModal.transform.Find("Screen_Popup").GetComponent<FrontEndPopup>();
+			popup.SetOverlay(true);
+			popup.ShowPopup(errorHeader, message, buttonText, null);
 		}
 	}
 

@@ -72,9 +72,9 @@ public class SurvivorGroupManager : MonoBehaviour {
 		// Sums every team member's team_damage passive. Example: two members at 0.05 give 0.1.
 		m_passiveBonus = 0f;
 		foreach (KeyValuePair<int, SurvivorStageProperties> current in LocalPlayer.Instance.team) {
-			SurvivorInfo el = LocalPlayer.Instance.survivors[current.Value.id];
-			if (el.passive.id == "team_damage") {
-				m_passiveBonus += el.passive.CurrentValue;
+			SurvivorInfo survivor = LocalPlayer.Instance.survivors[current.Value.id];
+			if (survivor.passive.id == "team_damage") {
+				m_passiveBonus += survivor.passive.CurrentValue;
 			}
 		}
 		// Set by SurvivorUpgraded, so member modifiers refresh on the next player update after a
@@ -82,9 +82,9 @@ public class SurvivorGroupManager : MonoBehaviour {
 		if (m_shouldUpdate) {
 			m_shouldUpdate = false;
 			// Only active survivors are refreshed.
-			SurvivorControl[] componentsInChildren = Instance.gameObject.GetComponentsInChildren<SurvivorControl>();
-			for (int i = 0; i < componentsInChildren.Length; i++) {
-				SurvivorControl survivorControl = componentsInChildren[i];
+			SurvivorControl[] survivorControls = Instance.gameObject.GetComponentsInChildren<SurvivorControl>();
+			for (int i = 0; i < survivorControls.Length; i++) {
+				SurvivorControl survivorControl = survivorControls[i];
 				survivorControl.m_data.UpdateSurvivor();
 			}
 		}
@@ -141,10 +141,10 @@ public class SurvivorGroupManager : MonoBehaviour {
 	public void InitLeader(GameObject a_puppet, int a_slot, string a_id) {
 		string id = a_id;
 		Transform child = base.gameObject.transform.GetChild(a_slot);
-		GameObject gameObject = child.gameObject;
-		Renderer[] componentsInChildren = a_puppet.GetComponentsInChildren<Renderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++) {
-			Renderer renderer = componentsInChildren[i];
+		GameObject slotObject = child.gameObject;
+		Renderer[] renderers = a_puppet.GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < renderers.Length; i++) {
+			Renderer renderer = renderers[i];
 			// Each slot draws on its own sorting layer, "survivor_N".
 			renderer.sortingLayerName = "survivor_" + a_slot;
 		}
@@ -152,25 +152,25 @@ public class SurvivorGroupManager : MonoBehaviour {
 		gunLoader.EquippedWeapon(LocalPlayer.Instance.survivors[a_id].gunType, a_puppet, LocalPlayer.Instance.survivors[a_id].rankStats.currentLvl, "survivor_" + a_slot, id);
 		a_puppet.transform.SetParent(child);
 		a_puppet.transform.localPosition = new Vector3(0f, 0f, 0f);
-		gameObject.GetComponent<LeaderView>().m_puppet = a_puppet;
-		((SurvivorControl)gameObject.GetComponent<LeaderControl>()).Init(a_slot);
+		slotObject.GetComponent<LeaderView>().m_puppet = a_puppet;
+		((SurvivorControl)slotObject.GetComponent<LeaderControl>()).Init(a_slot);
 		// Activated only after Init.
-		gameObject.SetActive(true);
-		SurvivorSFX.Instance.LoadLeader(gameObject, id);
+		slotObject.SetActive(true);
+		SurvivorSFX.Instance.LoadLeader(slotObject, id);
 	}
 
 	public void InitSurvivor(GameObject a_puppet, int a_slot, string a_id) {
 		string id = a_id;
 		Transform child = base.gameObject.transform.GetChild(a_slot);
 		GameObject go = child.gameObject;
-		Renderer[] componentsInChildren = a_puppet.GetComponentsInChildren<Renderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++) {
-			Renderer renderer = componentsInChildren[i];
+		Renderer[] renderers = a_puppet.GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < renderers.Length; i++) {
+			Renderer renderer = renderers[i];
 			renderer.sortingLayerName = "survivor_" + a_slot;
 		}
-		SurvivorUpgradePFX[] componentsInChildren2 = go.GetComponentsInChildren<SurvivorUpgradePFX>(true);
-		for (int j = 0; j < componentsInChildren2.Length; j++) {
-			SurvivorUpgradePFX survivorUpgradePFX = componentsInChildren2[j];
+		SurvivorUpgradePFX[] upgradePfxs = go.GetComponentsInChildren<SurvivorUpgradePFX>(true);
+		for (int j = 0; j < upgradePfxs.Length; j++) {
+			SurvivorUpgradePFX survivorUpgradePFX = upgradePfxs[j];
 			survivorUpgradePFX.SetParticleSystemLayer("survivor_" + a_slot);
 		}
 		GunLoader gunLoader = UnityEngine.Object.FindObjectOfType<GunLoader>();
@@ -185,7 +185,7 @@ public class SurvivorGroupManager : MonoBehaviour {
 	}
 
 	private void PreparePuppet(string id, GameObject survivorPrefab) {
-		GameObject gameObject = UnityEngine.Object.Instantiate(survivorPrefab);
+		GameObject puppet = UnityEngine.Object.Instantiate(survivorPrefab);
 		// Decrements per delivered puppet. If GetPuppet calls back synchronously, this runs before
 		// the increment in LoadSurvivor.
 		SurvivorStillToLoad--;
@@ -199,9 +199,9 @@ public class SurvivorGroupManager : MonoBehaviour {
 			}
 		}
 		if (key == 0) {
-			InitLeader(gameObject, key, id);
+			InitLeader(puppet, key, id);
 		} else {
-			InitSurvivor(gameObject, key, id);
+			InitSurvivor(puppet, key, id);
 		}
 	}
 

@@ -31,12 +31,12 @@ public class SurvivorUpgradePFX : MonoBehaviour
 	public void SetParticleSystemLayer(string a_sortingLayerName)
 	{
 		// Passing true includes inactive children, so hidden particle systems also get the layer.
-		ParticleSystem[] everyone = GetComponentsInChildren<ParticleSystem>(true);
+		ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>(true);
 
-		for (int iLoop = 0; iLoop < everyone.Length; iLoop++)
+		for (int i = 0; i < particleSystems.Length; i++)
 		{
-			ParticleSystem everyoneElement = everyone[iLoop];
-			Renderer particleRenderer = everyoneElement.GetComponent<Renderer>();
+			ParticleSystem particleSystem = particleSystems[i];
+			Renderer particleRenderer = particleSystem.GetComponent<Renderer>();
 			particleRenderer.sortingLayerName = a_sortingLayerName;
 		}
 	}

@@ -203,9 +203,9 @@ public class TotemSummonerBossControl : ZombieControl
 	/// </summary>
 	public void SetTargetScriptsEnabled(bool enabled)
 	{
-		foreach(ShooterTargetScript zombie in m_shooterTargets)
+		foreach(ShooterTargetScript target in m_shooterTargets)
 		{
-			zombie.gameObject.SetActive(enabled);
+			target.gameObject.SetActive(enabled);
 		}
 	}
 }

@@ -129,11 +129,11 @@ public class TournamentRewardsScreen : MonoBehaviour
 
     void LeaderboardSelfRankSuccess(MsgPack.MessagePackObjectDictionary response)
     {
-        var kvp = response.GetData().AsDictionary();
-        rank.text = string.Format(TextTableManager.Instance.GetText("$lb_player_position"), kvp["rank"].ToString());
+        var selfRank = response.GetData().AsDictionary();
+        rank.text = string.Format(TextTableManager.Instance.GetText("$lb_player_position"), selfRank["rank"].ToString());
         // The raw score is passed through the tournament's scoreFormat string before going into
         // the localized score text.
-        score.text = string.Format(TextTableManager.Instance.GetText("$lb_score"), string.Format(TuningManager.Instance.tournamentTuning.stats.scoreFormat, kvp["score"]));
+        score.text = string.Format(TextTableManager.Instance.GetText("$lb_score"), string.Format(TuningManager.Instance.tournamentTuning.stats.scoreFormat, selfRank["score"]));
     }
 
     void LeaderboardSelfRankFailure(Playground.Error err)

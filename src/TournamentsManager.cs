@@ -64,18 +64,18 @@ public class TournamentsManager : MonoBehaviour {
 	IEnumerator CheckStatus() {
 		while(true) {
 			if(TuningManager.Instance.tournamentTuning != null && Manager.IsOnline) {
-				TournamentStats ats = TuningManager.Instance.tournamentTuning.stats;
-				long ServerNowUtc = Manager.ServerNowUtc;
-				UpdateState(ats, ServerNowUtc);
+				TournamentStats stats = TuningManager.Instance.tournamentTuning.stats;
+				long now = Manager.ServerNowUtc;
+				UpdateState(stats, now);
 				if(state == TournamentState.Active) {
-					long timeRemainingMs = ats.end - ServerNowUtc;
+					long timeRemainingMs = stats.end - now;
 					// Times are server milliseconds; dividing by 1000 truncates, so 90,500 ms
 					// shows as 90 s.
 					long timeRemainingS = timeRemainingMs / 1000L;
 					timer = GenerateTimerString(timeRemainingS);
 				}
 				else if(state == TournamentState.Warmup) {
-					long timeRemainingMs = ats.start - ServerNowUtc;
+					long timeRemainingMs = stats.start - now;
 					long timeRemainingS = timeRemainingMs / 1000L;
 
 					timer = GenerateTimerString(timeRemainingS);

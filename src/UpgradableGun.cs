@@ -149,16 +149,16 @@ public class UpgradableGun : MonoBehaviour {
             return;
         }
         
-        Transform secret = search.Find("Larm/Lforearm/Lhand/l_hand/uncommon_shotgun_reload");
+        Transform shotgunReload = search.Find("Larm/Lforearm/Lhand/l_hand/uncommon_shotgun_reload");
         // pre-0.25 it used to be L_hand.
-        if (secret == null)
+        if (shotgunReload == null)
         {
-            secret = search.Find("Larm/Lforearm/Lhand/uncommon_shotgun_reload");
+            shotgunReload = search.Find("Larm/Lforearm/Lhand/uncommon_shotgun_reload");
         }
         
-        if (secret)
+        if (shotgunReload)
         {
-            SpriteRenderer sprite = secret.GetComponent<SpriteRenderer>();
+            SpriteRenderer sprite = shotgunReload.GetComponent<SpriteRenderer>();
             if (m_gunLoader && level >= 0 && level < m_gunLoader.m_shotgunHolder.Count)
             {
                 // work around, we aren't flipping the sprites
@@ -170,13 +170,13 @@ public class UpgradableGun : MonoBehaviour {
     
     private void UpgradeMachineGun(int level)
     {
-        Transform secret = transform.Find("uncommon_machine_gun_ammo");
-        if (!secret)
+        Transform machineGunAmmo = transform.Find("uncommon_machine_gun_ammo");
+        if (!machineGunAmmo)
         {
             return;
         }
         
-        SpriteRenderer sprite = secret.GetComponent<SpriteRenderer>();
+        SpriteRenderer sprite = machineGunAmmo.GetComponent<SpriteRenderer>();
         if (!sprite)
         {
             return;

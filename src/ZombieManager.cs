@@ -435,7 +435,7 @@ public class ZombieManager : MonoBehaviour
 
     public GameObject GetClosestZombie(Vector2 a_location, BoxCollider2D a_targetableBounds)
     {
-        GameObject czombie = null;
+        GameObject closestZombie = null;
         Vector2 temp = new Vector2();
 
         for (int i = 0; i < m_listOfActiveZombies.Count; i++)
@@ -448,24 +448,24 @@ public class ZombieManager : MonoBehaviour
                 // far as LateUpdate has sorted the list.
                 if (a_targetableBounds.bounds.Contains(temp))
                 {
-                    czombie = zombie;
+                    closestZombie = zombie;
                     break;
                 }
             }
         }
 
         // For boss waves, always target the closest zombie over the boss
-        if (m_boss && !isZombieBossWave && czombie != null)
+        if (m_boss && !isZombieBossWave && closestZombie != null)
         {
             // The boss is returned only when some zombie is already inside the bounds. With none
             // inside, the result is null even while a boss is active.
-            if (BossTarget.x < czombie.transform.position.x)
+            if (BossTarget.x < closestZombie.transform.position.x)
             {
                 return m_boss;
             }
         }
 
-        return czombie;
+        return closestZombie;
     }
 
     public void ZombieAttackingBarricade(GameObject a_zombie)
@@ -725,8 +725,8 @@ public class ZombieManager : MonoBehaviour
             // pool id, with boomer_king mapped to the level's variant.
             if (!bossId.Contains("wave"))
             {
-                string fsm_key = bossId == "boomer_king" ? GetBoomerKingVariant() : bossId;
-                GameObject zombieToSpawn = ObjectPoolManager.Instance.GetObject(fsm_key);
+                string poolId = bossId == "boomer_king" ? GetBoomerKingVariant() : bossId;
+                GameObject zombieToSpawn = ObjectPoolManager.Instance.GetObject(poolId);
                 if (zombieToSpawn != null)
                 {
                     // The pooled object is used only as a template. It is deactivated and cloned,
