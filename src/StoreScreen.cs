@@ -159,7 +159,7 @@ public class StoreScreen : MonoBehaviour
 		this.m_crateTab.GetComponent<ScrollRect>().enabled = true;
 		this.m_premiumButton.interactable = true;
 		this.m_premiumTab.GetComponent<ScrollRect>().enabled = true;
-		Spinner.Hide("iap");
+		Spinner.Hide(k_iapSpinnerID);
 	}
 
 	private void Awake()
@@ -396,7 +396,7 @@ public class StoreScreen : MonoBehaviour
 				GameAppStateManager.Instance.m_input.SetInputEnabled(false);
 				PurchaseManager.Instance.Purchase(a_data.m_skuId);
 				this.m_iapPending = true;
-				Spinner.Show("iap", null);
+				Spinner.Show(k_iapSpinnerID, null);
 			}
 			else
 			{
@@ -592,7 +592,7 @@ public class StoreScreen : MonoBehaviour
 	public void OnInAppPurchaseSuccess(Product product)
 	{
 		this.m_iapPending = false;
-		Spinner.Hide("iap");
+		Spinner.Hide(k_iapSpinnerID);
 		GameAppStateManager.Instance.m_input.SetInputEnabled(true);
 		int gemCount = 0;
 		if (this.m_item.sale_quantity > 0)
@@ -619,7 +619,7 @@ public class StoreScreen : MonoBehaviour
 	public void OnInAppPurchaseFailed(Product product, PurchaseFailureReason failureReason)
 	{
 		this.m_iapPending = false;
-		Spinner.Hide("iap");
+		Spinner.Hide(k_iapSpinnerID);
 		GameAppStateManager.Instance.m_input.SetInputEnabled(true);
 		// A user cancellation closes silently; every other reason shows a popup that stays open on
 		// reconnect.
