@@ -23,7 +23,7 @@ public class ObjectPool
         m_pooledObjs = new List<GameObject>();
         for (int i = 0; i < m_initialPoolSize; ++i)
         {
-            GameObject obj = (GameObject)MonoBehaviour.Instantiate(m_defaultPooledObj);
+            GameObject obj = MonoBehaviour.Instantiate(m_defaultPooledObj);
             if (m_persist)
             {
                 MonoBehaviour.DontDestroyOnLoad(obj);
@@ -79,7 +79,7 @@ public class ObjectPool
         // null.
         if (m_pooledObjs.Count < m_maxPoolSize)
         {
-            GameObject obj = (GameObject)MonoBehaviour.Instantiate(m_defaultPooledObj);
+            GameObject obj = MonoBehaviour.Instantiate(m_defaultPooledObj);
             if (m_persist)
             {
                 MonoBehaviour.DontDestroyOnLoad(obj);

@@ -96,7 +96,7 @@ public class PortraitViewer : MonoBehaviour
 
     void CreatePuppetForUI(string id, GameObject prefab)
     {
-        GameObject puppet = Instantiate(prefab) as GameObject;
+        GameObject puppet = Instantiate(prefab);
 
         SetPuppetForUI(id, puppet);
     }

@@ -72,7 +72,7 @@ public class PrestigeGiver : MonoBehaviour
 					yield break;
 				}
 
-				GameObject reward = (GameObject)Instantiate( prefab );
+				GameObject reward = Instantiate( prefab );
 				reward.transform.SetParent( m_holder );
 			}
 			yield return null;

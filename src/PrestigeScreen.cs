@@ -331,7 +331,7 @@ public class PrestigeScreen : MonoBehaviour
 
 	private string GetPercentageString ( float p_val ) {
 		// Fractions become whole percents: 0.125 gives "+13%".
-		int percentage = (int)((100.0f * p_val).RoundAwayFromZeroToInt ());
+		int percentage = (100.0f * p_val).RoundAwayFromZeroToInt ();
 		return "+" + percentage.ToString () + "%";
 	}
 }

@@ -36,7 +36,7 @@ public class SilhouetteLoader : MonoBehaviour
 				}
 				else
 				{
-					GameObject survivor = Instantiate(prefab) as GameObject;
+					GameObject survivor = Instantiate(prefab);
 
 					//Rename the puppet
 					survivor.name = a_survivorID;

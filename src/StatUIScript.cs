@@ -178,7 +178,7 @@ public class StatUIScript : MonoBehaviour
 
     private void Puppet(string id, GameObject puppetPrefab)
     {
-        GameObject puppet = Instantiate(puppetPrefab) as GameObject;
+        GameObject puppet = Instantiate(puppetPrefab);
         puppet.name = id;
         puppet.transform.parent = m_anchor;
         puppet.transform.localPosition = Vector3.zero;

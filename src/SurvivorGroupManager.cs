@@ -153,7 +153,7 @@ public class SurvivorGroupManager : MonoBehaviour {
 		a_puppet.transform.SetParent(child);
 		a_puppet.transform.localPosition = new Vector3(0f, 0f, 0f);
 		slotObject.GetComponent<LeaderView>().m_puppet = a_puppet;
-		((SurvivorControl)slotObject.GetComponent<LeaderControl>()).Init(a_slot);
+		slotObject.GetComponent<LeaderControl>().Init(a_slot);
 		// Activated only after Init.
 		slotObject.SetActive(true);
 		SurvivorSFX.Instance.LoadLeader(slotObject, id);

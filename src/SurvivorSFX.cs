@@ -82,7 +82,7 @@ public class SurvivorSFX : MonoBehaviour
             return;
         }
 
-        GunFireSFX newSfx = Instantiate(template) as GunFireSFX;
+        GunFireSFX newSfx = Instantiate(template);
         if(newSfx == null)
         {
             Debug.Log("sfx is null");

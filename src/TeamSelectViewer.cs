@@ -73,7 +73,7 @@ public class TeamSelectViewer : MonoBehaviour
         // changed.
         CrateViewerPlacement cvp = m_pending[id];
         m_pending.Remove(id);
-        GameObject puppetObj = Instantiate(prefab) as GameObject;
+        GameObject puppetObj = Instantiate(prefab);
         m_puppets.Add(id, puppetObj);
         puppetObj.name = id;
         puppetObj.transform.parent = cvp.m_anchor;

@@ -59,7 +59,7 @@ public class VanZombieSpawner : MonoBehaviour
 
 				// The prefab is an instance of the "Puppet" child, so stripping components below
 				// never touches the bundle asset.
-				GameObject l_newPuppet = GameObject.Instantiate( l_puppetTransform.gameObject ) as GameObject;
+				GameObject l_newPuppet = GameObject.Instantiate( l_puppetTransform.gameObject );
 				GameObject l_newPrefab = GetZombiePrefab( l_newPuppet );
 				l_newPrefab.name = k_prefix + l_zombieID;
 

@@ -48,7 +48,7 @@ public class ZombieHat : MonoBehaviour
                 yield return null;
             }
             
-            GameObject temp = (GameObject)Instantiate(req.asset as GameObject);
+            GameObject temp = Instantiate(req.asset as GameObject);
 
             temp.transform.parent = transform;
 
