@@ -14,8 +14,7 @@ public class SlowDownScript : MonoBehaviour {
     /// Stuns with a speed modifier and confuses for the same time, then removes itself.
     /// </summary>
     public void Init(float a_duration, float a_speedModifier, Vector3 a_hitLocation) {
-        GameObject tempPfx = GunPfxManager.Instance.GetSlowPfx();
-        m_pfx = tempPfx.GetComponent<GunPfx>();
+        m_pfx = GunPfxManager.Instance.GetSlowPfx().GetComponent<GunPfx>();
         m_pfx.transform.parent = transform;
         m_pfx.Init(a_duration, a_hitLocation);
         m_pfx.transform.localPosition = Vector3.zero;

@@ -156,7 +156,6 @@ public class TournamentsManager : MonoBehaviour {
 			}
 		}
 
-		string timer = buffer.ToString();
-		return timer;
+		return buffer.ToString();
 	}
 }

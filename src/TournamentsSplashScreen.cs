@@ -123,7 +123,6 @@ public class TournamentsSplashScreen : MonoBehaviour {
 	/// </summary>
 	public string GetTournamentDuration()
 	{
-		DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 	    long startTime = (TuningManager.Instance.tournamentTuning.stats.start/1000);
 		long endTime = (TuningManager.Instance.tournamentTuning.stats.end/1000);
 		DateTime start = epoch.AddSeconds(startTime);

@@ -197,8 +197,7 @@ public class TreasureZombieData
 
         public void Shot(IBullet a_bullet)
         {
-            int numSlashesToRemove = a_bullet.Damage;
-            DecreaseHealth(numSlashesToRemove);
+            DecreaseHealth(a_bullet.Damage);
             if (IsZero())
             {
                 if (OnDead != null)

@@ -39,8 +39,7 @@ public class VanData
             float val = CurrentVanLevel - MinLevel;
             float div = MaxLevel - MinLevel;
 
-            float final = Mathf.Clamp01(val / div);
-            return final;
+            return Mathf.Clamp01(val / div);
         }
     }
 

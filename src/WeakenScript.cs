@@ -14,8 +14,7 @@ public class WeakenScript : MonoBehaviour {
     /// Sets the damage modifier on health. End puts it back to 1, not to any earlier value.
     /// </summary>
     public void Init(float a_duration, float a_damageModifier, Vector3 a_hitLocation) {
-        GameObject tempPfx = GunPfxManager.Instance.GetWeakenPfx();
-        m_pfx = tempPfx.GetComponent<GunPfx>();
+        m_pfx = GunPfxManager.Instance.GetWeakenPfx().GetComponent<GunPfx>();
         m_pfx.transform.parent = transform;
         m_pfx.Init(a_duration, a_hitLocation);
         m_pfx.transform.localPosition = Vector3.zero;

@@ -240,9 +240,8 @@ public class SpawnSystemControl : MonoBehaviour
 
         if (dict.ContainsKey("h"))
 		{
-            float tempVal = dict["h"].AsSingle();
             // Example: base health 100 with a 0.2 artifact modifier gives 100 * (1 - 0.2) = 80.
-            zombie.m_health        = tempVal * m_healthModifier;
+            zombie.m_health        = dict["h"].AsSingle() * m_healthModifier;
 		}
 
 		if(zombieData.ContainsKey("s"))
