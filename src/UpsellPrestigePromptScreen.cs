@@ -163,7 +163,7 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
             prepAdPopup.ShowPopup(heading, message);
             prepAdPopup.SetOverlay(true);
 
-            curWait = 0f;
+            m_curWaitTime = 0f;
             StartCoroutine(CheckForAd(1.0f));
         }
         else
@@ -242,17 +242,17 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
         }
         else
         {
-            // Example: ten empty 1 s polls reach waitTotal 10 and fall through to the timeout.
-            curWait += time;
+            // Example: ten empty 1 s polls reach m_adTimeoutTime 10 and fall through to the timeout.
+            m_curWaitTime += time;
 
-            if (curWait < waitTotal)
+            if (m_curWaitTime < m_adTimeoutTime)
             {
                 StartCoroutine(CheckForAd(1.0f));
             }
             else
             {
                 //cancel if the ad has not been prepared in time
-                curWait = 0f;
+                m_curWaitTime = 0f;
                 GameAppStateManager.Instance.m_data.UserWatchedPrestigeAd = true;
                 HidePrepareAdPop();
                 Spinner.Hide(k_spinnerID);
@@ -261,8 +261,5 @@ public class UpsellPrestigePromptScreen : MonoBehaviour
             }
         }
     }
-
-    private int waitTotal = 10;
-    private float curWait = 0f;
 
 }
