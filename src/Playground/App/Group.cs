@@ -573,7 +573,7 @@ namespace Playground.App
 		public T Property<T>(string key, T defaultValue)
 		{
 			if(pGroupProps != null && pGroupProps.Contains(key))
-				return (T)((object)pGroupProps[key]);
+				return (T)pGroupProps[key];
 			return defaultValue;
 		}
 

@@ -199,7 +199,7 @@ namespace Playground.Transport {
 					
 					PendingCallback callbackArgs = new PendingCallback (0, 0, null);
 					if (hasCallbackHandle) {
-						short respReqCount = (short)bufP.ReadI16 ();
+						short respReqCount = bufP.ReadI16 ();
 						// For an unknown id, such as one that already timed out, TryGetValue
 						// leaves the default, so listeners still get the reply with null args.
 						this.mCallbackArgs.TryGetValue (respReqCount, out callbackArgs);
