@@ -33,8 +33,7 @@ namespace Game.Tests
         public void FleeingEndsTheRunAndItsTokensFlyToTheCounter()
         {
             PrestigeScreen screen = Fleeing(true);
-            StagePlayScene run = StagePlayScene.Current;
-            Assert.Equal("K_PRESTIGE_SCREEN", run.State);
+            Assert.Equal("K_PRESTIGE_SCREEN", StagePlayScene.Current.State);
             Assert.Equal("1", screen.m_survivalValueText.text);
             Assert.Equal("5", screen.m_bossValueText.text);
             Assert.Equal("6", screen.m_totalText.text);

@@ -1280,8 +1280,7 @@ namespace Playground.App
 
 		Connection GetNewConnection ()
 		{
-			BestWebsocket ws = new BestWebsocket (mNetworkProfiling);
-			return ws;
+			return new BestWebsocket (mNetworkProfiling);
 		}
 
 		/// <summary>

@@ -239,8 +239,7 @@ namespace Playground.App.Account
 
 		public static bool HasCachedAccount()
 		{
-			bool has = PlayerPrefs.HasKey("playground_1");
-			return has;
+			return PlayerPrefs.HasKey("playground_1");
 		}
 
 		/**

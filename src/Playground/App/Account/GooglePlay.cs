@@ -185,8 +185,7 @@ var self = this;
         /// time, empty or null if sign-in has not completed.
         /// </summary>
         public override string GetLinkInfo () {
-            string output = "{\"type\":" + 2 +",\"id\":\"" + userID + "\",\"key\":\"" + authCode + "\",\"guid\": \"" + Manager.GameID.ToLower() + "\",\"suid\": \"" + Manager.StageID.ToLower () + "\"}";
-            return output;
+            return "{\"type\":" + 2 +",\"id\":\"" + userID + "\",\"key\":\"" + authCode + "\",\"guid\": \"" + Manager.GameID.ToLower() + "\",\"suid\": \"" + Manager.StageID.ToLower () + "\"}";
         }
 
         public override void GetLinkInfo (ReqLinkInfo infoDel) {

@@ -125,8 +125,7 @@ namespace Playground.App.Account
         }
 
         public override string GetLinkInfo () {
-            string output = "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass) + "\"}";
-            return output;
+            return "{\"type\":" + (int)GetAccountType() +",\"name\":\"" + JsonEscape(Name) + "\",\"pass\":\"" + JsonEscape(Pass) + "\"}";
         }
 
         /// <summary>
