@@ -4,6 +4,7 @@ using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
+using Playground;
 
 namespace PlaygroundServer
 {
@@ -147,11 +148,11 @@ namespace PlaygroundServer
         private static string Refusal(JsonElement json)
         {
             int type = json.TryGetProperty("type", out JsonElement value) && value.ValueKind == JsonValueKind.Number ? value.GetInt32() : -1;
-            if (type == 1 || type == 2)
+            if (type == (int)AccountType.GAME_CENTER || type == (int)AccountType.GOOGLE)
             {
                 return "failed,invalid_auth_data";
             }
-            if (type != 0)
+            if (type != (int)AccountType.PLAYGROUND)
             {
                 return "failed,invalid_auth_type";
             }

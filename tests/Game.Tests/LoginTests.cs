@@ -72,7 +72,7 @@ namespace Game.Tests
         {
             Session.LogIn();
             long pKey = Manager.LocalPlayer.Key;
-            PlayerPrefs.SetInt("playground_1", (int)Playground.AccountType.GOOGLE);
+            PlayerPrefs.SetInt(Manager.PlaygroundAccountTypeLocation, (int)Playground.AccountType.GOOGLE);
 
             Session.Relaunch();
             Assert.True(Session.RunUntil(() => Object.FindObjectOfType<FrontEndPopup3>() != null, 10), Session.LastLog);

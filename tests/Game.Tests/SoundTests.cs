@@ -25,13 +25,13 @@ namespace Game.Tests
             PlayerPrefs.SetInt("reload_version", 1);
             PlayerPrefs.SetInt("sfx_volume", (int)SoundManager.VolumeLevel.Low);
             PlayerPrefs.SetInt("music_volume", (int)SoundManager.VolumeLevel.Mute);
-            PlayerPrefs.SetInt("ai_mode", (int)AIMode.Auto);
+            PlayerPrefs.SetInt(AutoPlayButton.k_aiMode, (int)AIMode.Auto);
             Session.Relaunch();
 
             Assert.True(Session.RunUntil(() => PlayerPrefs.GetInt("reload_version", 0) == 2, 5), Session.LastLog);
             Assert.False(PlayerPrefs.HasKey("sfx_volume"));
             Assert.False(PlayerPrefs.HasKey("music_volume"));
-            Assert.False(PlayerPrefs.HasKey("ai_mode"));
+            Assert.False(PlayerPrefs.HasKey(AutoPlayButton.k_aiMode));
             Assert.Equal("Low", ServerProp("cfg_sfx_volume"));
             Assert.Equal("Mute", ServerProp("cfg_bgm_volume"));
             Assert.Equal("Auto", ServerProp("gp_aiMode"));

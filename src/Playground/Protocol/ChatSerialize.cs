@@ -27,7 +27,7 @@ namespace Playground.Protocol
         private const ushort pmMsgLen = 0x16;
 
         public static byte[] ChannelMessage(string channel, string text, byte[] data, int expires) => 
-            NamedMessage(4, channel, text, data, expires);
+            NamedMessage((ushort)ChatReqType.SEND_CM, channel, text, data, expires);
 
         /// <summary>
         /// Layout: header, type 12, request number, 2-byte name length, UTF-8 name. The 0x1a fixed
@@ -52,7 +52,7 @@ namespace Playground.Protocol
             srcOffset += 2;
             // These 16 bytes are never written and stay zero.
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 12), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.CHANNEL_MEMBERS), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -64,7 +64,7 @@ namespace Playground.Protocol
         }
 
         public static byte[] GetChannelMessages(ushort reqNumber, string channel) => 
-            GetNamedMessages(reqNumber, 7, channel);
+            GetNamedMessages(reqNumber, (ushort)ChatReqType.GET_CM, channel);
 
         /// <summary>
         /// Shared builder for requests that carry one name: type selects the kind (7 for channel
@@ -107,7 +107,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 6), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.GET_PM), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -128,7 +128,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 13), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.GET_PM_FROM), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -150,7 +150,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 11), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.ROOM_MEMBERS), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -162,7 +162,7 @@ namespace Playground.Protocol
         }
 
         public static byte[] GetRoomMessages(ushort reqNumber, string room) => 
-            GetNamedMessages(reqNumber, 8, room);
+            GetNamedMessages(reqNumber, (ushort)ChatReqType.GET_RM, room);
 
         /// <summary>
         /// Login layout after the 20-byte header: type 1, request number, gKey and pKey (8 bytes
@@ -184,7 +184,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 1), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.LOGIN), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -213,7 +213,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 2), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.LOGOUT), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -312,7 +312,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 3), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.SEND_PM), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(expires), 0, dst, srcOffset, 4);
             srcOffset += 4;
@@ -352,7 +352,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 9), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.ROOM_JOIN), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -379,7 +379,7 @@ namespace Playground.Protocol
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
             srcOffset += 0x10;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) 10), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes((ushort) ChatReqType.ROOM_LEAVE), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -391,6 +391,6 @@ namespace Playground.Protocol
         }
 
         public static byte[] RoomMessage(string roomName, string text, byte[] data, int expires) => 
-            NamedMessage(5, roomName, text, data, expires);
+            NamedMessage((ushort)ChatReqType.SEND_RM, roomName, text, data, expires);
     }
 }

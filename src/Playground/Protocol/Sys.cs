@@ -47,14 +47,14 @@ namespace Playground.Protocol
             var req = new ReqSysInfo();
             // Type 1 is the system info request; replies come back through OnReceive and failures
             // through OnError.
-            TransManager.Send(1, req, del, false);
+            TransManager.Send((int)CommType.REQ_SYS_INFO, req, del, false);
         }
 
         public void RequestSysClockSync(Int64 time, ReqLongDel del)
         {
             var req = new ReqSysClockSync(time);
             // Type 3 is the clock sync request; the reply's Delta is handed to the delegate.
-            TransManager.Send(3, req, del, false);
+            TransManager.Send((int)CommType.REQ_SYS_CLOCK_SYNC, req, del, false);
         }
 
         //-------------------------------------------------------------//

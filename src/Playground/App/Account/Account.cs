@@ -93,9 +93,9 @@ namespace Playground.App.Account
 			Account user = null;
 			// The stored int is the AccountType value written by SaveLocalData. GOOGLE, FACEBOOK
 			// and unknown values leave user null, as does a missing key.
-			if (PlayerPrefs.HasKey("playground_1"))
+			if (PlayerPrefs.HasKey(Manager.PlaygroundAccountTypeLocation))
 			{
-				AccountType type = (AccountType) PlayerPrefs.GetInt("playground_1");
+				AccountType type = (AccountType) PlayerPrefs.GetInt(Manager.PlaygroundAccountTypeLocation);
 				switch (type)
 				{
 					case AccountType.PLAYGROUND:
@@ -219,7 +219,7 @@ namespace Playground.App.Account
 		 */
 		virtual public void DeleteLocalData()
 		{
-			PlayerPrefs.DeleteKey("playground_1");
+			PlayerPrefs.DeleteKey(Manager.PlaygroundAccountTypeLocation);
 			PlayerPrefs.Save();
 		}
 		
@@ -228,7 +228,7 @@ namespace Playground.App.Account
 		 */
 		virtual public void SaveLocalData()
 		{
-			PlayerPrefs.SetInt("playground_1", (int) GetAccountType());
+			PlayerPrefs.SetInt(Manager.PlaygroundAccountTypeLocation, (int) GetAccountType());
 			PlayerPrefs.Save();
 		}
 		
@@ -239,7 +239,7 @@ namespace Playground.App.Account
 
 		public static bool HasCachedAccount()
 		{
-			return PlayerPrefs.HasKey("playground_1");
+			return PlayerPrefs.HasKey(Manager.PlaygroundAccountTypeLocation);
 		}
 
 		/**

@@ -185,7 +185,7 @@ var self = this;
         /// time, empty or null if sign-in has not completed.
         /// </summary>
         public override string GetLinkInfo () {
-            return "{\"type\":" + 2 +",\"id\":\"" + userID + "\",\"key\":\"" + authCode + "\",\"guid\": \"" + Manager.GameID.ToLower() + "\",\"suid\": \"" + Manager.StageID.ToLower () + "\"}";
+            return "{\"type\":" + (int)GetAccountType() +",\"id\":\"" + userID + "\",\"key\":\"" + authCode + "\",\"guid\": \"" + Manager.GameID.ToLower() + "\",\"suid\": \"" + Manager.StageID.ToLower () + "\"}";
         }
 
         public override void GetLinkInfo (ReqLinkInfo infoDel) {

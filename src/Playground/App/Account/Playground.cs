@@ -200,10 +200,10 @@ namespace Playground.App.Account
         /// data.
         /// </summary>
         public override void DeleteLocalData () {
-            PlayerPrefs.DeleteKey ("playground_M1");
-            PlayerPrefs.DeleteKey ("playground_M2");
-            PlayerPrefs.DeleteKey ("playground_M3");
-            PlayerPrefs.DeleteKey ("playground_M4");
+            PlayerPrefs.DeleteKey (Manager.PlaygroundAccountCryptoSaltLocation);
+            PlayerPrefs.DeleteKey (Manager.PlaygroundAccountCryptoPassLocation);
+            PlayerPrefs.DeleteKey (Manager.PlaygroundAccountEncUserLocation);
+            PlayerPrefs.DeleteKey (Manager.PlaygroundAccountEncPassLocation);
             base.DeleteLocalData ();
         }
 
@@ -220,19 +220,19 @@ namespace Playground.App.Account
 
             // Both salts are stored next to the ciphertext, because LoadLocalData needs the same
             // pair to decrypt.
-            PlayerPrefs.SetString ("playground_M1", salt1);
-            PlayerPrefs.SetString ("playground_M2", salt2);
-            PlayerPrefs.SetString ("playground_M3", nameHash);
-            PlayerPrefs.SetString ("playground_M4", passHash);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountCryptoSaltLocation, salt1);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountCryptoPassLocation, salt2);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountEncUserLocation, nameHash);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountEncPassLocation, passHash);
 
             base.SaveLocalData ();
         }
 
         public override void LoadLocalData () {
-            string salt1 = PlayerPrefs.GetString ("playground_M1");
-            string salt2 = PlayerPrefs.GetString ("playground_M2");
-            string nameHash = PlayerPrefs.GetString ("playground_M3");
-            string passHash  = PlayerPrefs.GetString ("playground_M4");
+            string salt1 = PlayerPrefs.GetString (Manager.PlaygroundAccountCryptoSaltLocation);
+            string salt2 = PlayerPrefs.GetString (Manager.PlaygroundAccountCryptoPassLocation);
+            string nameHash = PlayerPrefs.GetString (Manager.PlaygroundAccountEncUserLocation);
+            string passHash  = PlayerPrefs.GetString (Manager.PlaygroundAccountEncPassLocation);
 
             // The argument order, salt2 then salt1, must match the order used in SaveLocalData.
             string name = Crypto.Decrypt (nameHash, salt2, salt1);
