@@ -17,33 +17,33 @@ namespace Playground.Protocol
         public static ChatMsg NamedMessage(byte[] data, bool isEcho, ref int offset)
         {
             ChatPlayer sender = Player(data, ref offset);
-            ushort num = Playground.Utils.Convert.ToUInt16(data, offset);
+            ushort textLen = Playground.Utils.Convert.ToUInt16(data, offset);
             offset += 2;
-            string str = null;
-            if (num > 0)
+            string text = null;
+            if (textLen > 0)
             {
-                str = Encoding.UTF8.GetString(data, offset, num);
+                text = Encoding.UTF8.GetString(data, offset, textLen);
             }
-            offset += num;
-            ushort num2 = Playground.Utils.Convert.ToUInt16(data, offset);
+            offset += textLen;
+            ushort dataLen = Playground.Utils.Convert.ToUInt16(data, offset);
             offset += 2;
-            byte[] dst = null;
-            if (num2 > 0)
+            byte[] payload = null;
+            if (dataLen > 0)
             {
-                dst = new byte[num2];
-                Buffer.BlockCopy(data, offset, dst, 0, (int) num2);
+                payload = new byte[dataLen];
+                Buffer.BlockCopy(data, offset, payload, 0, (int) dataLen);
             }
-            offset += num2;
-            ulong num3 = Playground.Utils.Convert.ToULong(data, offset);
+            offset += dataLen;
+            ulong time = Playground.Utils.Convert.ToULong(data, offset);
             offset += 8;
-            ulong num4 = Playground.Utils.Convert.ToULong(data, offset);
+            ulong expires = Playground.Utils.Convert.ToULong(data, offset);
             offset += 8;
             return new ChatMsg { 
                 Player = sender,
-                Text = str,
-                Data = dst,
-                Time = num3,
-                Expires = num4,
+                Text = text,
+                Data = payload,
+                Time = time,
+                Expires = expires,
                 IsEcho = isEcho
             };
         }
@@ -76,14 +76,14 @@ namespace Playground.Protocol
         {
             long key = Playground.Utils.Convert.ToLong(data, offset);
             offset += 8;
-            ushort num2 = Playground.Utils.Convert.ToUInt16(data, offset);
+            ushort nameLen = Playground.Utils.Convert.ToUInt16(data, offset);
             offset += 2;
             string str = null;
-            if (num2 > 0)
+            if (nameLen > 0)
             {
-                str = Encoding.UTF8.GetString(data, offset, num2);
+                str = Encoding.UTF8.GetString(data, offset, nameLen);
             }
-            offset += num2;
+            offset += nameLen;
             return new ChatPlayer(str, key);
         }
 

@@ -40,13 +40,13 @@ namespace Playground.Protocol
             // The casts wrap silently, so a name over about 65,500 UTF-8 bytes yields a wrong
             // length and an undersized buffer, and the copy below throws.
             ushort count = (ushort) bytes.Length;
-            ushort dstOffset = (ushort) (0x1a + count);
-            byte[] dst = new byte[dstOffset];
+            ushort size = (ushort) (0x1a + count);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
             // The length prefix counts everything after itself, which is why it is the total minus
             // 2.
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -75,11 +75,11 @@ namespace Playground.Protocol
         {
             byte[] bytes = Encoding.UTF8.GetBytes(name);
             ushort count = (ushort) bytes.Length;
-            ushort dstOffset = (ushort) (0x1a + count);
-            byte[] dst = new byte[dstOffset];
+            ushort size = (ushort) (0x1a + count);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -122,8 +122,8 @@ namespace Playground.Protocol
         {
             byte[] dst = new byte[0x20];
             int srcOffset = 0;
-            ushort num2 = 30;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num2), 0, dst, srcOffset, 2);
+            ushort msgLen = 30;
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -141,11 +141,11 @@ namespace Playground.Protocol
         {
             byte[] bytes = Encoding.UTF8.GetBytes(room);
             ushort count = (ushort) bytes.Length;
-            ushort dstOffset = (ushort) (0x1a + count);
-            byte[] dst = new byte[dstOffset];
+            ushort size = (ushort) (0x1a + count);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -174,12 +174,12 @@ namespace Playground.Protocol
             byte[] bytes = Encoding.UTF8.GetBytes(name);
             // The length is held as a signed short here. Names longer than 32,767 bytes turn
             // negative and make the buffer size and the copy below go wrong.
-            short num = (short) bytes.Length;
-            ushort dstOffset = (ushort) (0x32 + num);
-            byte[] dst = new byte[dstOffset];
+            short nameLen = (short) bytes.Length;
+            ushort size = (ushort) (0x32 + nameLen);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -194,10 +194,10 @@ namespace Playground.Protocol
             srcOffset += 8;
             // This 8-byte field is skipped and stays zero.
             srcOffset += 8;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(nameLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(bytes, 0, dst, srcOffset, num);
-            srcOffset += num;
+            Buffer.BlockCopy(bytes, 0, dst, srcOffset, nameLen);
+            srcOffset += nameLen;
             return dst;
         }
 
@@ -233,25 +233,25 @@ namespace Playground.Protocol
             {
                 count = (ushort) data.Length;
             }
-            ushort num2 = 0;
+            ushort textLen = 0;
             byte[] bytes = null;
             // A null text is sent as a zero length, the same as an empty string. A reader cannot
             // tell the two apart.
             if (text != null)
             {
                 bytes = Encoding.UTF8.GetBytes(text);
-                num2 = (ushort) bytes.Length;
+                textLen = (ushort) bytes.Length;
             }
-            byte[] buffer3 = Encoding.UTF8.GetBytes(name);
-            ushort num3 = (ushort) buffer3.Length;
+            byte[] nameBytes = Encoding.UTF8.GetBytes(name);
+            ushort nameLen = (ushort) nameBytes.Length;
             // 0x1c = 20 header + 2 type + 4 expires + 2 name length. The two literal 2s are the
             // text and data length fields. Example: name "a", text "hi", no data gives
             // 28+1+2+2+2+0 = 35 bytes.
-            ushort dstOffset = (ushort) (0x1c + num3 + 2 + num2 + 2 + count);
-            byte[] dst = new byte[dstOffset];
+            ushort size = (ushort) (0x1c + nameLen + 2 + textLen + 2 + count);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num5 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num5), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -262,18 +262,18 @@ namespace Playground.Protocol
             // ChatDeserialize.
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(expires), 0, dst, srcOffset, 4);
             srcOffset += 4;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(nameLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(buffer3, 0, dst, srcOffset, num3);
-            srcOffset += num3;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num2), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(nameBytes, 0, dst, srcOffset, nameLen);
+            srcOffset += nameLen;
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(textLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             // Guarded because bytes is null when text was null. Copying zero bytes from null would
             // throw.
-            if (num2 > 0)
+            if (textLen > 0)
             {
-                Buffer.BlockCopy(bytes, 0, dst, srcOffset, num2);
-                srcOffset += num2;
+                Buffer.BlockCopy(bytes, 0, dst, srcOffset, textLen);
+                srcOffset += textLen;
             }
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(count), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -296,18 +296,18 @@ namespace Playground.Protocol
             {
                 count = (ushort) data.Length;
             }
-            ushort num2 = 0;
+            ushort textLen = 0;
             byte[] bytes = null;
             if (text != null)
             {
                 bytes = Encoding.UTF8.GetBytes(text);
-                num2 = (ushort) bytes.Length;
+                textLen = (ushort) bytes.Length;
             }
-            ushort dstOffset = (ushort) (0x24 + num2 + 2 + count);
-            byte[] dst = new byte[dstOffset];
+            ushort size = (ushort) (0x24 + textLen + 2 + count);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num4 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num4), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -318,12 +318,12 @@ namespace Playground.Protocol
             srcOffset += 4;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(toKey), 0, dst, srcOffset, 8);
             srcOffset += 8;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num2), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(textLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            if (num2 > 0)
+            if (textLen > 0)
             {
-                Buffer.BlockCopy(bytes, 0, dst, srcOffset, num2);
-                srcOffset += num2;
+                Buffer.BlockCopy(bytes, 0, dst, srcOffset, textLen);
+                srcOffset += textLen;
             }
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(count), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -342,12 +342,12 @@ namespace Playground.Protocol
         public static byte[] RoomJoin(ushort reqNumber, string name)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(name);
-            short num = (short) bytes.Length;
-            ushort dstOffset = (ushort) (0x1a + num);
-            byte[] dst = new byte[dstOffset];
+            short nameLen = (short) bytes.Length;
+            ushort size = (ushort) (0x1a + nameLen);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -356,10 +356,10 @@ namespace Playground.Protocol
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(nameLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(bytes, 0, dst, srcOffset, num);
-            srcOffset += num;
+            Buffer.BlockCopy(bytes, 0, dst, srcOffset, nameLen);
+            srcOffset += nameLen;
             return dst;
         }
 
@@ -369,12 +369,12 @@ namespace Playground.Protocol
         public static byte[] RoomLeave(ushort reqNumber, string name)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(name);
-            short num = (short) bytes.Length;
-            ushort dstOffset = (ushort) (0x1a + num);
-            byte[] dst = new byte[dstOffset];
+            short nameLen = (short) bytes.Length;
+            ushort size = (ushort) (0x1a + nameLen);
+            byte[] dst = new byte[size];
             int srcOffset = 0;
-            ushort num3 = (ushort) (dstOffset - 2);
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num3), 0, dst, srcOffset, 2);
+            ushort msgLen = (ushort) (size - 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(msgLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(ChatProtocolversion), 0, dst, srcOffset, 2);
             srcOffset += 2;
@@ -383,10 +383,10 @@ namespace Playground.Protocol
             srcOffset += 2;
             Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(reqNumber), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(num), 0, dst, srcOffset, 2);
+            Buffer.BlockCopy(Playground.Utils.Convert.GetBytes(nameLen), 0, dst, srcOffset, 2);
             srcOffset += 2;
-            Buffer.BlockCopy(bytes, 0, dst, srcOffset, num);
-            srcOffset += num;
+            Buffer.BlockCopy(bytes, 0, dst, srcOffset, nameLen);
+            srcOffset += nameLen;
             return dst;
         }
 
