@@ -262,16 +262,16 @@ namespace Playground.App
 		private InfoMailHead GetMail(long mailKey)
 		{
 			// Returns null when the key is not cached.
-			InfoMailHead rt = null;
+			InfoMailHead mail = null;
 			for(int i = 0, iEnd = Info.Mail.Count; i < iEnd; i++)
 			{
 				if(Info.Mail[i].MailKey == mailKey)
 				{
-					rt = Info.Mail[i];
+					mail = Info.Mail[i];
 					break;
 				}
 			}
-			return rt;
+			return mail;
 		}
 	}
 }

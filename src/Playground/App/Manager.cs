@@ -521,9 +521,9 @@ namespace Playground.App
                 acc.Start(delegate (Error err1) {
                     if(err1 == Error.NONE)
                     {
-                        var gcAcc = new GooglePlay();
-                        gcAcc.Start(delegate (Error err2) {
-                            acc.LinkAccount(gcAcc.GetLinkInfo(), true, delegate (Error err3) {
+                        var gpAcc = new GooglePlay();
+                        gpAcc.Start(delegate (Error err2) {
+                            acc.LinkAccount(gpAcc.GetLinkInfo(), true, delegate (Error err3) {
                                 if (del != null) del(err3);
                             });
                         });
@@ -548,8 +548,8 @@ namespace Playground.App
         {
             if (Instance.State == States.OFFLINE && PlayerPrefs.GetInt(PlaygroundAccountTypeLocation) == (int)AccountType.GOOGLE)
             {
-                var gcAcc = new GooglePlay();
-                gcAcc.Start(delegate (Error err1) {
+                var gpAcc = new GooglePlay();
+                gpAcc.Start(delegate (Error err1) {
                     if (err1 == Error.NONE)
                     {
                         Playground acc = new Playground()
@@ -560,7 +560,7 @@ namespace Playground.App
                         };
 
                         acc.Start(delegate (Error err2) {
-                            gcAcc.LinkAccount(acc.GetLinkInfo(), true, delegate (Error err3) {
+                            gpAcc.LinkAccount(acc.GetLinkInfo(), true, delegate (Error err3) {
                                 if (del != null) del(err3);
                             });
                         });

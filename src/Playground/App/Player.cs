@@ -165,24 +165,24 @@ namespace Playground.App {
 		// returns true if anything happened
 		public bool Update (InfoPlayer info, byte[] props, byte[] profile, List<string> groups, List<string> areas)
 		{
-			bool data = false;
+			bool changed = false;
 
 			if (info != null) {
 				Info = info;
-				data = true;
+				changed = true;
 			}
 
 			// A null argument leaves that piece unchanged. Data counts as changed whenever
 			// anything was supplied, even when it equals the current value.
 			if (profile != null) {
 				Profile = Manager.Driver.Deserialize (Category.PLAYER, "profile", profile);
-				data = true;
+				changed = true;
 			}
 
 			// this is only used for uniform common properties - NOT for player personal properties
 			if (props != null) {
 				SetProps(props);
-				data = true;
+				changed = true;
 			}
 
 			// update group set
@@ -206,7 +206,7 @@ namespace Playground.App {
 				// The caller's list is stored, not copied. An empty list still counts as a change
 				// and clears every group.
 				Groups = groups;
-				data = true;
+				changed = true;
 			}
 
 			// update areas set
@@ -227,10 +227,10 @@ namespace Playground.App {
 				}
                 
 				Areas = areas;
-				data = true;
+				changed = true;
 			}
 
-			return data;
+			return changed;
 		}
 
 		public void Set (InfoPlayer info, byte[] props, byte[] profile)

@@ -222,10 +222,10 @@ namespace Playground.Transport
             var err = Error.NET_UNKNOWN;
             // Only socket exceptions are mapped by error code; any other exception, or a null one,
             // becomes NET_GENERIC.
-            var sex = ex as SocketException;
-            if (sex != null)
+            var socketEx = ex as SocketException;
+            if (socketEx != null)
             {
-                switch (sex.SocketErrorCode)
+                switch (socketEx.SocketErrorCode)
                 {
                     case SocketError.ConnectionAborted:
                     case SocketError.ConnectionReset: // - 10054 (0x2746): Can not connect with server.

@@ -215,15 +215,15 @@ namespace Playground.App.Account
             string salt1 = Crypto.SaltGen (64);
             string salt2 = Crypto.SaltGen (64);
 
-            string nameHash = Crypto.Encrypt (Name, salt2, salt1);
-            string passHash = Crypto.Encrypt (Pass, salt2, salt1);
+            string encName = Crypto.Encrypt (Name, salt2, salt1);
+            string encPass = Crypto.Encrypt (Pass, salt2, salt1);
 
             // Both salts are stored next to the ciphertext, because LoadLocalData needs the same
             // pair to decrypt.
             PlayerPrefs.SetString (Manager.PlaygroundAccountCryptoSaltLocation, salt1);
             PlayerPrefs.SetString (Manager.PlaygroundAccountCryptoPassLocation, salt2);
-            PlayerPrefs.SetString (Manager.PlaygroundAccountEncUserLocation, nameHash);
-            PlayerPrefs.SetString (Manager.PlaygroundAccountEncPassLocation, passHash);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountEncUserLocation, encName);
+            PlayerPrefs.SetString (Manager.PlaygroundAccountEncPassLocation, encPass);
 
             base.SaveLocalData ();
         }
@@ -231,12 +231,12 @@ namespace Playground.App.Account
         public override void LoadLocalData () {
             string salt1 = PlayerPrefs.GetString (Manager.PlaygroundAccountCryptoSaltLocation);
             string salt2 = PlayerPrefs.GetString (Manager.PlaygroundAccountCryptoPassLocation);
-            string nameHash = PlayerPrefs.GetString (Manager.PlaygroundAccountEncUserLocation);
-            string passHash  = PlayerPrefs.GetString (Manager.PlaygroundAccountEncPassLocation);
+            string encName = PlayerPrefs.GetString (Manager.PlaygroundAccountEncUserLocation);
+            string encPass  = PlayerPrefs.GetString (Manager.PlaygroundAccountEncPassLocation);
 
             // The argument order, salt2 then salt1, must match the order used in SaveLocalData.
-            string name = Crypto.Decrypt (nameHash, salt2, salt1);
-            string pass = Crypto.Decrypt (passHash, salt2, salt1);
+            string name = Crypto.Decrypt (encName, salt2, salt1);
+            string pass = Crypto.Decrypt (encPass, salt2, salt1);
 
             this.Name = name;
             this.Pass = pass;

@@ -33,9 +33,9 @@ namespace Playground.Extension.LoginBonus
                 return;
             }
     		
-            MM.LocalMailbox.Execute<T>(daily_mail.MailKey, delegate(T rez, Error err) {
+            MM.LocalMailbox.Execute<T>(daily_mail.MailKey, delegate(T result, Error err) {
                 if (del != null)
-                    del(rez, err);
+                    del(result, err);
             });
         }	
 
