@@ -108,9 +108,9 @@ public static class FirstScene
     static Button Button(GameObject panel, string name)
     {
         GameObject button = Child(panel, name);
-        Button pressed = button.AddComponent<Button>();
+        Button buttonComponent = button.AddComponent<Button>();
         Child(button, "text").AddComponent<Text>();
-        return pressed;
+        return buttonComponent;
     }
 
     /// <summary>The Spinner prefab: a spinner with its widget, kept inactive as an asset is.</summary>

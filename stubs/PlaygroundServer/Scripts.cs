@@ -343,7 +343,7 @@ namespace PlaygroundServer
             long day = Long(p.Props, "stage");
             Map stage = Sub(Rules, "stage");
             double scale = 1 + Double(stage, "health_growth") * day;
-            List<MessagePackObject> list = List(stage, "zombie_types").ToList();
+            List<MessagePackObject> zombieTypes = List(stage, "zombie_types").ToList();
             List<MessagePackObject> waves = List(stage, "waves").ToList();
             Map data = new Map
             {
@@ -365,15 +365,15 @@ namespace PlaygroundServer
                 foreach (MessagePackObject wave in List(kind, "waves"))
                 {
                     Map spawn = Copy(wave.AsDictionary());
-                    spawn["id"] = list.Count;
+                    spawn["id"] = zombieTypes.Count;
                     waves.Add(V(spawn));
                 }
-                list.Add(kind["type"]);
+                zombieTypes.Add(kind["type"]);
             }
             Map types = new Map();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < zombieTypes.Count; i++)
             {
-                Map type = Copy(list[i].AsDictionary());
+                Map type = Copy(zombieTypes[i].AsDictionary());
                 type["h"] = Double(type, "h") * scale;
                 // The waves name their zombie type by this index.
                 types[i] = V(type);
@@ -625,9 +625,9 @@ namespace PlaygroundServer
                 throw Declined("unknown_reward");
             }
             long last = Long(p.Props, id + "_lc");
-            long today = last / 86400000 == Store.Today() ? Long(p.Props, id + "_cc") : 0;
+            long claimsToday = last / 86400000 == Store.Today() ? Long(p.Props, id + "_cc") : 0;
             long timer = 1000 * (Long(p.Props, id + "_tc") == 0 && Long(reward, "first_timer") > 0 ? Long(reward, "first_timer") : Long(reward, "timer"));
-            if (today >= Long(reward, "maxPerDay"))
+            if (claimsToday >= Long(reward, "maxPerDay"))
             {
                 throw Declined("max_reached");
             }
@@ -638,7 +638,7 @@ namespace PlaygroundServer
             Map crate = CrateRules(Text(reward, upsell ? "rewardUpsell" : "reward"));
             Add(p.Props, id + "_tc", 1);
             p.Props[id + "_lc"] = Store.Now();
-            p.Props[id + "_cc"] = today + 1;
+            p.Props[id + "_cc"] = claimsToday + 1;
             Map opened = OpenCrate(p, crate);
             opened["free"] = id;
             return Ok(V(opened));
@@ -733,12 +733,12 @@ namespace PlaygroundServer
             {
                 string id = pool[Random.Shared.Next(pool.Count)].AsString();
                 Map survivor = Survivor(p, id);
-                bool unlocked = !Bool(survivor, "unlocked");
+                bool newlyUnlocked = !Bool(survivor, "unlocked");
                 survivor["unlocked"] = true;
                 Add(p.Props, "inv_manual_" + id, Long(crate, "cards"));
-                items.Add(V(new Map { { "id", "manual_" + id }, { "count", Long(crate, "cards") }, { "unlocked", unlocked } }));
+                items.Add(V(new Map { { "id", "manual_" + id }, { "count", Long(crate, "cards") }, { "unlocked", newlyUnlocked } }));
                 IList<MessagePackObject> team = List(p.Props, "team");
-                if (unlocked && Bool(p.Props, "on_run") && team != null && team.Count(m => m.IsDictionary) < Long(Rules, "team_size"))
+                if (newlyUnlocked && Bool(p.Props, "on_run") && team != null && team.Count(m => m.IsDictionary) < Long(Rules, "team_size"))
                 {
                     team.Add(V(Member(p, id)));
                 }

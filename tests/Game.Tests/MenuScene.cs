@@ -199,10 +199,10 @@ namespace Game.Tests
                 Node(ui.transform, "InfoPanel/SurvivorUpgradePanel/Layout/Panel/UpgradeFrame" + slot + "/has_survivor");
                 Node(ui.transform, "InfoPanel/SurvivorUpgradePanel/Layout/Panel/UpgradeFrame" + slot + "/Arrow", false).gameObject.AddComponent<PositionAffector>();
             }
-            GameObject fade = new GameObject("UIManager");
-            fade.AddComponent<UIManager>().enabled = false;
-            fade.GetComponent<UIManager>().m_screenFade = At<FadeScript>(fade.transform, "fade");
-            At<RawImage>(fade.transform, "fade");
+            GameObject uiManager = new GameObject("UIManager");
+            uiManager.AddComponent<UIManager>().enabled = false;
+            uiManager.GetComponent<UIManager>().m_screenFade = At<FadeScript>(uiManager.transform, "fade");
+            At<RawImage>(uiManager.transform, "fade");
 
             GameObject stage = Off("StageManager");
             StageView view = stage.AddComponent<StageView>();

@@ -68,9 +68,9 @@ namespace Game.Tests
                 Assert.Equal("K_FAILED", s.State);
                 Assert.True(s.Zombies.NumZombiesKilled() > 0);
                 BarrierControl barrier = s.Barriers.Single(b => !b.gameObject.activeSelf);
-                Vector3 leader = s.Group.Leader.transform.position;
+                Vector3 leaderStart = s.Group.Leader.transform.position;
                 EngineLoop.Run(10);
-                Assert.True(s.Group.Leader.transform.position.x < leader.x);
+                Assert.True(s.Group.Leader.transform.position.x < leaderStart.x);
 
                 Assert.True(s.Until(() => s.State == "K_PRE_STAGE", 600));
                 Assert.True(barrier.gameObject.activeSelf);
