@@ -57,9 +57,6 @@ namespace Game.Tests
             WaitFor(() => SceneManager.GetActiveScene().name == "base_screen" && GameAppStateManager.Instance.AnnoucementManager != null);
         }
 
-        /// <summary>The logged-in player as the server keeps it.</summary>
-
-
         public static MessagePackObject Map(params (string key, MessagePackObject value)[] entries)
         {
             MessagePackObjectDictionary map = new MessagePackObjectDictionary();

@@ -60,11 +60,6 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>
-        /// The game's plain singletons (player, tuning) made anew, as on a fresh launch: the engine
-        /// reset drops a test's scene objects without OnDestroy, so their handlers on these would
-        /// otherwise outlive them.
-        /// </summary>
         public static MessagePackObjectDictionary Survivor(PlayerRecord p, string id)
         {
             return p.Props["s_" + id].AsDictionary();
