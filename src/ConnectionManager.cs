@@ -456,7 +456,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
         Manager.Start(LoginCallback);
         Dictionary<string, object> data = new Dictionary<string, object>();
         data.Add("cached_account", true);
-        data.Add("account_type",PlayerPrefs.GetInt("playground_1"));
+        data.Add("account_type",PlayerPrefs.GetInt(Playground.App.Manager.PlaygroundAccountTypeLocation));
         AnalyticsManager.Instance.CustomEvent("startPlayground", data);
     }
 
@@ -502,7 +502,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
 	{
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("cached_account", true);
-		data.Add("account_type",PlayerPrefs.GetInt("playground_1"));
+		data.Add("account_type",PlayerPrefs.GetInt(Playground.App.Manager.PlaygroundAccountTypeLocation));
 		AnalyticsManager.Instance.CustomEvent("startPlayground", data);
 		m_state = State.CONNECTING;
 		Manager.Start(false, LoginCallback);

@@ -53,7 +53,7 @@ namespace Playground.Extension
             }
             else if (cached && history)
             {
-                AccountType defaultType = (AccountType)PlayerPrefs.GetInt("playground_1");
+                AccountType defaultType = (AccountType)PlayerPrefs.GetInt(MM.PlaygroundAccountTypeLocation);
                 LoginRecord last = LoginManager.Instance.History.Last;
                 LoginRecord cache = LoginRecord.Create(defaultType);
 
