@@ -61,11 +61,13 @@ namespace Game.Tests
             Assert.False(GameplayStateManager.Instance.Paused);
         }
 
-        [Fact]
-        public void OnTheBaseScreenTheBackKeyOpensAndClosesTheExitPrompt()
+        [Theory]
+        [InlineData("base_screen")]
+        [InlineData("team_select")]
+        public void InALobbySceneTheBackKeyOpensAndClosesTheExitPrompt(string scene)
         {
             RunScene.Returning();
-            PauseScene.LoadEmpty("base_screen");
+            PauseScene.LoadEmpty(scene);
             PauseScene.FrontEnd fe = PauseScene.BuildFrontEnd();
             EngineLoop.Step();
 
@@ -83,20 +85,6 @@ namespace Game.Tests
 
             fe.ExitPrompt.GetComponent<ExitGamePrompt>().ExitGame();
             Assert.True(EngineLoop.QuitRequested);
-        }
-
-        [Fact]
-        public void InTeamSelectTheBackKeyClosesTheExitPromptItOpened()
-        {
-            RunScene.Returning();
-            PauseScene.LoadEmpty("team_select");
-            PauseScene.FrontEnd fe = PauseScene.BuildFrontEnd();
-            EngineLoop.Step();
-
-            PressBack();
-            Assert.True(fe.ExitPrompt.activeSelf);
-            PressBack();
-            Assert.False(fe.ExitPrompt.activeSelf);
         }
 
         [Fact]
