@@ -530,7 +530,7 @@ public class ConnectionManager : MonoBehaviour, IPlaygroundDelegate, IGameDelega
 	{
 		Debug.Log ("Using Playground Auth");
 		m_state = State.CONNECTING;
-		Manager.StartPlayground(GenerateUniqueUserName(), "pass", true, LoginCallback);
+		Manager.StartPlayground(GenerateUniqueUserName(), Manager.GenerateGuestPassword(), true, LoginCallback);
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("cached_account", true);
 		data.Add("account_type",(int)AccountType.PLAYGROUND);

@@ -100,6 +100,7 @@ namespace Game.Tests
             lock (Session.Server.Store)
             {
                 Assert.Equal(pKey, Session.Server.Store.Accounts[SystemInfo.deviceUniqueIdentifier].PKey);
+                Assert.NotEqual("pass", Session.Server.Store.Accounts[SystemInfo.deviceUniqueIdentifier].Pass);
             }
         }
 
