@@ -154,11 +154,12 @@ public class RunPanel : MonoBehaviour
 			{
 				SoundManager.Instance.PlaySfxUI(SfxUIEvent.Team_Select_Start_ButtonPress);
 
-			// A run that starts past the first stage first asks the server for the starting bonus,
-			// and the spinner stays up until the reply arrives.
+			// A run that starts past the first stage first asks the server for the starting bonus;
+			// the spinner stays up until the reply arrives or the delayed start runs.
 			if (LocalPlayer.Instance.startingStage > 0)
 			{
 				Spinner.Show(k_spinnerID);
+				StartCoroutine("StartRunAfterDelay", 10f);
 				ConnectionManager.Instance.Request(
 					"getStartingCoinAdBonus",
 					null,
@@ -254,6 +255,7 @@ public class RunPanel : MonoBehaviour
 			if(LocalPlayer.Instance.startingStage > 0) // check if it is a good time to open van premium gem upsell store page
 			{
 				Spinner.Show(k_spinnerID);
+				StartCoroutine("StartRunAfterDelay", 10f);
 				ConnectionManager.Instance.Request(
 					"getStartingCoinAdBonus",
 					null,

@@ -88,5 +88,36 @@ namespace Game.Tests
             Assert.False(RunScene.Read(p => p.Props["on_run"].AsBoolean()));
             Assert.Equal("team_select", SceneManager.GetActiveScene().name);
         }
+
+        [Fact]
+        public void StartPastTheFirstDayStartsTheRunLaterWhenTheBonusRequestFails()
+        {
+            RunScene.Returning(p => p.Props["starting_stage"] = 3);
+            RunScene.TeamSelect scene = Open();
+            Assert.True(scene.Drag("ann", 0));
+            MsgPack.MessagePackObjectDictionary rules = Session.Server.Store.Rules;
+            MsgPack.MessagePackObject bonus = rules["van_ad_bonus_per_stage"];
+            lock (Session.Server.Store)
+            {
+                rules["van_ad_bonus_per_stage"] = "unreadable";
+            }
+
+            try
+            {
+                scene.Start.onClick.Invoke();
+                WaitFor(() => RunScene.IsOpen("Screen_Error"));
+            }
+            finally
+            {
+                lock (Session.Server.Store)
+                {
+                    rules["van_ad_bonus_per_stage"] = bonus;
+                }
+            }
+            Assert.Equal("team_select", SceneManager.GetActiveScene().name);
+
+            WaitFor(() => RunScene.Read(p => p.Props["on_run"].AsBoolean()), 15);
+            Assert.False(RunScene.IsOpen("Screen_UpsellVanPrompt"));
+        }
     }
 }
