@@ -185,11 +185,13 @@ public class SoundManager : MonoBehaviour {
 
 	/// <summary>
 	/// Every registered context gets the event, so the same event in several contexts plays several
-	/// sounds.
+	/// sounds. A context without a single clip for the event plays one of its pooled clips.
 	/// </summary>
 	public void PlaySFX(SFXEvent a_soundEvent) {
 		foreach(var context in m_activeSoundContexts) {
-			context.HandlePoolGameplayEvent(m_audioSourceGameplay, a_soundEvent);
+			if (!context.HandleGameplayEvent(m_audioSourceGameplay, a_soundEvent)) {
+				context.HandlePoolGameplayEvent(m_audioSourceGameplay, a_soundEvent);
+			}
 		}
 	}
 
