@@ -109,12 +109,13 @@ namespace StageFSM
         // Found lazily. No crate is shown until the screen exists.
         m_crateScreen = UnityEngine.Object.FindObjectOfType<CrateScreen>();
       }
-      else if( m_awards.Count > 0 )
+      else if( m_awards.Count > 0 && !m_crateScreen.IsOpen )
       {
         MessagePackObject crateEvent = m_awards[ 0 ];
 
+        GameAppStateManager.Instance.m_crate.LoadData( crateEvent, "metal" );
         m_crateScreen.InitCrateWithItems( false, 0 );
-        // Takes one queued crate per update.
+        // Takes the next queued crate once the screen has closed the one before.
         m_awards.RemoveAt( 0 );
       }
 
