@@ -188,8 +188,7 @@ public class TournamentLeaderboardScreen : MonoBehaviour
         if (go != null)
         {
             m_durationFilter = go.name;
-            // rawKey is never assigned here, so this requests the leaderboard under its initial
-            // value.
+            // The tournament board takes no duration suffix, so this requests the same board again.
             RequestLeaderboard(rawKey);
         }
         else { Debug.LogWarning("Clicked gameobject is null"); }
@@ -201,6 +200,7 @@ public class TournamentLeaderboardScreen : MonoBehaviour
     /// </summary>
     private void RequestLeaderboard(string a_key)
     {
+        rawKey = a_key;
         activeKey = a_key;
         LeaderboardsManager.Instance.RequestMemberInfo(activeKey, Playground.App.Manager.Instance.PKey, false,
             LeaderboardSelfRankSuccess,

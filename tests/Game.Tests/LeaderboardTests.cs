@@ -49,14 +49,23 @@ namespace Game.Tests
             screen.m_damageDealtButton = MenuScene.ButtonAt(t, "Header/dmg").transform;
             screen.m_killCountButton = MenuScene.ButtonAt(t, "Header/kill").transform;
             screen.poolHolder = MenuScene.Node(t, "Pool");
-            screen.m_scrollView = MenuScene.Node(t, "ScrollView").gameObject;
-            screen.m_scrollView.AddComponent<RectTransform>().sizeDelta = new Vector2(400, 500);
-            screen.m_contentRect = MenuScene.At<RectTransform>(screen.m_scrollView.transform, "Content");
-            screen.loopScrollRect = screen.m_scrollView.AddComponent<LoopVerticalScrollRect>();
-            screen.loopScrollRect.content = (RectTransform)screen.m_contentRect;
-            screen.loopScrollRect.prefabPoolName = screen.m_leaderboardEntryPrefab.name;
+            screen.loopScrollRect = List(t, screen.m_leaderboardEntryPrefab);
+            screen.m_scrollView = screen.loopScrollRect.gameObject;
+            screen.m_contentRect = screen.loopScrollRect.content;
             screen.scrollbar = MenuScene.At<Scrollbar>(t, "Scrollbar");
             return screen;
+        }
+
+        /// <summary>A screen's scroll view: the recycled list of the row prefab in its content.</summary>
+        static LoopVerticalScrollRect List(Transform screen, GameObject rowPrefab)
+        {
+            GameObject view = MenuScene.Node(screen, "ScrollView").gameObject;
+            view.AddComponent<RectTransform>().sizeDelta = new Vector2(400, 500);
+            RectTransform content = MenuScene.At<RectTransform>(view.transform, "Content");
+            LoopVerticalScrollRect list = view.AddComponent<LoopVerticalScrollRect>();
+            list.content = content;
+            list.prefabPoolName = rowPrefab.name;
+            return list;
         }
 
         static LeaderboardsEntry Row(LeaderboardsScreen screen, string rank)
@@ -137,6 +146,29 @@ namespace Game.Tests
             manager.GetLeaderboardsList("high", 1, 5, () => loaded = true);
             WaitFor(() => loaded);
             Assert.Equal(new[] { "dex", "eli", "", "", "" }, manager.GetLeaderboard()["high"][0].spriteId);
+        }
+
+        [Fact]
+        public void AFilterOnTheTournamentBoardLoadsThatBoardAgain()
+        {
+            LogIn();
+            Change(p => p.Props["t_board"] = "t_group");
+            MenuScene.Score("t_group", 5);
+            TournamentLeaderboardScreen screen = MenuScene.Screen<TournamentLeaderboardScreen>("Screen_TournamentLeaderboard");
+            Transform t = screen.transform;
+            screen.m_leaderboardEntryPrefab = EntryPrefab();
+            screen.m_personalRankText = MenuScene.At<Text>(t, "Personal/score");
+            screen.m_personalPosText = MenuScene.At<Text>(t, "Personal/rank");
+            screen.poolHolder = MenuScene.Node(t, "Pool");
+            screen.loopScrollRect = List(t, screen.m_leaderboardEntryPrefab);
+            screen.m_contentRect = screen.loopScrollRect.content;
+            screen.m_contentRect.gameObject.AddComponent<VerticalLayoutGroup>();
+            screen.gameObject.SetActive(true);
+            WaitFor(() => screen.m_personalRankText.text == "SCORE DAY 5");
+
+            MenuScene.Score("t_group", 9);
+            screen.SetDuration(new GameObject("_w"));
+            WaitFor(() => screen.m_personalRankText.text == "SCORE DAY 9");
         }
     }
 }
