@@ -442,9 +442,8 @@ namespace Playground.App
 		}
 		public static void Sync(string name, ReqDel del = null)
 		{
-			// Sync uses the same guard as Register, so it is a no-op for groups already cached. It
-			// does not re-fetch an existing instance.
-			if(name != null && !mInstances.ContainsKey(name))
+			// A cached group is fetched again and replaced; an uncached one is fetched and cached.
+			if(name != null)
 				if(Manager.IsOnline)
 				{
 					Manager.Instance.ProtoGroup.RequestSync(name, delegate(string n, PayloadGroup group, Error error)
