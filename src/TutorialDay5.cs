@@ -26,6 +26,7 @@ public class TutorialDay5 : MonoBehaviour
 		m_frontEndModal.SetActive(true);
 		m_screen = m_frontEndModal.transform.Find("Screen_TutorialModal").GetComponent<TutorialScreen>();
 		m_scale = m_frontEndModal.transform.Find("Screen_TutorialModal/Main Panel").GetComponent<ScaleIn>();
+		DelayPopup();
 	}
 
 	private void Update()

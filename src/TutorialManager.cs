@@ -313,8 +313,8 @@ public class TutorialManager : MonoBehaviour {
             m_gunUpgrade.ShowUpgrade();
         }
 
-        // Branches are exclusive, so at most one of the upgrade, prestige or store tutorials
-        // starts per visit, in that priority order.
+        // Branches are exclusive, so at most one of the upgrade, prestige, store or day 5
+        // tutorials starts per visit, in that priority order.
         if (ReadyForGunUpgradeTutorial)
         {
             ShowUpgradeTutorialScreen();
@@ -341,6 +341,12 @@ public class TutorialManager : MonoBehaviour {
 	            storeTutorial.transform.parent = transform;
 	            m_storeTutorial = storeTutorial.AddComponent<TutorialStore>();
 			}
+        }
+        else if (LocalPlayer.Instance.runsCompleted == 0 && GetDayNumber == 5 && m_day5Tutorial == null)
+        {
+            GameObject day5Tutorial = new GameObject( "day5_tutorial" );
+            day5Tutorial.transform.parent = transform;
+            m_day5Tutorial = day5Tutorial.AddComponent<TutorialDay5>();
         }
 
         // If first run, flash new objects in each menu

@@ -74,6 +74,13 @@ namespace Game.Tests
             Assert.True(leaderArrow.activeSelf);
             Assert.True(InputEnabled);
 
+            FirstRunOnDay(5);
+            TutorialManager.Instance.OnShowUpgrades();
+            Assert.False(InputEnabled);
+            MenuScene.Seconds(1.1f);
+            Assert.Equal(MenuScene.Text("$upgrade_day5_message"), MenuScene.Message(MenuScene.TutorialModal));
+            Assert.True(InputEnabled);
+
             FirstRunOnDay(6);
             TutorialManager.Instance.OnShowUpgrades();
             Assert.NotNull(TutorialManager.Instance.GetComponentInChildren<TutorialPrestige>());
