@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MsgPack;
 using Playground;
+using Playground.Extension;
 using PlaygroundServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,6 +103,33 @@ namespace Game.Tests
             GameObject error = OpenFrontEndScreen.Instance.transform.Find("Screen_Error").gameObject;
             Assert.True(error.activeSelf);
             Assert.Equal("SERVER CONNECTION HAS NOT BEEN RE-ESTABLISHED.", ErrorText(error, "text_message"));
+        }
+
+        [Fact]
+        public void AFailedInventoryLoadAnswersTheCallerAndTheNextInitLoadsIt()
+        {
+            Session.LogIn();
+            Assert.True(Session.RunUntil(() => Inventory.hasData, 5));
+            Inventory.Destroy();
+            Error first = Error.GENERIC;
+            Error second = Error.GENERIC;
+
+            Inventory.PackageName = "missing";
+            try
+            {
+                Inventory.Init(err => first = err);
+                Assert.True(Session.RunUntil(() => first != Error.GENERIC, 5));
+            }
+            finally
+            {
+                Inventory.PackageName = "inventory";
+            }
+            Assert.Equal(Error.NOT_FOUND, first);
+
+            Inventory.Init(err => second = err);
+            Assert.True(Session.RunUntil(() => second != Error.GENERIC, 5));
+            Assert.Equal(Error.NONE, second);
+            Assert.True(Inventory.hasData);
         }
 
         private static string ErrorText(GameObject error, string name)

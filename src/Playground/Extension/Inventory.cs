@@ -64,8 +64,8 @@ namespace Playground.Extension
         public delegate void InventoryInited(Error err);
 
         /// <summary>
-        /// Only the first call subscribes and downloads. The callback runs only on a successful
-        /// load, so a failed first load never calls it back.
+        /// Only the first call subscribes and downloads, until that load fails. The callback hears
+        /// the load's result.
         /// </summary>
         public static void Init(InventoryInited callback = null)
         {
@@ -301,6 +301,9 @@ namespace Playground.Extension
                 else
                 {
                     Debug.LogWarning("[Playground] Unable to load inventory items tuning package: " + err);
+                    // A failed first load leaves Init free to run again.
+                    if (!hasData) Destroy();
+                    if (callback != null) callback(err);
                 }
             });
         }
